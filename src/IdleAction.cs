@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Action with no behaviour of its own beyond PlayerAction.
+/// </summary>
+public class IdleAction : PlayerAction
+{
+    public IdleAction()
+    {
+    }
+}

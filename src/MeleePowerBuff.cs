@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Assigns action before base.Awake so the base saves the original power.
+/// </summary>
+public class MeleePowerBuff : ActionPowerBuff {
+
+	// Use this for initialization
+	protected override void Awake () {
+	    action = GetComponent<MeleeAttack>();
+	    base.Awake();
+	}
+}

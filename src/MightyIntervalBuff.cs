@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Assigns action after base.Awake, so the original interval is saved here.
+/// </summary>
+public class MightyIntervalBuff : ActionIntervalBuff {
+
+	// Use this for initialization
+	protected override void Awake () {
+        base.Awake();
+	    
+        action = kv.GetComponent<MightyAttack>();
+        originalInterval = action.interval;
+	}
+}

@@ -1,0 +1,9 @@
+public class RangedCriticalRateBuff : ActionCriticalRateBuff
+{
+    protected override void Awake()
+    {
+        // Set before base.Awake so the base class sees the action.
+        action = GetComponent<RangedAttack>();
+        base.Awake();
+    }
+}
