@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ConfigGroup;
-using Manager;
+using static ConfigGroup;
 
 /// <summary>
 /// Unlocks map-clear achievements for the current store and records them locally.

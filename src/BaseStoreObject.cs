@@ -1,4 +1,3 @@
-using PExtensions;
 
 /// <summary>
 /// Store item state. A SelectID of -1 means not selected.

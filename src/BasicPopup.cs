@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Manager;
 
 /// <summary> 
 /// Basic popup class (it extended from MonoBehaviour). Basic popup use a position value to 

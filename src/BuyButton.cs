@@ -1,5 +1,4 @@
 using UnityEngine;
-using Manager;
 
 /// <summary>
 /// Opens the configured popup and refreshes the tab host when the popup is confirmed or closed; a

@@ -1,4 +1,3 @@
-using Engine.Utility;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;

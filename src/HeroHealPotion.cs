@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Manager;
-using Status;
+using static ConfigGroup;
 
 /// <summary>
 /// Potion that restores a fixed amount of hit points. Picking it up only stores it in the profile;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Manager;
-using Status;
+using static ConfigGroup;
 
 /// <summary>
 /// Potion that heals a percentage of the hero's maximum hit points when used.

@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Status;
-using Manager;
+using static ConfigGroup;
 
 /// <summary>
 /// Box whose reward depends on the definition's itemType.

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Status;
-using ItemInventory;
+using static ConfigGroup;
 
-public delegate void ItemPickHandler(Item item);
 
 /// <summary>
 /// Base class for pickups. Touching one with a hero fires TriggerEffect(Collider); using a stored

@@ -1,6 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using GameDelegate;
+using static GameDelegate;
 using System.Collections.Generic;
 
 [ActionCategory("UIControl")]

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Manager;
-using Status;
+using static ConfigGroup;
 
 /// <summary>
 /// Sets the drop manager's BonusRound to affectedValue when used.

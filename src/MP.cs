@@ -1,7 +1,5 @@
 using UnityEngine;
-using ConfigGroup;
-using Status;
-using Manager;
+using static ConfigGroup;
 
 /// <summary>
 /// Adds affectedValue to the player's MP as soon as the item is touched. It is not stored in the

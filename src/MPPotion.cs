@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Manager;
-using Status;
+using static ConfigGroup;
 
 /// <summary>
 /// Potion that adds MP when used. Touching it only stores it in the profile.

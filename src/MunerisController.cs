@@ -8,7 +8,6 @@ using Muneris.TinyId;
 using Muneris.VirtualStore;
 
 
-public delegate void tinyIDCallback(bool success,string tinyID);
 
 public class MunerisController : MonoBehaviour, IBannerAdCallback, IMunerisCallback, ITakeoverCallback, ITinyIdCallback, IProductMessageCallback
 {

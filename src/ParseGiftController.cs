@@ -5,13 +5,11 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Collections;
 using Parse;
-using PlayFab.ClientModels;
 using Muneris.Unity;
 using Muneris;
 using SimpleJSON;
 using System.Linq;
-using ConfigGroup;
-using Jewels;
+using static ConfigGroup;
 
 public struct Gift
 {

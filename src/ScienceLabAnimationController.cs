@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Manager;
-using Manager.Audio;
 
 /// <summary>
 /// Plays the lab reveal (doors, glow, stars, icon or unit model) and the experience bar fill;

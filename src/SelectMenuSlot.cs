@@ -1,5 +1,4 @@
 using UnityEngine;
-using Manager;
 
 /// <summary>
 /// Select menu slot.

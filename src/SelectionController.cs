@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Definitions;
 using UnityEngine;
-using Definitions.ConfigModifier;
 using System.Linq;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using Manager;
 
 public class ShopPackage : MonoBehaviour {
 	

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
+using static ConfigGroup;
 
 /// <summary>
 /// Raises the damage of every skill level of the hero by affectedValue percent.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Manager;
-using Status;
-using ConfigGroup;
+using static ConfigGroup;
 
 /// <summary>
 /// On hero summon, passively raises the skill cooldown speed. When pressed, adds a timed cooldown

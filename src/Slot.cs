@@ -1,5 +1,3 @@
-using AlleRen;
-using Definitions;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Manager;
-using ConfigGroup;
+using static ConfigGroup;
 
 /// <summary>
 /// Usable speed buff that does nothing when touched.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Status;
-using ConfigGroup;
-using Manager;
+using static ConfigGroup;
 
 /// <summary>
 /// Adds a timed summon cooldown buff to the hero. Repeated use stacks on the existing buff.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Manager;
+using static ConfigGroup;
 
 /// <summary>
 /// Spawns the unit whose internal key is stored in affectedValue.

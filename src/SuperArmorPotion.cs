@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using ConfigGroup;
-using Manager;
-using Status;
+using static ConfigGroup;
 
 /// <summary>
 /// Grants a timed invincibility buff with a very large armour value.

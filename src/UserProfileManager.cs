@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Soomla.Store;
 public class UserProfileManager : MonoBehaviour
 {
     //New data save slot define

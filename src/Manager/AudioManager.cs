@@ -1,7 +1,6 @@
 using UnityEngine;
 
-using ConfigGroup;
-namespace Manager {
+using static ConfigGroup;
     /// <summary>
     /// Plays background music on a single shared looping source and sound effects on throwaway
     /// objects.
@@ -163,4 +162,3 @@ namespace Manager {
             return source;
         }
     }
-}

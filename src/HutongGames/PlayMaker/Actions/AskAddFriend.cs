@@ -1,5 +1,4 @@
 using System;
-using Mp.Pvp;
 using System.Collections;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Mp.Pvp;
 using UnityEngine;
 
 namespace HutongGames.PlayMaker.Actions

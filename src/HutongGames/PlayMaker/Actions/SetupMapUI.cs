@@ -1,5 +1,5 @@
 using UnityEngine;
-using GameDelegate;
+using static GameDelegate;
 
 namespace HutongGames.PlayMaker.Actions
 {

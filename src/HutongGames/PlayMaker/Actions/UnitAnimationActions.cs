@@ -5,8 +5,7 @@ using System.Linq;
 using UnityEngine;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
-using ConfigGroup;
-using Manager;
+using static ConfigGroup;
 
 namespace HutongGames.PlayMaker.Actions
 {

@@ -1,0 +1,28 @@
+// Stand-in for Unity's engine: the Android Java bridge. Nothing runs: calls do nothing and return defaults
+// (an inert AndroidJavaObject where one is asked for).
+using System;
+
+namespace UnityEngine
+{
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		internal AndroidJavaObject() { }
+		internal string className;
+		static T Default<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T); }
+		public void Call(string methodName, params object[] args) { }
+		public T Call<T>(string methodName, params object[] args) { return Default<T>(); }
+		public void CallStatic(string methodName, params object[] args) { }
+		public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(); }
+		public T Get<T>(string fieldName) { return Default<T>(); }
+		public void Set<T>(string fieldName, T val) { }
+		public T GetStatic<T>(string fieldName) { return Default<T>(); }
+		public void SetStatic<T>(string fieldName, T val) { }
+		public void Dispose() { }
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) { this.className = className; }
+	}
+}

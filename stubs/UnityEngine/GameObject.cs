@@ -1,0 +1,153 @@
+// Stand-in for Unity's engine: the GameObject type (components, activation, tags, messages; no rendering).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelfFlag = true, dontDestroyOnLoad, isAsset;
+		Transform trans;
+		string objTag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, new Type[0]) { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			trans = new Transform();
+			trans.go = this;
+			this.components.Add(trans);
+			Engine.Register(this);
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform { get { return trans; } }
+		public GameObject gameObject { get { return this; } }
+		public int layer { get; set; }
+		public string tag { get { return objTag; } set { objTag = value ?? "Untagged"; } }
+		public bool CompareTag(string t) { return objTag == t; }
+		public bool isStatic { get; set; }
+
+		public bool activeSelf { get { return activeSelfFlag; } }
+		public bool activeInHierarchy { get { return !isDestroyed && activeSelfFlag && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); } }
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		public void SetActive(bool value)
+		{
+			if (activeSelfFlag == value) return;
+			activeSelfFlag = value;
+			Engine.RefreshHierarchy(this);
+		}
+		public void SetActiveRecursively(bool state)
+		{
+			foreach (Transform t in trans.AllInHierarchy()) t.gameObject.activeSelfFlag = state;
+			Engine.RefreshHierarchy(this);
+		}
+
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public GUIText guiText { get { return GetComponent<GUIText>(); } }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(string className) { Type t = Engine.FindType(className); return t == null ? null : AddComponent(t); }
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+					if (req != null && GetComponent(req) == null) AddComponent(req);
+			Component c = Engine.CreateComponent(this, type);
+			if (c is MonoBehaviour) Engine.Refresh((MonoBehaviour)c);
+			return c;
+		}
+
+		static bool Live(Component c) { return !c.isDestroyed; }
+		public T GetComponent<T>() { foreach (Component c in components) if (c is T && Live(c)) return (T)(object)c; return default(T); }
+		public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c) && Live(c)) return c; return null; }
+		public Component GetComponent(string type) { foreach (Component c in components) if (Live(c) && c.GetType().Name == type) return c; return null; }
+		public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in components) if (c is T && Live(c)) l.Add((T)(object)c); return l.ToArray(); }
+		public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (Component c in components) if (type.IsInstanceOfType(c) && Live(c)) l.Add(c); return l.ToArray(); }
+
+		internal List<Component> Collect(Type type, bool includeInactive, bool firstOnly)
+		{
+			var l = new List<Component>();
+			foreach (Transform t in trans.AllInHierarchy())
+			{
+				if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+				foreach (Component c in t.gameObject.components)
+					if (type.IsInstanceOfType(c) && Live(c)) { l.Add(c); if (firstOnly) return l; }
+			}
+			return l;
+		}
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { var l = Collect(typeof(T), includeInactive, true); return l.Count > 0 ? (T)(object)l[0] : default(T); }
+		public Component GetComponentInChildren(Type type) { var l = Collect(type, false, true); return l.Count > 0 ? l[0] : null; }
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect(typeof(T), includeInactive, false).ConvertAll(c => (T)(object)c).ToArray(); }
+		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Collect(type, includeInactive, false).ToArray(); }
+		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+		public Component GetComponentInParent(Type type)
+		{
+			for (Transform t = trans; t != null; t = t.parent)
+			{
+				if (!t.gameObject.activeInHierarchy) continue;
+				Component c = t.gameObject.GetComponent(type);
+				if (c != null) return c;
+			}
+			return null;
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(new List<GameObject> { this }, methodName, value, options); }
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		{
+			var l = new List<GameObject>();
+			foreach (Transform t in trans.AllInHierarchy()) if (t.gameObject.activeInHierarchy) l.Add(t.gameObject);
+			Messages.Send(l, methodName, value, options);
+		}
+		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+		{
+			var l = new List<GameObject>();
+			for (Transform t = trans; t != null; t = t.parent) l.Add(t.gameObject);
+			Messages.Send(l, methodName, value, options);
+		}
+
+		public static GameObject Find(string name)
+		{
+			if (name == null) return null;
+			bool rooted = name.StartsWith("/");
+			string[] parts = name.Trim('/').Split('/');
+			foreach (GameObject g in Engine.AllGameObjects())
+			{
+				if (!g.activeInHierarchy || g.name != parts[parts.Length - 1]) continue;
+				Transform t = g.transform;
+				bool ok = true;
+				for (int i = parts.Length - 2; i >= 0 && ok; i--) { t = t.parent; ok = t != null && t.name == parts[i]; }
+				if (ok && (!rooted || t.parent == null)) return g;
+			}
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			var l = new List<GameObject>();
+			foreach (GameObject g in Engine.AllGameObjects()) if (g.activeInHierarchy && g.objTag == tag) l.Add(g);
+			return l.ToArray();
+		}
+	}
+}
