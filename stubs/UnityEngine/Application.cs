@@ -10,44 +10,36 @@ namespace UnityEngine
 
 	public static class Application
 	{
+		// platform and internetReachability are settable so that a host or test can pose as a device.
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "4.6.0f1"; } }
-		public static string bundleIdentifier { get { return "com.example.game"; } }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static string persistentDataPath
 		{
 			get
 			{
+				// Like the device's folder, it is there whenever the game asks for it.
 				string p = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
-				return Path.GetFullPath(string.IsNullOrEmpty(p) ? "save" : p);
+				return Directory.CreateDirectory(Path.GetFullPath(string.IsNullOrEmpty(p) ? "save" : p)).FullName;
 			}
 		}
 
 		public static string loadedLevelName { get; internal set; } = "";
 		public static int loadedLevel { get; internal set; } = -1;
-		public static int levelCount { get { return Engine.levelNames.Count; } }
-		public static bool isLoadingLevel { get { return false; } }
 		public static void LoadLevel(string name) { Engine.RequestLoadLevel(name, false); }
 		public static void LoadLevel(int index) { Engine.RequestLoadLevel(Engine.LevelName(index), false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLoadLevel(name, false); }
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoadLevel(Engine.LevelName(index), false); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLoadLevel(name, true); }
 		public static void LoadLevelAdditive(int index) { Engine.RequestLoadLevel(Engine.LevelName(index), true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoadLevel(name, true); }
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 		public static void Quit() { Debug.Log("Application.Quit"); }
-		public static void ExternalCall(string functionName, params object[] args) { Debug.Log("Application.ExternalCall: " + functionName); }
-		public static void CaptureScreenshot(string filename) { Debug.Log("Application.CaptureScreenshot: " + filename); }
 	}
 }

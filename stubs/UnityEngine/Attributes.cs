@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: the script attributes (plain markers, RequireComponent is honoured by AddComponent).
+// Stand-in for Unity's engine: the script attributes (plain markers; RequireComponent is honoured by AddComponent).
 using System;
 
 namespace UnityEngine
@@ -6,15 +6,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -24,38 +21,10 @@ namespace UnityEngine
 		public string componentMenu { get; private set; }
 	}
 
-	public abstract class PropertyAttribute : Attribute { }
-
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : PropertyAttribute
-	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-	}
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TooltipAttribute : PropertyAttribute
+	public sealed class TooltipAttribute : Attribute
 	{
 		public readonly string tooltip;
 		public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-	}
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class MultilineAttribute : PropertyAttribute
-	{
-		public readonly int lines;
-		public MultilineAttribute() { lines = 3; }
-		public MultilineAttribute(int lines) { this.lines = lines; }
-	}
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class TextAreaAttribute : PropertyAttribute
-	{
-		public readonly int minLines, maxLines;
-		public TextAreaAttribute() { minLines = 3; maxLines = 3; }
-		public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-	}
-	[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-	public sealed class ContextMenu : Attribute
-	{
-		public readonly string menuItem;
-		public ContextMenu(string name) { menuItem = name; }
 	}
 }

@@ -62,13 +62,11 @@ namespace UnityEngine
 			get { return isEnabled; }
 			set { if (isEnabled == value) return; isEnabled = value; if (this is MonoBehaviour) Engine.Refresh((MonoBehaviour)this); }
 		}
-		public bool isActiveAndEnabled { get { return isEnabled && go != null && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, running, started, startQueued;
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -79,7 +77,6 @@ namespace UnityEngine
 			if (e == null) throw new ArgumentException("Coroutine '" + methodName + "' couldn't be started");
 			return Engine.StartCoroutine(this, e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName, null); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, null, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }

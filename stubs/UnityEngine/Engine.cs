@@ -26,6 +26,13 @@ namespace UnityEngine
 
 		class InvokeEntry { public MonoBehaviour owner; public string method; public float due, repeat; public bool cancelled; }
 
+		// Engine lists compare by reference: Object's == treats every destroyed object as null.
+		internal static void RemoveRef<T>(this List<T> list, T item) where T : class
+		{
+			int i = list.FindIndex(x => ReferenceEquals(x, item));
+			if (i >= 0) list.RemoveAt(i);
+		}
+
 		// ---------- registry ----------
 		internal static void Register(GameObject go) { sceneObjects.Add(go); }
 		internal static List<GameObject> AllGameObjects()
@@ -121,8 +128,9 @@ namespace UnityEngine
 				if (mb.running && mb.started && !mb.isDestroyed) Messages.CallLife(mb, message);
 		}
 
+		internal static void Quit() { CallAll("OnApplicationQuit"); }
+
 		// ---------- frame ----------
-		internal static bool InFrame { get { return phase != Phase.Outside; } }
 		internal static void RunFrame(float dt)
 		{
 			if (phase != Phase.Outside) throw new InvalidOperationException("Player.RunFrame called from inside a frame");
@@ -130,6 +138,7 @@ namespace UnityEngine
 			{
 				phase = Phase.Destroy;
 				ProcessDestroys();
+				ProcessPendingLevel();
 				Time.frameCount++;
 				Time.unscaledDeltaTime = dt;
 				Time.realtimeSinceStartup += dt;
@@ -165,12 +174,7 @@ namespace UnityEngine
 				phase = Phase.Destroy;
 				ProcessDestroys();
 				Input.EndFrame();
-				while (pendingLevel != null)
-				{
-					string n = pendingLevel; pendingLevel = null;
-					DoLoadLevel(n, pendingAdditive);
-					ProcessDestroys();
-				}
+				ProcessPendingLevel();
 			}
 			finally { phase = Phase.Outside; }
 		}
@@ -210,12 +214,12 @@ namespace UnityEngine
 				foreach (GameObject g in all) foreach (Component c in g.components.ToArray()) if (c is MonoBehaviour) Disable((MonoBehaviour)c);
 				foreach (GameObject g in all) foreach (Component c in g.components.ToArray()) if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) Messages.CallLife((MonoBehaviour)c, "OnDestroy");
 				Transform p = go.transform.parent;
-				if (p != null) p.children.Remove(go.transform);
+				if (p != null) p.children.RemoveRef(go.transform);
 				foreach (GameObject g in all)
 				{
 					foreach (Component c in g.components) Forget(c);
 					g.isDestroyed = true;
-					sceneObjects.Remove(g);
+					sceneObjects.RemoveRef(g);
 				}
 				return;
 			}
@@ -225,7 +229,7 @@ namespace UnityEngine
 			{
 				MonoBehaviour mb = comp as MonoBehaviour;
 				if (mb != null) { Disable(mb); if (mb.awoken) Messages.CallLife(mb, "OnDestroy"); }
-				if (comp.go != null) comp.go.components.Remove(comp);
+				if (comp.go != null) comp.go.components.RemoveRef(comp);
 				Forget(comp);
 				return;
 			}
@@ -242,7 +246,7 @@ namespace UnityEngine
 			c.isDestroyed = true;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) return;
-			behaviours.Remove(mb);
+			behaviours.RemoveRef(mb);
 			StopCoroutines(mb, null, null);
 			CancelInvoke(mb, null);
 		}
@@ -328,14 +332,25 @@ namespace UnityEngine
 		}
 
 		// ---------- levels ----------
-		internal static AsyncOperation RequestLoadLevel(string name, bool additive)
+		// As in Unity the load waits for the end of the frame; asked between frames (e.g. from an Awake run by host
+		// code) it happens as the next frame begins. Only the host's Player.LoadLevel loads at once.
+		internal static AsyncOperation RequestLoadLevel(string name, bool additive, bool now = false)
 		{
 			AsyncOperation op = new AsyncOperation();
-			if (phase == Phase.Outside) { DoLoadLevel(name, additive); op.Complete(); return op; }
+			if (now && phase == Phase.Outside) { pendingLevel = null; DoLoadLevel(name, additive); ProcessDestroys(); op.Complete(); return op; }
 			pendingLevel = name; pendingAdditive = additive;
 			if (pendingOp != null) pendingOp.Complete();
 			pendingOp = op;
 			return op;
+		}
+		static void ProcessPendingLevel()
+		{
+			while (pendingLevel != null)
+			{
+				string n = pendingLevel; pendingLevel = null;
+				DoLoadLevel(n, pendingAdditive);
+				ProcessDestroys();
+			}
 		}
 		internal static string LevelName(int index) { return index >= 0 && index < levelNames.Count ? levelNames[index] : "Level" + index; }
 		static void DoLoadLevel(string name, bool additive)

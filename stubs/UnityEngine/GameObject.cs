@@ -29,7 +29,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public string tag { get { return objTag; } set { objTag = value ?? "Untagged"; } }
 		public bool CompareTag(string t) { return objTag == t; }
-		public bool isStatic { get; set; }
 
 		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy { get { return !isDestroyed && activeSelfFlag && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); } }
@@ -38,11 +37,6 @@ namespace UnityEngine
 		{
 			if (activeSelfFlag == value) return;
 			activeSelfFlag = value;
-			Engine.RefreshHierarchy(this);
-		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in trans.AllInHierarchy()) t.gameObject.activeSelfFlag = state;
 			Engine.RefreshHierarchy(this);
 		}
 
@@ -55,12 +49,16 @@ namespace UnityEngine
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(string className) { Type t = Engine.FindType(className); return t == null ? null : AddComponent(t); }
+		public Component AddComponent(string className)
+		{
+			Type t = Engine.FindType(className);
+			if (t == null) Debug.LogError("AddComponent: no component class named '" + className + "'");
+			return t == null ? null : AddComponent(t);
+		}
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = Engine.CreateComponent(this, type);
 			if (c is MonoBehaviour) Engine.Refresh((MonoBehaviour)c);
 			return c;

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
+#pragma warning disable SYSLIB0050 // Unity copies only serialisable data; these flags tell which.
+
 namespace UnityEngine
 {
 	internal static class Cloner
@@ -34,7 +36,7 @@ namespace UnityEngine
 		{
 			GameObject dst = new GameObject(src.name);
 			dst.activeSelfFlag = src.activeSelfFlag;
-			dst.layer = src.layer; dst.tag = src.tag; dst.isStatic = src.isStatic;
+			dst.layer = src.layer; dst.tag = src.tag;
 			map[src] = dst; map[src.transform] = dst.transform;
 			if (parent != null) { dst.transform.SetParentRaw(parent); }
 			dst.transform.localPosition = src.transform.localPosition;
@@ -67,7 +69,7 @@ namespace UnityEngine
 			l = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(MonoBehaviour) && t != typeof(Transform) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Flags))
-					if (!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)) l.Add(f);
+					if (!f.IsInitOnly && !f.IsLiteral && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !typeof(Delegate).IsAssignableFrom(f.FieldType)) l.Add(f);
 			return fieldCache[type] = l;
 		}
 
@@ -101,7 +103,7 @@ namespace UnityEngine
 				return n;
 			}
 			// Serializable classes of this assembly are copied by value, as Unity serialises them.
-			if (t.IsClass && t.IsSerializable && t.Assembly == typeof(Object).Assembly)
+			if (t.IsClass && (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly == typeof(Object).Assembly)
 			{
 				object n = RuntimeHelpers.GetUninitializedObject(t);
 				map[v] = n;

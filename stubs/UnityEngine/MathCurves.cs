@@ -15,7 +15,6 @@ namespace UnityEngine
 		public float value { get { return v; } set { v = value; } }
 		public float inTangent { get { return inT; } set { inT = value; } }
 		public float outTangent { get { return outT; } set { outT = value; } }
-		public int tangentMode { get; set; }
 	}
 
 	[Serializable]
@@ -40,8 +39,6 @@ namespace UnityEngine
 			keyList.Insert(i, key);
 			return i;
 		}
-		public int MoveKey(int index, Keyframe key) { keyList.RemoveAt(index); return AddKey(key); }
-		public void RemoveKey(int index) { keyList.RemoveAt(index); }
 
 		public float Evaluate(float time)
 		{
@@ -66,24 +63,7 @@ namespace UnityEngine
 			float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
 			return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * dt * b.inTangent;
 		}
-		public void SmoothTangents(int index, float weight)
-		{
-			if (index <= 0 || index >= keyList.Count - 1) return;
-			Keyframe p = keyList[index - 1], k = keyList[index], q = keyList[index + 1];
-			float slope = (q.value - p.value) / (q.time - p.time);
-			k.inTangent = k.outTangent = slope;
-			keyList[index] = k;
-		}
 
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float s = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-		}
 	}
 
 	public struct LayerMask
@@ -104,7 +84,5 @@ namespace UnityEngine
 			names.Add(layerName);
 			return names.Count - 1;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 }

@@ -17,13 +17,8 @@ namespace UnityEngine
 		public float yMin { get { return yv; } set { float m = yMax; yv = value; h = m - yv; } }
 		public float xMax { get { return xv + w; } set { w = value - xv; } }
 		public float yMax { get { return yv + h; } set { h = value - yv; } }
-		public Vector2 position { get { return new Vector2(xv, yv); } set { xv = value.x; yv = value.y; } }
-		public Vector2 size { get { return new Vector2(w, h); } set { w = value.x; h = value.y; } }
 		public Vector2 center { get { return new Vector2(xv + w / 2f, yv + h / 2f); } set { xv = value.x - w / 2f; yv = value.y - h / 2f; } }
-		public void Set(float x, float y, float width, float height) { xv = x; yv = y; w = width; h = height; }
 		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public bool Contains(Vector3 p) { return Contains((Vector2)p); }
-		public bool Overlaps(Rect o) { return o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax; }
 		public static bool operator ==(Rect a, Rect b) { return a.xv == b.xv && a.yv == b.yv && a.w == b.w && a.h == b.h; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
@@ -43,7 +38,6 @@ namespace UnityEngine
 		public void SetMinMax(Vector3 mn, Vector3 mx) { e = (mx - mn) * 0.5f; c = mn + e; }
 		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public void Expand(float amount) { e += Vector3.one * amount * 0.5f; }
 		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
 		public bool Intersects(Bounds o) { Vector3 a = min, b = max, oa = o.min, ob = o.max; return a.x <= ob.x && b.x >= oa.x && a.y <= ob.y && b.y >= oa.y && a.z <= ob.z && b.z >= oa.z; }
 		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
@@ -81,13 +75,9 @@ namespace UnityEngine
 	{
 		Vector3 n; float dist;
 		public Plane(Vector3 inNormal, Vector3 inPoint) { n = inNormal.normalized; dist = -Vector3.Dot(n, inPoint); }
-		public Plane(Vector3 inNormal, float d) { n = inNormal.normalized; dist = d; }
-		public Plane(Vector3 a, Vector3 b, Vector3 c) { n = Vector3.Cross(b - a, c - a).normalized; dist = -Vector3.Dot(n, a); }
 		public Vector3 normal { get { return n; } set { n = value; } }
 		public float distance { get { return dist; } set { dist = value; } }
 		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(n, p) + dist; }
-		public bool GetSide(Vector3 p) { return GetDistanceToPoint(p) > 0f; }
-		public bool SameSide(Vector3 a, Vector3 b) { return GetSide(a) == GetSide(b); }
 		public bool Raycast(Ray ray, out float enter)
 		{
 			float vd = Vector3.Dot(ray.direction, n), nd = -Vector3.Dot(ray.origin, n) - dist;

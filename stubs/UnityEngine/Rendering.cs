@@ -6,28 +6,25 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		public float orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public bool orthographic = true;
-		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
-		public float aspect { get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } }
 		public float pixelWidth { get { return Screen.width * rect.width; } }
 		public float pixelHeight { get { return Screen.height * rect.height; } }
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); } }
+		public float aspect { get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } }
 
 		public static Camera main
 		{
 			get
 			{
-				foreach (Object o in Engine.FindAll(typeof(Camera), false)) { Camera c = (Camera)o; if (c.enabled && c.CompareTag("MainCamera")) return c; }
+				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
 				return null;
 			}
 		}
 		public static Camera[] allCameras { get { return Engine.FindAll(typeof(Camera), false).ConvertAll(o => (Camera)o).FindAll(c => c.enabled).ToArray(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		// Viewport (0..1, z = distance in front) <-> world, through an orthographic box of height 2*orthographicSize.
 		public Vector3 ViewportToWorldPoint(Vector3 v)
@@ -47,7 +44,6 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		public Ray ViewportPointToRay(Vector3 v) { v.z = nearClipPlane; return new Ray(ViewportToWorldPoint(v), transform.forward); }
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-		public void Render() { }
 	}
 
 	public class Shader : Object
@@ -59,26 +55,16 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture2D : Texture
 	{
 		Color[] pixels = new Color[0];
 		internal Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[Math.Max(0, width * height)]; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public Color GetPixel(int x, int y) { return InRange(x, y) ? pixels[y * width + x] : Color.clear; }
 		public void SetPixel(int x, int y, Color c) { if (InRange(x, y)) pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { if (colors.Length == pixels.Length) pixels = (Color[])colors.Clone(); }
 		public void Apply() { }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
-		public byte[] EncodeToPNG() { return new byte[0]; }
 		bool InRange(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height; }
 	}
 
@@ -87,18 +73,11 @@ namespace UnityEngine
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		internal Material() { }
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
-		public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
+		public Material(Material source) { shader = source.shader; name = source.name; renderQueue = source.renderQueue; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
 		public Shader shader { get; set; }
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public int renderQueue { get; set; }
-		public bool HasProperty(string n) { return props.ContainsKey(n); }
-		public void SetColor(string n, Color c) { props[n] = c; }
-		public Color GetColor(string n) { object v; return props.TryGetValue(n, out v) && v is Color ? (Color)v : Color.white; }
-		public void SetFloat(string n, float f) { props[n] = f; }
-		public float GetFloat(string n) { object v; return props.TryGetValue(n, out v) && v is float ? (float)v : 0f; }
-		public void SetTexture(string n, Texture t) { props[n] = t; }
-		public Texture GetTexture(string n) { object v; return props.TryGetValue(n, out v) ? v as Texture : null; }
+		public int renderQueue { get; set; } = -1;
+		public Color color { get { object v; return props.TryGetValue("_Color", out v) ? (Color)v : Color.white; } set { props["_Color"] = value; } }
+		public Texture mainTexture { get { object v; return props.TryGetValue("_MainTex", out v) ? (Texture)v : null; } set { props["_MainTex"] = value; } }
 	}
 
 	public class Renderer : Component
@@ -106,11 +85,8 @@ namespace UnityEngine
 		Material[] mats = new Material[0];
 		public bool enabled { get; set; } = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
 		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
 		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}

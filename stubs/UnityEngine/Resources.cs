@@ -46,7 +46,7 @@ namespace UnityEngine
 		static TextAsset LoadText(string path)
 		{
 			string f;
-			return Index.TryGetValue(Key(path), out f) ? TextAsset.FromFile(f, Path.GetFileName(path)) : null;
+			return Index.TryGetValue(Key(path), out f) ? TextAsset.FromFile(f, Path.GetFileNameWithoutExtension(f)) : null;
 		}
 		static GameObject Prefab(string path)
 		{

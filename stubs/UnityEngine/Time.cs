@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }
 
 		internal static void ResetClock()
