@@ -29,7 +29,7 @@ public class AchievementManager : MonoBehaviour {
         int lastDungeon = Manager.UserProfileManager.GetSelectedProfile().GetLastDungeon();
         int lastStage = Manager.UserProfileManager.GetSelectedProfile().GetLastStage(lastDungeon);
 
-        List<Definition> mapAchievementList = ConfigGroup.AchConfig.CompleteMapList.ArrayToList();
+        List<Definition> mapAchievementList = ConfigGroup.AchConfig.CompleteMapList.ArrayToList<Definition>();
 
         bool newAchievement = false;
         for (int i = 0; i < mapAchievementList.Count; i++) {

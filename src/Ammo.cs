@@ -191,9 +191,8 @@ public abstract class Ammo : MonoBehaviour
                     GameObject.Instantiate(effect, effectPos, Quaternion.identity);
                 }
 
-                // Buffs are never applied to player-owned units, so friendly fire carries no
-                // debuffs.
-                if (BuffDataList != null && target.UnitType != Unit.UnitOwner.Player)
+                // Buffs are never applied to heroes.
+                if (BuffDataList != null && target.UnitType != UnitType.Hero)
                 {
                     foreach (var buffData in BuffDataList)
                     {

@@ -30,7 +30,7 @@ public class ArmyPower : Item
 				Unit unit = (Unit)args[key] ;
 				
 				// enhance defender only
-				if (unit.UnitOwner == UnitOwner.Defender)
+				if (unit.UnitOwner == UnitOwner.Player)
 				{
 					// affectedValue is a percentage: 50 raises Power 10 to 15.
 					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"));

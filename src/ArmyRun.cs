@@ -27,7 +27,7 @@ public class ArmyRun : Item
 				Unit unit = (Unit)args[key] ;
 				
 				// enhance defender only
-				if (unit.UnitOwner == UnitOwner.Defender)
+				if (unit.UnitOwner == UnitOwner.Player)
 				{
 					// The raw affectedValue goes to the buff, which decides how it is applied.
 					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"));

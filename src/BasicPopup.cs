@@ -63,7 +63,7 @@ public class BasicPopup : MonoBehaviour
 	/// <summary>
 	/// Basic popup overall attribute
 	/// </summary>
-	[SerializeField] protected PopupType 			popupType											= PopupType.Information;		// Popup type	
+	[SerializeField] protected PopupType 			popupType											= PopupType.Info;		// Popup type	
 	/// <summary>
 	/// Identifies this popup to PopupManager. Every path that hides the popup passes this value
 	/// back to PopupManager.HidePopup.
@@ -524,7 +524,7 @@ public class BasicPopup : MonoBehaviour
 	/// </summary>
 	public virtual void OnShowAnimationEnd ()
 	{		
-		PopupManager.OnPopupShowFinished(this);		
+		Manager.PopupManager.OnPopupShowFinished(this);		
 	}
 	
 	/// <summary>
@@ -532,7 +532,7 @@ public class BasicPopup : MonoBehaviour
 	/// </summary>
 	public virtual void OnHideAnimationEnd ()
 	{
-		PopupManager.OnPopupHideFinished(this);	
+		Manager.PopupManager.OnPopupHideFinished(this);	
 	}
 	
 	/// <summary>
@@ -599,7 +599,7 @@ public class BasicPopup : MonoBehaviour
 				// in its showing state.
 				responseHandler(PopupResponse.Confirm);
 			}			
-			PopupManager.HidePopup(showTicket);
+			Manager.PopupManager.HidePopup(showTicket);
 		}
 	}
 	
@@ -620,7 +620,7 @@ public class BasicPopup : MonoBehaviour
 			{
 				responseHandler(PopupResponse.Cancel);
 			}			
-			PopupManager.HidePopup(showTicket);
+			Manager.PopupManager.HidePopup(showTicket);
 		}
 	}
 	
@@ -642,7 +642,7 @@ public class BasicPopup : MonoBehaviour
 				responseHandler(PopupResponse.Close);
 			}
 			
-			PopupManager.HidePopup(showTicket);
+			Manager.PopupManager.HidePopup(showTicket);
 		}
 	}
 
@@ -713,7 +713,7 @@ public class BasicPopup : MonoBehaviour
 			{
 				responseHandler(PopupResponse.Cancel);
 			}			
-			PopupManager.HidePopup(showTicket);
+			Manager.PopupManager.HidePopup(showTicket);
 			return true;
 		}
 		return false;

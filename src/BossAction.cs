@@ -79,13 +79,13 @@ public class BossAction : StrongAttack
     }
 
     /// <summary>
-    /// Takes only the first target that is neither Hero nor Monster, then returns true; returns
+    /// Takes only the first target that is neither Hero nor Base, then returns true; returns
     /// false if none is found.
     /// </summary>
     public bool KidnapUnit()
     {
         foreach(Unit target in targets) {
-            if(target.UnitType != UnitType.Hero && target.UnitType != UnitType.Monster) {
+            if(target.UnitType != UnitType.Hero && target.UnitType != UnitType.Base) {
                 // The collider is moved off to a far point so the unit leaves every trigger while
                 // it fades.
                 if(target.BodyCollider != null)

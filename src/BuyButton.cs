@@ -14,7 +14,7 @@ public class BuyButton : MonoBehaviour {
 	
 	public virtual void OnClick() {
 			
-		PopupManager.ShowPopup(popup, OnShopPopupClose);
+		Manager.PopupManager.ShowPopup(popup, OnShopPopupClose);
 		
 	}
 	

@@ -109,9 +109,9 @@ public class Character : Unit
 	private bool donotRevive = false;
 	
 	public override void SendDeathEvent(){
-		// In Survival, the main unit's death is deferred to the beforeDeadEvent handler, which
+		// In PVE, the main unit's death is deferred to the beforeDeadEvent handler, which
 		// decides on revive. ProcessRevive(false) then sets donotRevive and sends the death event.
-		if(!donotRevive && isMainUnit && (Manager.UserProfileManager.GetSelectedProfile().GameMode == GameMode.Survival) && beforeDeadEvent != null) {
+		if(!donotRevive && isMainUnit && (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE) && beforeDeadEvent != null) {
 			beforeDeadEvent(this);
 		} else {
             // The Death state check keeps the event from being sent twice to a unit that is
@@ -157,7 +157,7 @@ public class Character : Unit
     {
         if (fsm != null)
         {
-            if(unitType != UnitType.Monster)
+            if(unitType != UnitType.Base)
             {
 				// Knockback is at least 225 and keeps the largest value seen until DoKnockback
 				// resets it.
@@ -207,9 +207,9 @@ public class Character : Unit
 
 	public void Knockback()
 	{
-		// Monsters and units with skipKnockBack never move. Player units are pushed left, enemy
+		// Bases and units with skipKnockBack never move. Player units are pushed left, enemy
 		// units right.
-		if(unitType == UnitType.Monster || skipKnockBack)
+		if(unitType == UnitType.Base || skipKnockBack)
         {
             return;
         }

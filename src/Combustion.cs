@@ -127,8 +127,8 @@ public class Combustion : Ammo {
 				}
 				
 				#region add debuff
-				// Players never receive the debuffs, only other unit types.
-				if( BuffDataList != null && unit.UnitType != Unit.Type.Player ) {
+				// Heroes never receive the debuffs, only other unit types.
+				if( BuffDataList != null && unit.UnitType != UnitType.Hero ) {
 					// 加 Debuff
 					foreach( BuffData buffData in BuffDataList ) {
 						BuffManager.AddBuff( buffData, unit );
@@ -152,9 +152,9 @@ public class Combustion : Ammo {
 	private void DoKnockback() {
 		if( unitManager != null ) {
 			foreach( System.Collections.Generic.KeyValuePair<string, Character> pair in unitManager.UnitCounter.EnemySpawnList ) {
-				// Pushes back every non-player in the enemy spawn list, not just the units in the
+				// Pushes back every non-hero in the enemy spawn list, not just the units in the
 				// trigger.
-				if( pair.Value.UnitType != Unit.Type.Player ) {
+				if( pair.Value.UnitType != UnitType.Hero ) {
 					pair.Value.DoRepulse( 0f, 675.0f );
 				}
 			}

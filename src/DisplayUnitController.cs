@@ -116,7 +116,7 @@ public class DisplayUnitController : RenderQueueModifier {
      else if (unitTypeEnum == UnitType.SummonHero) {
       path = "Prefabs/Creatures/Allies/Units/" + spriteName;
     }
-      else if (unitTypeEnum == UnitType.Unit) {
+      else if (unitTypeEnum == UnitType.SummonUnit) {
 			path = "Prefabs/Creatures/Allies/Units/" + spriteName;
     } else if (unitTypeEnum== UnitType.SummonUnit || unitTypeEnum == UnitType.EnvUnit) {
       path = "Prefabs/Creatures/Allies/Units/" + spriteName;

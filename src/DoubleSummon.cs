@@ -32,7 +32,7 @@ public class DoubleSummon : Item
         Definition unitDef = (Definition)args["UnitDef"];
         
         // Trigger only defener-summoned units. (item's effect only for defender.) 
-		if (forCheckType.UnitOwner == UnitOwner.Defender)
+		if (forCheckType.UnitOwner == UnitOwner.Player)
 		{
 	        Debug.Log(GetType() + " trigger Event");
 	        affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"));

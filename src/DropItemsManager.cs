@@ -665,7 +665,7 @@ public class DropItemsManager : MonoBehaviour
 			{
 				// A key that is not an item definition is tried as a skill and added as new skill
 				// data. Unknown keys are dropped without notice.
-				SkillDefinition spDef = ConfigGroup.SpConfig.GetDefinitionByInternalKey(key);
+				Definition spDef = ConfigGroup.SpConfig.GetDefinitionByInternalKey(key);
 				if ( spDef != null )
 				{
 					SkillData itemData = new SkillData(key, 0, 1);

@@ -39,7 +39,7 @@ public class FighterPotion : Item
 		// changed since Awake.
 		if (args[ItemArgsKey.EventSender] != null) {
 			// In adventure mode, current hero should be SummonedHero
-			if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.ADVENTURE){
+			if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE){
 				hero = unitManager.SummonedHero;
 			}
 		}

@@ -38,7 +38,7 @@ public class FreezeSkillBuff : Buff {
 		try {
 			// Only the player's unit has its skill buttons flagged; failures are logged instead of
 			// thrown.
-			if (GetComponent<Character>().UnitOwner == UnitOwner.USER) {
+			if (GetComponent<Character>().UnitOwner == UnitOwner.Player) {
 				for (int i = 0; i < skillButtons.Count; i++) {
 					skillButtons[i].PlayDebuffEffect(true);
 				}
@@ -52,7 +52,7 @@ public class FreezeSkillBuff : Buff {
 	protected override void Reset () {
 	    fsm.FsmVariables.GetFsmBool("freezeSkill").Value = originalFreezeSkill;
 	    
-	    if (GetComponent<Character>().UnitOwner == UnitOwner.USER) {
+	    if (GetComponent<Character>().UnitOwner == UnitOwner.Player) {
 			for (int i = 0; i < skillButtons.Count; i++) {
 				skillButtons[i].PlayDebuffEffect(false);
 			}

@@ -258,7 +258,7 @@ public class GachaManager : MonoBehaviour
 			if(randRes<accumulateRatioValue){
 				// A unit is built at the minimum exp for level = value. Skills get the same
 				// treatment. Anything else becomes an item with quantity = value.
-				if(p.Key.def.ConfigType ==ConfigType.Unit || p.Key.def.ConfigType ==ConfigType.EnvUnit){
+				if(p.Key.def.ConfigType ==ConfigType.ArmyUnit || p.Key.def.ConfigType ==ConfigType.EnvUnit){
 					//create a new unit
 					Definition udef = ConfigGroup.ArmyUnitConfig.GetDefinitionByInternalKey(p.Key.def.Key);					
 					string expType = udef.GetAttributeValue ("expType");

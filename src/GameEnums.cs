@@ -124,7 +124,8 @@ public enum GameLanguage
 
 public enum GamePlayMode
 {
-    PVE
+    PVE,
+    Tournament
 }
 
 public enum InvDataType
@@ -208,7 +209,8 @@ public enum PopupResponse
     Close,
     FinishShow,
     FinishHide,
-    Timesup
+    Timesup,
+    CloseByHome
 }
 
 public enum PopupType

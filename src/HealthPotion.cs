@@ -19,7 +19,7 @@ public class HealthPotion : Item , ISlotItem
 				Unit unit = (Unit)args[key] ;
 					
 				// enhance defender only
-				if (unit.UnitOwner == UnitOwner.Defender)
+				if (unit.UnitOwner == UnitOwner.Player)
 				{
 					// instantiate BuffData
 					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"));

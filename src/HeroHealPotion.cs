@@ -18,7 +18,7 @@ public class HeroHealPotion : Item {
 	}
 
     public override void TriggerEffect(Collider collider) {
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetItem, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickItem, false);
         AddToUserProfile(1);
         PlayGetItemEffect();
         SentDestoryEvent();
@@ -30,7 +30,7 @@ public class HeroHealPotion : Item {
 		{
             GamePlayMode mode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
             switch (mode) {
-                case GamePlayMode.Normal:
+                case GamePlayMode.PVE:
                     hero = unitManager.SummonedHero;
                     break;
                 case GamePlayMode.Tournament:
@@ -54,7 +54,7 @@ public class HeroHealPotion : Item {
         else
             return false;
 
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.UsingSkillNumber, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Heal, false);
         PlaySpecifictHealEffect(RESOURCE_HEALING, hero.BodyCollider);
 		return true;
 	}

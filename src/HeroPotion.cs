@@ -17,7 +17,7 @@ public class HeroPotion : Item {
 	}
 
     public override void TriggerEffect(Collider collider) {
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetItem, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickItem, false);
         AddToUserProfile(1);
         PlayGetItemEffect();
         SentDestoryEvent();
@@ -25,13 +25,13 @@ public class HeroPotion : Item {
 
 	public override bool TriggerEffect(GameEventType eventType, Hashtable args) 
 	{
-        // In Normal mode the hero is looked up again, because the one cached in Awake may have
+        // In PVE mode the hero is looked up again, because the one cached in Awake may have
         // been replaced. Tournament keeps the cached hero.
         if (args[ItemArgsKey.EventSender] != null) 
 		{
             GamePlayMode mode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
             switch (mode) {
-                case GamePlayMode.Normal:
+                case GamePlayMode.PVE:
                     hero = unitManager.SummonedHero;
                     break;
                 case GamePlayMode.Tournament:
@@ -52,7 +52,7 @@ public class HeroPotion : Item {
         else
             return false;
 
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.UsingSkillNumber, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Heal, false);
         PlaySpecifictHealEffect(RESOURCE_HEALING, hero.BodyCollider);
 		return true;
 	}

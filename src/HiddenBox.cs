@@ -34,6 +34,6 @@ public class HiddenBox : Item {
     }
 
 	public override void PlaySfx() {
-		Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetItem, false);
+		Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickItem, false);
 	}
 }

@@ -118,7 +118,7 @@ public class InGamePanel : MonoBehaviour {
 		GamePlayMode mode=userProfile.GameMode;
 		switch(mode)
 		{
-		case GamePlayMode.SinglePlayer:
+		case GamePlayMode.PVE:
 			if(enemyLife != null)
 				enemyLife.SetActive(false);
 			
@@ -158,7 +158,7 @@ public class InGamePanel : MonoBehaviour {
 	
 	public void Update()
 	{
-		if(levelManager.PlayerWinLose == PlayerArmyWinLoseState.CONTINUE)
+		if(levelManager.PlayerWinLose == PlayerWinLose.Normal)
 		{
 			// Clamped at zero so the label never shows negative time after the limit runs out.
 			timeLeftLabel.text = FormatTime(System.Math.Max(0, gameTimer.TimeLimit - gameTimer.GetTimeBaseOnSecond()));
@@ -278,7 +278,7 @@ public class InGamePanel : MonoBehaviour {
 			messageTextSequence = new Dictionary<string, string>();
 			messageSequenceScale = new Dictionary<string, Vector3>();
 			switch(userProfile.GameMode){
-			case GamePlayMode.SinglePlayer:
+			case GamePlayMode.PVE:
 				if(bossStage){
 					messageTextSequence.Add(KEY_MESSAGE_LABEL + stepIndex.ToString("00"), loc.Get("txt_BossStage"));
 					messageLabel.color = Color.red;

@@ -304,7 +304,7 @@ public class InfomationPopup : BasicPopup
 			
 			spBase.color = InvCell.COLOR_BASE_SP;
 			
-            UnitConfiguration config = ConfigGroup.ArmyUnitConfig;
+            ArmyUnitConfiguration config = ConfigGroup.ArmyUnitConfig;
 			Definition heroDef = config.GetDefinitionByInternalKey(Manager.UserProfileManager.GetSelectedProfile().SelectedHeroKey);
             
 			GameObject model 	  = DisplayUnitController.CreateModel(heroDef);

@@ -130,14 +130,14 @@ public class LevelManager : MonoBehaviour
         gameCoreFsm = GetComponent<PlayMakerFSM>();
 
         // Set before the mode switch, so CurrentLevel is updated in every mode, while the timer
-        // and voice clips are loaded only for LocalPlay.
+        // and voice clips are loaded only for PVE.
         CurrentLevel = ConfigGroup.DungeonConfig.GetStageLevel(profile.CurrentDungeon, profile.CurrentStage);
 
-        // Only LocalPlay has a case, so in other modes the timer keeps its default limit, winVO
+        // Only PVE has a case, so in other modes the timer keeps its default limit, winVO
         // and loseVO stay null, and pendingStartGame keeps its field default.
         switch (currentGameMode)
         {
-            case GamePlayMode.LocalPlay:
+            case GamePlayMode.PVE:
                 pendingStartGame = false;
 
 
@@ -256,11 +256,11 @@ public class LevelManager : MonoBehaviour
 
         switch (currentGameMode)
         {
-            case GamePlayMode.LocalPlay:
+            case GamePlayMode.PVE:
                 // Broadcasts the parameter, not the stored field, so callers that skip
                 // CheckWinLose can broadcast a result that differs from the stored one.
                 unitManager.BroadcastWinLoseEvent(UnitOwner.Player, playerWinLose);
-                // For LocalPlay, every result other than Win sends Win to the enemy, so a Draw
+                // For PVE, every result other than Win sends Win to the enemy, so a Draw
                 // reports the enemy as the winner here.
                 unitManager.BroadcastWinLoseEvent(UnitOwner.Enemy, playerWinLose == PlayerWinLose.Win ? PlayerWinLose.Lose : PlayerWinLose.Win);
                 unitManager.StopWaveResolver();
@@ -300,9 +300,9 @@ public class LevelManager : MonoBehaviour
     /// </returns>
     IEnumerator WaitForSecondsGameEnd()
     {
-        // Only LocalPlay waits endGameWaitTime before the end sounds. Other modes go straight to
+        // Only PVE waits endGameWaitTime before the end sounds. Other modes go straight to
         // stopping the music.
-        if (currentGameMode == GamePlayMode.LocalPlay)
+        if (currentGameMode == GamePlayMode.PVE)
         {
             yield return new WaitForSeconds(endGameWaitTime);
         }
@@ -357,7 +357,7 @@ public class LevelManager : MonoBehaviour
     {
         switch (currentGameMode)
         {
-            case GamePlayMode.LocalPlay:
+            case GamePlayMode.PVE:
                 // A TimeLimit of 0 means no time limit. The check on playerWinLose stops time-up
                 // from firing again every frame after a result is set.
                 if (gameTimer.IsTimeUp() && gameTimer.TimeLimit != 0 && playerWinLose == PlayerWinLose.Normal)

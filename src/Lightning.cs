@@ -100,8 +100,8 @@ public class Lightning : Ammo {
 				}
 				
 				#region add debuff
-				// Debuffs skip players; every debuff in the list is applied to each other target.
-				if( BuffDataList != null && unit.UnitType != Unit.Type.Player ) {
+				// Debuffs skip heroes; every debuff in the list is applied to each other target.
+				if( BuffDataList != null && unit.UnitType != UnitType.Hero ) {
 					// 加 Debuff
 					foreach( BuffData buffData in BuffDataList ) {
 						BuffManager.AddBuff( buffData, unit );
@@ -125,8 +125,8 @@ public class Lightning : Ammo {
 	private void DoKnockback() {
 		if( unitManager != null ) {
 			foreach( System.Collections.Generic.KeyValuePair<string, Character> pair in unitManager.UnitCounter.EnemySpawnList ) {
-				if( pair.Value.UnitType != Unit.Type.Player ) {
-					// Knockback reaches every non-player enemy spawned, whether or not the bolt
+				if( pair.Value.UnitType != UnitType.Hero ) {
+					// Knockback reaches every non-hero enemy spawned, whether or not the bolt
 					// touched it.
 					pair.Value.DoRepulse( 0f, 675.0f );
 				}

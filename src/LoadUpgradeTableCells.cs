@@ -48,7 +48,7 @@ public class LoadUpgradeTableCells : FsmStateAction
         // to hide.
         switch (activedList)
         {
-            case (int)CONFIG_LIST.HERO:
+            case (int)UpgradeTab.Hero:
             {
                 foreach (UpgradeCell cell in heroCellList)
                 {
@@ -56,7 +56,7 @@ public class LoadUpgradeTableCells : FsmStateAction
                 }
             }
             break;
-            case (int)CONFIG_LIST.ALLY:
+            case (int)UpgradeTab.Ally:
             {
                 foreach (UpgradeCell cell in allyCellList)
                 {
@@ -64,7 +64,7 @@ public class LoadUpgradeTableCells : FsmStateAction
                 }
             }
             break;
-            case (int)CONFIG_LIST.SUPPORT:
+            case (int)UpgradeTab.Support:
             {
                 foreach (UpgradeCell cell in supportCellList)
                 {
@@ -72,7 +72,7 @@ public class LoadUpgradeTableCells : FsmStateAction
                 }
             }
             break;
-            case (int)CONFIG_LIST.ITEM:
+            case (int)UpgradeTab.Item:
             {
                 foreach (UpgradeCell cell in itemCellList)
                 {
@@ -86,7 +86,7 @@ public class LoadUpgradeTableCells : FsmStateAction
         // hidden.
         switch (targetIndex.Value)
         {
-            case (int)CONFIG_LIST.HERO:
+            case (int)UpgradeTab.Hero:
             {
                 foreach (UpgradeCell cell in heroCellList)
                 {
@@ -95,7 +95,7 @@ public class LoadUpgradeTableCells : FsmStateAction
                 }
             }
             break;
-            case (int)CONFIG_LIST.ALLY:
+            case (int)UpgradeTab.Ally:
             {
                 foreach (UpgradeCell cell in allyCellList)
                 {
@@ -104,7 +104,7 @@ public class LoadUpgradeTableCells : FsmStateAction
                 }
             }
             break;
-            case (int)CONFIG_LIST.SUPPORT:
+            case (int)UpgradeTab.Support:
             {
                 foreach (UpgradeCell cell in supportCellList)
                 {
@@ -113,7 +113,7 @@ public class LoadUpgradeTableCells : FsmStateAction
                 }
             }
             break;
-            case (int)CONFIG_LIST.ITEM:
+            case (int)UpgradeTab.Item:
             {
                 foreach (UpgradeCell cell in itemCellList)
                 {
@@ -425,7 +425,7 @@ public class LoadUpgradeTableCells : FsmStateAction
         supportCellList.Add(newCell);
         
         Dictionary<string, ObjectLevelDefinition> envLvDict = new Dictionary<string, ObjectLevelDefinition>(userProfile.AllArmyLevel);
-        List<Definition> envDefList = ConfigGroup.EnvUnitConfig.EnvUnitList.ArrayToList();
+        List<Definition> envDefList = ConfigGroup.EnvUnitConfig.EnvUnitList.ArrayToList<Definition>();
         for (int i = 0; i < envDefList.Count;i++)
         {
             // Every environment unit in EnvUnitList must have an entry in AllArmyLevel, or the
@@ -508,8 +508,8 @@ public class LoadUpgradeTableCells : FsmStateAction
         UpgradeCell newCell;
         Definition itemDef;
         Dictionary<string, ItemData> inGameItemDict = new Dictionary<string, ItemData>(userProfile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem));
-        List<Definition> itemDefList = ConfigGroup.ItemConfig.GetSharedInGameItemList().ArrayToList();
-        itemDefList.AddRange(ConfigGroup.ItemConfig.GetPVEInGameItemList().ArrayToList());
+        List<Definition> itemDefList = ConfigGroup.ItemConfig.GetSharedInGameItemList().ArrayToList<Definition>();
+        itemDefList.AddRange(ConfigGroup.ItemConfig.GetPVEInGameItemList().ArrayToList<Definition>());
         for (int i = 0; i < ConfigGroup.ItemConfig.BeforeItemList.Count; i++)
         {
             itemDef = (Definition)ConfigGroup.ItemConfig.BeforeItemList[i];

@@ -238,17 +238,21 @@ public class M3Wrapper : MonoBehaviour {
 		
 		AppEvents.Report(featureAd);
 	}
-	#if UNITY_ANDROID
 	public bool HasMoreapps(){
 		Debug.Log (">>>>>> M3Wrapper: HasMoreapps");
+	#if UNITY_ANDROID
 		return Takeovers.HasTakeover(moreapps);
+	#else
+		return false;
+	#endif
 	}
 
 	public void ShowMoreApps(){
 		Debug.Log ("ShowMoreApps");
+	#if UNITY_ANDROID
 		AppEvents.Report(moreapps);
-	}
 	#endif
+	}
 	public void ShowPrivacyPolicy(){
 		Debug.Log (">>>> ShowPrivacyPolicy ");
 		Application.OpenURL("http://www.gamestudio.example/privacy_for_android.html");

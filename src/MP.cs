@@ -26,6 +26,6 @@ public class MP : Item {
     }
 
     public override void PlaySfx() {
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetMp, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickMP, false);
     }
 }

@@ -31,7 +31,7 @@ public class MPBuff : Buff {
 	{
 		base.AddBuff (buff);
 		
-		if (buff.value == 0.0f && kv.UnitOwner == UnitOwner.USER) {
+		if (buff.value == 0.0f && kv.UnitOwner == UnitOwner.Player) {
 		    mpGenerator.PlayDebuffEffect(true);
 		}
 	}
@@ -41,18 +41,18 @@ public class MPBuff : Buff {
 	    // Goes through AddBuff, so a duplicate id refreshes the buff instead of adding a stack.
 	    base.AddBuff (buff);
 	    
-	    if (buff.value == 0.0f && kv.UnitOwner == UnitOwner.USER) {
+	    if (buff.value == 0.0f && kv.UnitOwner == UnitOwner.Player) {
 		    mpGenerator.PlayDebuffEffect(true);
 		}
 	}
 	
 	protected override void Reset () {
-	    if (kv.UnitOwner == UnitOwner.USER) {
+	    if (kv.UnitOwner == UnitOwner.Player) {
 	        mpGenerator.GenMPRate = orginialGenMPRate;
 	    } else {
 	    }
 	    
-	    if (kv.UnitOwner == UnitOwner.USER) {
+	    if (kv.UnitOwner == UnitOwner.Player) {
 		    mpGenerator.PlayDebuffEffect(false);
 		}
 		Debug.Log ("Reset MPBuff " + Time.realtimeSinceStartup);
@@ -60,7 +60,7 @@ public class MPBuff : Buff {
 	
 	protected override void UpdateValue (float value)
     {
-		if (kv.UnitOwner == UnitOwner.USER) {
+		if (kv.UnitOwner == UnitOwner.Player) {
 	        // The value is assigned to the rate outright, not added to the original.
 	        mpGenerator.GenMPRate = value;
 	    } else {

@@ -50,7 +50,7 @@ public class MPButton : MonoBehaviour {
 		buttonDispatcher.ClickHandler += OnReleaseMPButton;
 
 		//Confirm game mode: only the normal game keeps the profile's MP level
-		if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.NormalGame) {
+		if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE) {
 			// The profile stores MP level one-based, while UpdateMPColor takes a zero-based level.
 			UpdateMPColor(Manager.UserProfileManager.GetSelectedProfile().MPLevel - 1 );
 			mpLvText.text = "Lv " + (mpGenerator.CurrentMPLevel + 1);
@@ -73,7 +73,7 @@ public class MPButton : MonoBehaviour {
 		
 		// Scale shrinks as MP fills: 30 of 100 MP gives 0.7. The 0.01 floor keeps the scale above
 		// zero once MP reaches capacity.
-		float newValue = Mathf.Max(0.01f, 1f - mpBarMaxSize[3] * (MPGenerator.PlayerMP / mpGenerator.Capacity));
+		float newValue = Mathf.Max(0.01f, 1f - mpBarMaxSize[3] * (float)(MPGenerator.PlayerMP / mpGenerator.Capacity));
 		mpBar.transform.localScale = new Vector3(mpBar.transform.localScale.x, newValue, mpBar.transform.localScale.z);
 		
 		mpText.text = Mathf.Floor(MPGenerator.PlayerMP).ToString("0.");
@@ -98,7 +98,7 @@ public class MPButton : MonoBehaviour {
 	private void UpdateLevelUpIndicator() {
 		if(!mpGenerator.IsMaxMPLevel()) {
 			this.mpLevelIndicator.localPosition = new Vector3(
-				this.mpLevelIndicatorStartX - this.mpBarMaxSize[3] * mpGenerator.RequireMP / mpGenerator.Capacity,
+				this.mpLevelIndicatorStartX - (float)(this.mpBarMaxSize[3] * mpGenerator.RequireMP / mpGenerator.Capacity),
 				this.mpLevelIndicator.localPosition.y,
 				this.mpLevelIndicator.localPosition.z
 			);
@@ -166,10 +166,10 @@ public class MPButton : MonoBehaviour {
 			GamePlayMode mode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
 			
 			//Only the normal game levels up
-			if (mode == GamePlayMode.NormalGame)
+			if (mode == GamePlayMode.PVE)
 			{
 				if (mpGenerator.UpgradeMPGenerator()) {
-					Manager.Audio.SoundControl.PlaySFX(SFXsType.MPLVUP);
+					Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.MPLevelUp);
 					// Clears the glow at once, since MP has just been spent below the next
 					// threshold.
 					StartLevelUpAnimation(false);

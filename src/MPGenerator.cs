@@ -116,7 +116,7 @@ public class MPGenerator : MonoBehaviour {
 		// Only single-player mode sets the rates. In other modes capacity stays 0, and Update
 		// clamps energy to 0.
 		switch(currentGameMode) {
-		case GamePlayMode.Single :
+		case GamePlayMode.PVE :
 			LevelDefinition levelDef = levelConfig.GetLevel(currentLevel);
 			
 			if (GlobalConfig.ENABLE_MP_CHECK)

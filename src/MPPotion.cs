@@ -19,7 +19,7 @@ public class MPPotion : Item {
 
     #region Item Method
     public override void TriggerEffect(Collider collider) {
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetMp, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickMP, false);
         AddToUserProfile(1);
         PlayGetItemEffect();
         SentDestoryEvent();
@@ -31,7 +31,7 @@ public class MPPotion : Item {
             GamePlayMode mode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
             switch (mode)
             {
-                case GamePlayMode.Normal:
+                case GamePlayMode.PVE:
                     hero = unitManager.SummonedHero;
                     break;
                 case GamePlayMode.Tournament:
@@ -54,7 +54,7 @@ public class MPPotion : Item {
             }
         }
 
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetMp, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickMP, false);
         return true;
     }
     #endregion

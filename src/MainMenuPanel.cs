@@ -114,7 +114,7 @@ public class MainMenuPanel : MonoBehaviour {
             Manager.PopupManager.ShowPopup(DialogPopupHandler, hashtable);
         }
 
-        Manager.Audio.SoundControl.PlaySFX(SFXID.MENU, true);
+        Manager.Audio.SoundControl.PlaySFX(0, true);
 		
 		Manager.DailyRewardManager.ProcessDailyReward();
 		ReportProgressPPA();

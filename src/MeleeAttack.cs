@@ -44,7 +44,7 @@ public class MeleeAttack : PlayerAction
                 }
 
                 // Buffs are never applied to heroes.
-                if (BuffDataList != null && unit.UnitType != Unit.UnitTypeEnum.HERO)
+                if (BuffDataList != null && unit.UnitType != UnitType.Hero)
                 {
                     foreach (BuffData buffData in BuffDataList)
                     {

@@ -258,7 +258,7 @@ public class OptionPanel : MonoBehaviour
 		case PopupResponse.Confirm:
 			// The profile is restored to defaults under this key and then reloaded, so in-memory
 			// state matches the restored data.
-			Manager.UserProfileManager.RestoreDefaultProfile ("Hero01");
+			Manager.UserProfileManager.RestoreDefaultProfile ("slot01");
 
 			Manager.UserProfileManager.GetSelectedProfile ().ReloadUserProfile ();
 			break;

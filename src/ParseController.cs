@@ -253,8 +253,8 @@ public class ParseController : MonoBehaviour
 			Log("Retrieving Profile");
 			Debug.Log("Retrieving Profile");
 
-			var query = ParseObject.GetQuery(UserProfile.TABLE_NAME)
-				.WhereEqualTo(UserProfile.FIELD_OBJECT_ID,userParseObjectID);
+			var query = ParseObject.GetQuery(Parse.Table.UserProfile.TABLE_NAME)
+				.WhereEqualTo(Parse.Table.UserProfile.FIELD_OBJECT_ID,userParseObjectID);
 			query.CountAsync().ContinueWith(t=>
 			                                {
 				Debug.Log("Completed request "+ t.IsCompleted);
@@ -272,9 +272,9 @@ public class ParseController : MonoBehaviour
 							
 							
 							gui_parseID = soicalProfile.ObjectId;
-							gui_level = soicalProfile.Get<int>(UserProfile.FIELD_LEVEL).ToString();
-							gui_userName = soicalProfile.Get<string>(UserProfile.FIELD_NAME);
-							gui_tinyID = soicalProfile.Get<string>(UserProfile.FIELD_TINY_ID);
+							gui_level = soicalProfile.Get<int>(Parse.Table.UserProfile.FIELD_LEVEL).ToString();
+							gui_userName = soicalProfile.Get<string>(Parse.Table.UserProfile.FIELD_NAME);
+							gui_tinyID = soicalProfile.Get<string>(Parse.Table.UserProfile.FIELD_TINY_ID);
 							
 							
 							Log("Retrieved Profile");
@@ -291,14 +291,14 @@ public class ParseController : MonoBehaviour
 							
 							Log("save id");
 							
-							if(!Instance.SoicalProfile.ContainsKey(UserProfile.FIELD_FRIEND_LIST))
+							if(!Instance.SoicalProfile.ContainsKey(Parse.Table.UserProfile.FIELD_FRIEND_LIST))
 							{
 								Debug.Log("save empty friend list");
-								soicalProfile[UserProfile.FIELD_FRIEND_LIST] = new List<object>();
+								soicalProfile[Parse.Table.UserProfile.FIELD_FRIEND_LIST] = new List<object>();
 							}
 							
-							soicalProfile[UserProfile.FIELD_LEVEL] = stageLevel;
-							soicalProfile[UserProfile.FIELD_TINY_ID] = gui_tinyID;
+							soicalProfile[Parse.Table.UserProfile.FIELD_LEVEL] = stageLevel;
+							soicalProfile[Parse.Table.UserProfile.FIELD_TINY_ID] = gui_tinyID;
 							
 							return soicalProfile.SaveAsync();
 						}).Unwrap().ContinueWith<Task>(saveTask=>
@@ -307,7 +307,7 @@ public class ParseController : MonoBehaviour
 							
 							Log ("update last play time");
 							
-							soicalProfile[UserProfile.FIELD_LAST_PLAY_TIME] = soicalProfile.UpdatedAt;
+							soicalProfile[Parse.Table.UserProfile.FIELD_LAST_PLAY_TIME] = soicalProfile.UpdatedAt;
 							
 							return soicalProfile.SaveAsync();
 						}).Unwrap().ContinueWith(saveTask=>
@@ -348,7 +348,7 @@ public class ParseController : MonoBehaviour
 		
 		
 		isNeedSetupChannel = true;
-		ParseGift.CheckGift();
+		ParseGiftController.Instance.CheckGift();
 		}
 		
 	}
@@ -429,19 +429,19 @@ public class ParseController : MonoBehaviour
 		
 		Debug.Log("**** create parse userprofile  ["+id+"]" +gui_userName);
 		gui_tinyID = id;
-		ParseObject newParseUser = new ParseObject(UserProfile.TABLE_NAME);
-		newParseUser[UserProfile.FIELD_NAME] = gui_userName;
-		newParseUser[UserProfile.FIELD_TINY_ID] = id;
-		newParseUser[UserProfile.FIELD_PROFILE_PIC] = "icon_unknown";
-		newParseUser[UserProfile.FIELD_LEVEL] = 1;
-		newParseUser[UserProfile.FIELD_FRIEND_LIST] = new List<object>();
+		ParseObject newParseUser = new ParseObject(Parse.Table.UserProfile.TABLE_NAME);
+		newParseUser[Parse.Table.UserProfile.FIELD_NAME] = gui_userName;
+		newParseUser[Parse.Table.UserProfile.FIELD_TINY_ID] = id;
+		newParseUser[Parse.Table.UserProfile.FIELD_PROFILE_PIC] = "icon_unknown";
+		newParseUser[Parse.Table.UserProfile.FIELD_LEVEL] = 1;
+		newParseUser[Parse.Table.UserProfile.FIELD_FRIEND_LIST] = new List<object>();
 		
 		if(inviteCode != null)
 		{
-			newParseUser[UserProfile.FIELD_INIVTE_ID] = inviteCode;
+			newParseUser[Parse.Table.UserProfile.FIELD_INIVTE_ID] = inviteCode;
 		}
 
-		newParseUser[UserProfile.FIELD_VERSION] = Manager.Version;
+		newParseUser[Parse.Table.UserProfile.FIELD_VERSION] = Manager.Version;
 
 		Manager.UserProfileManager.SocialUsername = gui_userName;
 		Instance.isNewUser = false;
@@ -462,7 +462,7 @@ public class ParseController : MonoBehaviour
 			return newParseUser.SaveAsync();
 		}).Unwrap().ContinueWith<Task>(saveTask=>
 		                      {
-			soicalProfile[UserProfile.FIELD_LAST_PLAY_TIME] = soicalProfile.UpdatedAt;
+			soicalProfile[Parse.Table.UserProfile.FIELD_LAST_PLAY_TIME] = soicalProfile.UpdatedAt;
 			
 			return soicalProfile.SaveAsync();
 		}).Unwrap().ContinueWith(saveTask=>

@@ -212,7 +212,7 @@ public class PausePopup : BasicPopup
     /// </summary>
     public void OnGUI2()
     {
-        if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GameMode.Tutorial)
+        if (Manager.UserProfileManager.ActiveTutorial)
         {
             GUI.color = new Color(0, 0, 0, 0);
             if (GUI.Button(new Rect(Screen.width - 100, Screen.height / 2 - 50, 100, 100), "Win"))

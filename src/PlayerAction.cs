@@ -174,21 +174,21 @@ public class PlayerAction : MonoBehaviour
     /// Sets the flight direction and swaps the sight layer so the ammo hits the side opposite its
     /// owner.
     /// </summary>
-    protected void FlipAmmo(Manager.Ammo ammo)
+    protected void FlipAmmo(Ammo ammo)
     {
-        if (OwnerCharacter.UnitOwner == Unit.UnitOwnerEnum.ENEMY)
+        if (OwnerCharacter.UnitOwner == UnitOwner.Player)
         {
             ammo.FlyingDirection = global::Character.Direction.Right;
             switch ((CustomLayer) ammo.gameObject.layer)
             {
                 case CustomLayer.EnemySight:
-                    ammo.gameObject.layer = (int) CustomLayer.ItemSight;
+                    ammo.gameObject.layer = (int) CustomLayer.AllySight;
                     break;
                 case CustomLayer.EnemyPortalSight:
-                    ammo.gameObject.layer = (int) CustomLayer.ItemPortalSight;
+                    ammo.gameObject.layer = (int) CustomLayer.AllyPortalSight;
                     break;
                 case CustomLayer.EnemyWildSight:
-                    ammo.gameObject.layer = (int) CustomLayer.ItemWildSight;
+                    ammo.gameObject.layer = (int) CustomLayer.AllyWildSight;
                     break;
             }
         }

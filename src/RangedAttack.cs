@@ -65,7 +65,7 @@ public class RangedAttack : PlayerAction
                 {
                     Instantiate(effect, CalculateEffectPosition(unit), Quaternion.identity);
                 }
-                if (BuffDataList != null && target.UnitType != Unit.UnitTypeEnum.HERO)
+                if (BuffDataList != null && target.UnitType != UnitType.Hero)
                 {
                     foreach (BuffData buffData in BuffDataList)
                     {

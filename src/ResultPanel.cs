@@ -26,11 +26,11 @@ public class ResultPanel : MonoBehaviour {
 
 		Definition lvObj;
 		switch(userProfile.GameMode){
-		case GamePlayMode.Normal:
+		case GamePlayMode.PVE:
 			lvObj=ConfigGroup.LevelConfig.GetLevelSetting(
 				ConfigGroup.DungeonConfig.GetStageLevel(userProfile.CurrentDungeon,userProfile.CurrentStage)
 				);
-			// Only Normal mode sets awardValue, so in other modes the win branch writes a null
+			// Only PVE mode sets awardValue, so in other modes the win branch writes a null
 			// award text.
 			awardValue=(string)lvObj.AttributeMap["award"];
 			break;
@@ -46,7 +46,7 @@ public class ResultPanel : MonoBehaviour {
 			resultTitle.spriteName="result_title_victory";
 			resultInfo[0].text=awardValue;
 			switch(userProfile.GameMode){
-			case GamePlayMode.Normal:
+			case GamePlayMode.PVE:
 				resultInfo[1].text=itemMgr.CollectedCoin.ToString();
 				// Total is award plus coins parsed back from the labels, e.g. award "100" and 25
 				// coins show "125"; a non-numeric award throws here.
@@ -55,7 +55,7 @@ public class ResultPanel : MonoBehaviour {
 			}
 		}else if(levelMgr.playerWinLose==PlayerWinLose.Lose){
 			switch(userProfile.GameMode){
-			case GamePlayMode.Normal:
+			case GamePlayMode.PVE:
 				award.enabled=false;
 				awardGoldIcon.enabled=false;
 				resultInfo[0].enabled=false;

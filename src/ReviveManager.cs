@@ -366,7 +366,7 @@ public class ReviveManager : MonoBehaviour
         {
             // Bosses are exempt from the knockback and damage; other living enemies take 10% of
             // max HP, e.g. 50 from a 500 HP unit.
-            if (enemyCharacter.IsDead == false && enemyCharacter.UnitType != UnitType.BOSS)
+            if (enemyCharacter.IsDead == false && enemyCharacter.UnitType != UnitType.Boss)
             {
                 enemyCharacter.DoRepulse(0f, 225f);
                 enemyCharacter.DealDamage(enemyCharacter.MaxHp * 0.1f);

@@ -228,7 +228,7 @@ public class ScienceLabAnimationController : MonoBehaviour
         // The reveal sound plays alongside the coroutine and is stopped by Skip or Stop.
         StartCoroutine(StartGotchaAnimation());
 
-        animationSfx = SoundControl.PlaySFX(2);
+        animationSfx = Manager.Audio.SoundControl.PlaySFX(2);
     }
 
     public IEnumerator StartGotchaAnimation()
@@ -379,7 +379,7 @@ public class ScienceLabAnimationController : MonoBehaviour
         if (expBar != null && uiMainController.NowPhase == ScienceLabUIController.Phase.UpgradeLab)
         {
             isExpAnimationPlaying = true;
-            animationSfx = SoundControl.PlaySFX(3, true);
+            animationSfx = Manager.Audio.SoundControl.PlaySFX(3, true);
         }
     }
 }

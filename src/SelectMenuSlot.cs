@@ -39,7 +39,7 @@ public class SelectMenuSlot : MonoBehaviour {
 	
 	//	other things
 	Definition slotDef;
-	SelectMenuUIController.SlotMode currentMode = SelectMenuUIController.SlotMode.ChoseSlot;
+	SelectMenuUIController.SlotMode currentMode = SelectMenuUIController.SlotMode.Normal;
 	int slotID;	
 	BaseData selectedData;
 	ObjectLevelDefinition levelDef;
@@ -148,7 +148,7 @@ public class SelectMenuSlot : MonoBehaviour {
 				
 				// For skills the heart sprite shows the skill's upgrade icon and lblLife shows the
 				// attack damage for the current level.
-				spHeart.spriteName = slotDef.AttributeMap["upgradeIcon"];
+				spHeart.spriteName = (string)slotDef.AttributeMap["upgradeIcon"];
 				spHeart.MakePixelPerfect();
 				
 				levelDef = (ObjectLevelDefinition)slotDef.LevelArray[skillData.Level - 1];
@@ -159,7 +159,7 @@ public class SelectMenuSlot : MonoBehaviour {
 				ItemData itemData = setData as ItemData;
 				slotDef = ConfigGroup.ItemConfig.GetDefinitionByInternalKey(itemData.Key);				
 				
-				spIcon.spriteName = slotDef.AttributeMap["icon"];
+				spIcon.spriteName = (string)slotDef.AttributeMap["icon"];
 				lblLv.text = string.Empty;
 				lblLvValue.text = string.Empty;
 				spHeart.enabled = false;
@@ -279,7 +279,7 @@ public class SelectMenuSlot : MonoBehaviour {
 		}
 		
 		//	save data then
-		UserProfileManager.GetSelectedProfile().SaveSingleInvData(selectedData);
+		Manager.UserProfileManager.GetSelectedProfile().SaveSingleInvData(selectedData);
 		
 		//	switch unit select menu display
 		SwitchMode(currentMode);
@@ -311,8 +311,8 @@ public class SelectMenuSlot : MonoBehaviour {
 	/// </summary>
 	public void ClearSlot () {
 		// Clearing is allowed only while choosing slots; in other modes the call does nothing.
-		if (currentMode == SelectMenuUIController.SlotMode.ChoseSlot) {
-			UserProfileManager.GetSelectedProfile().SelectedInGameSlot.Remove(selectedData);
+		if (currentMode == SelectMenuUIController.SlotMode.Normal) {
+			Manager.UserProfileManager.GetSelectedProfile().SelectedInGameSlot.Remove(selectedData);
 			// SetUpSlot(null) resets the visuals, and selectedData becomes null, which SwitchMode
 			// and SwitchUnitInfoDisplay rely on to take their empty-slot paths.
 			SetUpSlot(null);	

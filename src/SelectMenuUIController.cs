@@ -663,7 +663,7 @@ public class SelectMenuUIController : MonoBehaviour
 
             SwitchSlotMode(SlotMode.Normal);
         }
-        Manager.Audio.SoundControl.PlaySFX(SFXName.Button);
+        Manager.Audio.SoundControl.PlayCommonSFX(SoundControl.CommonSFX.Button02);
     }
 	
 	public void OnClickFriendHelpButton( Component pressedComponent, bool isPress )

@@ -58,9 +58,9 @@ public class SelectionController : MonoBehaviour
 
 		//title
 		titleLabel.text = Localization.instance.Get("txt_Select"+Enum.GetName(typeof(SelectionTab),currentTab));
-		// Only the story mode (Nay) shows a stage number; in other modes the label is hidden.
+		// Only the story mode (PVE) shows a stage number; in other modes the label is hidden.
 		int stageLevel = ConfigGroup.DungeonConfig.GetStageLevel(currentProfile.CurrentDungeon, currentProfile.CurrentStage);
-		if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.Nay)
+		if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE)
 			stageLabel.text = Localization.instance.Get("txt_StageNum")+" "+stageLevel;
 		else
 			stageLabel.enabled = false;
@@ -601,7 +601,7 @@ public class SelectionController : MonoBehaviour
 		List<Definition> itemList = new List<Definition>();
 		ItemConfiguration itemConfig = ConfigGroup.ItemConfig;
 		Dictionary<string, int> selectableItem = new Dictionary<string, int>();
-		if (currentProfile.GameMode == GamePlayMode.Nay) // beforeItem
+		if (currentProfile.GameMode == GamePlayMode.PVE) // beforeItem
 		{
 			AddBeforeGameToSelectableList(selectableItem, currentProfile.GameMode);
 			foreach (string key in currentProfile.GetItemInfo(UserProfile.ItemDictIndex.ActiveItem).Keys)
@@ -645,7 +645,7 @@ public class SelectionController : MonoBehaviour
 	private void AddBeforeGameToSelectableList(Dictionary<string, int> selectableItem, GamePlayMode gameMode)
 	{
 		// Only items flagged "1" for this mode (PVE or PVP) are offered.
-		string gameMadeKey = (gameMode == GamePlayMode.Nay) ? "PVE" : "PVP";
+		string gameMadeKey = (gameMode == GamePlayMode.PVE) ? "PVE" : "PVP";
 
 		List<Definition> beforeGameItem = UtilsExtensions.ArrayToList<Definition>(ConfigGroup.ItemConfig.BeforeItemList);
 		for(int i = 0; i < beforeGameItem.Count; i++)

@@ -50,9 +50,9 @@ public class ShopPackage : MonoBehaviour {
 		// Without a connection, the NoInternet message popup is shown instead of starting the
 		// purchase.
 		if (Manager.IsConnectedToInternet())
-			M3Wrapper.PurchasePackage(packageKey);
+			Manager.M3Wrapper.PurchasePackage(packageKey);
 		else
-            PopupManager.ShowPopup(ConfigGroup.PopupConfig.GetMessageSettingHash("NoInternet"));
+            Manager.PopupManager.ShowPopup(ConfigGroup.PopupConfig.GetMessageSettingHash("NoInternet"));
 	}
 	
 }

@@ -42,7 +42,7 @@ public class SpecialAttack : PlayerAction
                     else
                         effectPosition = pos;
                 }
-                if (BuffDataList != null && unit.UnitType != Unit.UnitTypeEnum.HERO)
+                if (BuffDataList != null && unit.UnitType != UnitType.Hero)
                 {
                     foreach (BuffData buffData in BuffDataList)
                     {
@@ -77,7 +77,7 @@ public class SpecialAttack : PlayerAction
                     else
                         effectPosition = pos;
                 }
-                if (BuffDataList != null && unit.UnitType != Unit.UnitTypeEnum.HERO)
+                if (BuffDataList != null && unit.UnitType != UnitType.Hero)
                 {
                     foreach (BuffData buffData in BuffDataList)
                     {
@@ -167,7 +167,7 @@ public class SpecialAttack : PlayerAction
                 if (hitEffects.Length > currentCombo)
                     Instantiate(hitEffects[currentCombo], CalculateEffectPosition(unit), Quaternion.identity);
             }
-            if (BuffDataList != null && unit.UnitType != Unit.UnitTypeEnum.HERO)
+            if (BuffDataList != null && unit.UnitType != UnitType.Hero)
             {
                 foreach (BuffData buffData in BuffDataList)
                 {

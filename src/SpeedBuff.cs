@@ -32,7 +32,7 @@ public class SpeedBuff: Buff
         // Setup spawn list.
 		resetSpawnList = new Dictionary<string, float>();
         // Hero-owned buffs affect the player list; any other owner affects the enemy list.
-        if (character.UnitOwner == UnitSide.Hero)
+        if (character.UnitOwner == UnitOwner.Player)
 		{
 			currentSpawnList = unitManager.UnitCounter.PlayerSpawnList;
 		}
@@ -63,7 +63,7 @@ public class SpeedBuff: Buff
             GameObject effect = (GameObject)Instantiate(Resources.Load(RESOURCE_EFFECT, typeof(GameObject)));
             itemEffect = effect.GetComponent<ItemEffect>();
             itemEffect.SetupEffect("CI_25");
-            if(character.UnitOwner == UnitSide.Hero)
+            if(character.UnitOwner == UnitOwner.Player)
             {
 				effect.transform.parent = inGamePanel.HeroLife.transform;
             }
@@ -88,7 +88,7 @@ public class SpeedBuff: Buff
     {
     
     	Dictionary<string, Character> currentSpawnList;
-        if (character.UnitOwner == UnitSide.Hero)
+        if (character.UnitOwner == UnitOwner.Player)
 		{
             currentSpawnList = unitManager.UnitCounter.PlayerSpawnList;
 		}
@@ -122,7 +122,7 @@ public class SpeedBuff: Buff
     {
     	Dictionary<string, Character> currentSpawnList;
 
-        if (character.UnitOwner == UnitSide.Hero)
+        if (character.UnitOwner == UnitOwner.Player)
 		{
 		    currentSpawnList = unitManager.UnitCounter.PlayerSpawnList;
 		}

@@ -16,7 +16,7 @@ public class SummonCoolDown : Item {
         unitManager = GameObject.Find("GameCore").GetComponent<UnitManager>();
     }
     public override void TriggerEffect(Collider collider) {
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetItem, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickItem, false);
         AddToUserProfile(1);
         PlayGetItemEffect();
         SentDestoryEvent();

@@ -49,7 +49,7 @@ public class SummonCoolDownBuff: Buff
         // hero side.
         if(buff.value == -10f || buff.effectOnly)
         {
-            if (unit.UnitOwner == UnitSide.Hero)
+            if (unit.UnitOwner == UnitOwner.Player)
             {
                 for (int i = 0; i < summonButtons.Count; ++i)
                 {
@@ -68,7 +68,7 @@ public class SummonCoolDownBuff: Buff
         // Restores the Awake snapshot, converted back from double.
         fsm.FsmVariables.GetFsmFloat("summonInterval").Value = (float)originalCoolDown;
 
-        if (unit.UnitOwner == UnitSide.Hero)
+        if (unit.UnitOwner == UnitOwner.Player)
         {
             for (int i = 0; i < summonButtons.Count; ++i)
             {

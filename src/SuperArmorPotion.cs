@@ -18,7 +18,7 @@ public class SuperArmorPotion : Item
 
     public override void TriggerEffect(Collider collider)
     {
-        Manager.Audio.SoundControl.PlaySFX(GameSoundEnum.GetItem, false);
+        Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.PickItem, false);
         AddToUserProfile(1);
         PlayGetItemEffect();
         SentDestoryEvent();
@@ -30,7 +30,7 @@ public class SuperArmorPotion : Item
             GamePlayMode mode = Manager.UserProfileManager.GetSelectedProfile().GameMode;
             switch (mode)
             {
-                case GamePlayMode.Normal:
+                case GamePlayMode.PVE:
                     hero = unitManager.SummonedHero;
                     break;
                 case GamePlayMode.Tournament:

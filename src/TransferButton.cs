@@ -11,7 +11,7 @@ public class TransferButton : MonoBehaviour {
 	
 	public virtual void OnClick() {
 			
-		PopupManager.ShowPopup(PopupType.Transfer, OnShopPopupClose);
+		Manager.PopupManager.ShowPopup(PopupType.Transfer, OnShopPopupClose);
 		
 	}
 	

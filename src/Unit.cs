@@ -169,10 +169,10 @@ public class Unit : MonoBehaviour
 		if ( healingSpell != null )
 		{
 			if ( unitOwner == UnitOwner.Player ) {
-				healingSpell.Sight.gameObject.layer = (int)CustomLayer.AllyHealingSight;
+				healingSpell.Sight.gameObject.layer = (int)CustomLayer.AllyHealSight;
 			}
 			else {
-				healingSpell.Sight.gameObject.layer = (int)CustomLayer.EnemyHealingSight;
+				healingSpell.Sight.gameObject.layer = (int)CustomLayer.EnemyHealSight;
 			}
 		}
 	}
@@ -315,9 +315,9 @@ public class Unit : MonoBehaviour
 			if ( IsDead ) {
 				SendDeathEvent();
 			}else if ( fsm != null ) {
-				// A critical shakes units of type Player instead of knocking them down; every
+				// A critical shakes units of type Hero instead of knocking them down; every
 				// other type is knocked back at least CRITICAL_KNOCKBACK_DISTANCE.
-				if (unitType == UnitType.Player)
+				if (unitType == UnitType.Hero)
 				{
 					ShakeSprite();
 				}
@@ -533,9 +533,9 @@ public class Unit : MonoBehaviour
 			unitDestroyEvent(this);
 		}
 		
-		// A Player-type unit in Normal mode is never despawned or destroyed here; only the destroy
+		// A Hero-type unit in PVE mode is never despawned or destroyed here; only the destroy
 		// event is raised.
-		if ( unitType == UnitType.Player && gameMode == GamePlayMode.Normal ) {
+		if ( unitType == UnitType.Hero && gameMode == GamePlayMode.PVE ) {
 			return;
 		}
 		

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Collections;
 using System.Linq;
 using System;
 
@@ -449,7 +450,7 @@ public class UnitManager : MonoBehaviour
 
                 // Enemy bases ignore the level passed in and use enemyPortalLevel from the level
                 // config, or 1 when it is not set.
-                if (unitScript.UnitType == UnitType.Portal)
+                if (unitScript.UnitType == UnitType.Base)
                 {
                     int portalLevel = 1;
                     Definition levelDef = ConfigGroup.LevelConfig.GetLevelSetting(LevelManager.CurrentLevel);
@@ -689,7 +690,7 @@ public class UnitManager : MonoBehaviour
         {
             result = RESOURCE_ARMY_DIR + style + resourceName;
         }
-        else if (unitType == UnitType.Portal)
+        else if (unitType == UnitType.Base)
         {
             if (owner == UnitOwner.Player)
             {   
@@ -754,7 +755,7 @@ public class UnitManager : MonoBehaviour
                 }
             }
 
-            if (userProfile.GameMode == GamePlayMode.normal_prog)
+            if (userProfile.GameMode == GamePlayMode.PVE)
             {
                 // 敵召喚ユニットプリロード Wave.csvを参照して「敵召喚ユニットプリロード」
                 needPreloadFriend = new List<Definition>();//Castleは入れない
@@ -860,7 +861,7 @@ public class UnitManager : MonoBehaviour
         UnitOwner deadOwner = deadUnit.UnitOwner;
 
         //勝敗判定
-        if (playerWinLose == PlayerWinLose.Undefined)
+        if (playerWinLose == PlayerWinLose.Normal)
         {
             if (deadOwner == UnitOwner.Player)
             {
@@ -907,7 +908,7 @@ public class UnitManager : MonoBehaviour
         //勝敗
         //クエスト  負け
         //その他    引き分け
-        if (userProfile.GameMode == GamePlayMode.normal_prog)
+        if (userProfile.GameMode == GamePlayMode.PVE)
         {
             playerWinLose = PlayerWinLose.Lose;
         }
@@ -962,7 +963,7 @@ public class UnitManager : MonoBehaviour
         foreach (string key in enemyKeyList)
         {
             //ポータル以外
-            if (unitCounter.EnemySpawnList[key].UnitType != UnitType.Portal)
+            if (unitCounter.EnemySpawnList[key].UnitType != UnitType.Base)
             {
                 // Damage equals current HP, so each non-base enemy dies through the normal death
                 // path, including drops and counters.
@@ -985,7 +986,7 @@ public class UnitManager : MonoBehaviour
             foreach (KeyValuePair<string, Character> entry in list)
             {
                 //MainUnit以外かつ、ポータル以外
-                if (entry.Value != summonedHero && entry.Value.UnitType != UnitType.Portal)
+                if (entry.Value != summonedHero && entry.Value.UnitType != UnitType.Base)
                 {
                     if (playerWinLose == PlayerWinLose.Win || playerWinLose == PlayerWinLose.Draw)
                     {
@@ -1009,7 +1010,7 @@ public class UnitManager : MonoBehaviour
             list = unitCounter.EnemySpawnList;
             foreach (KeyValuePair<string, Character> entry in list)
             {
-                if (entry.Value.UnitType != UnitType.Portal)
+                if (entry.Value.UnitType != UnitType.Base)
                 {
                     if (winLose == PlayerWinLose.Win || winLose == PlayerWinLose.Draw)
                     {

@@ -46,12 +46,12 @@ public class UpgradeItem : UITabController {
 		
 		// Shared items come first, then the mode's own list, which sets the card order.
 		if( userProfile.GameMode == GamePlayMode.PVE ){
-			itemList = UtilsExtensions.ArrayToList(ConfigGroup.ItemConfig.GetSharedInGameItemList());
-			itemList.AddRange(UtilsExtensions.ArrayToList(ConfigGroup.ItemConfig.GetPVEInGameItemList()));
+			itemList = UtilsExtensions.ArrayToList<Definition>(ConfigGroup.ItemConfig.GetSharedInGameItemList());
+			itemList.AddRange(UtilsExtensions.ArrayToList<Definition>(ConfigGroup.ItemConfig.GetPVEInGameItemList()));
 		}
 		else{
-			itemList = UtilsExtensions.ArrayToList(ConfigGroup.ItemConfig.GetSharedInGameItemList());
-			itemList.AddRange(UtilsExtensions.ArrayToList(ConfigGroup.ItemConfig.GetPVPInGameItemList()));
+			itemList = UtilsExtensions.ArrayToList<Definition>(ConfigGroup.ItemConfig.GetSharedInGameItemList());
+			itemList.AddRange(UtilsExtensions.ArrayToList<Definition>(ConfigGroup.ItemConfig.GetPVPInGameItemList()));
 		}
 		for( int i = 0; i < ConfigGroup.ItemConfig.BeforeItemList.Count; ++i){
 			itemDef = ConfigGroup.ItemConfig.BeforeItemList[i] as Definition;

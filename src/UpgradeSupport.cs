@@ -183,12 +183,12 @@ public class UpgradeSupport : UITabController
 	}
 
 	/// <summary>
-	/// Kubee shortage opens the shop, any other currency opens the transfer popup; both refresh the
+	/// A Gems shortage opens the shop, any other currency opens the transfer popup; both refresh the
 	/// tab on close.
 	/// </summary>
 	public void OnNotEnoughCash(BuyUnit uType)
 	{
-		if (uType == BuyUnit.Kubee)
+		if (uType == BuyUnit.Gems)
 		{
 			Manager.PopupManager.ShowPopup(PopupType.Shop, this.OnShopPopupClose, null);
 		}

@@ -49,6 +49,11 @@ public class UserProfile
 	{
 		ActiveItem,BeforeGameItem,InGameItem,Resource
 	}
+	// UITutorialProgress steps the select menu checks; 7 means no tutorial (as MainMenuPanel sets it).
+	public enum ProgressTutorialPlayGame
+	{
+		Forward1 = 1,Forward2,Forward3_1,Forward3_2,Complete = 7
+	}
 	private Dictionary<UserProfile.ItemDictIndex, Dictionary<string, ItemData>> itemDict;
 	private Dictionary<string, int> activatedItem;
 	private Dictionary<string, int> beforeGameItemQty;
@@ -596,7 +601,7 @@ public class UserProfile
         string userKey = userProfileMgr.GetKeyPairConfig(saveSlotKey+"_SelectedHero");
         selectedHeroKey = userKey == null? "Hero01" : userKey;
                
-		List<Definition> alist = ConfigGroup.ArmyUnitConfig.GetHeroList().ArrayToList();
+		List<Definition> alist = ConfigGroup.ArmyUnitConfig.GetHeroList().ArrayToList<Definition>();
 
 		allHeroLevel = LoadLevelDef(alist,-1);
 		// Only the first hero in the config list is loaded from file.
@@ -708,9 +713,9 @@ public class UserProfile
 			}
 		}
 
-		List<Definition> support = ConfigGroup.GameConfig.SupportList.ArrayToList();
+		List<Definition> support = ConfigGroup.GameConfig.SupportList.ArrayToList<Definition>();
 		support.Add(ConfigGroup.EnvUnitConfig.BaseDef);
-		support.AddRange(ConfigGroup.EnvUnitConfig.EnvUnitList.ArrayToList());
+		support.AddRange(ConfigGroup.EnvUnitConfig.EnvUnitList.ArrayToList<Definition>());
 		
         allSupportLevel = LoadLevelDef(support,0);
 
@@ -727,9 +732,9 @@ public class UserProfile
 
 
 		Dictionary<string, ItemData> inGameItem = new Dictionary<string, ItemData>();
-		List<Definition> ig = ConfigGroup.ItemConfig.GetPVEInGameItemList().ArrayToList();
-		ig.AddRange(ConfigGroup.ItemConfig.GetPVPInGameItemList().ArrayToList());
-		ig.AddRange(ConfigGroup.ItemConfig.GetSharedInGameItemList().ArrayToList());
+		List<Definition> ig = ConfigGroup.ItemConfig.GetPVEInGameItemList().ArrayToList<Definition>();
+		ig.AddRange(ConfigGroup.ItemConfig.GetPVPInGameItemList().ArrayToList<Definition>());
+		ig.AddRange(ConfigGroup.ItemConfig.GetSharedInGameItemList().ArrayToList<Definition>());
 		for(int i=0;i<ig.Count;i++)
 		{
 			userKey = userProfileMgr.GetKeyPairConfig(saveSlotKey + "_"+ ig[i].Key+"_ItemQty");

@@ -30,7 +30,7 @@ public class UserProfileManager : MonoBehaviour
 
     public bool IsEnoughCash(BuyUnit buyUnit, int value)
     {
-        int curValue = (buyUnit == BuyUnit.Coin) ? GetSelectedProfile().Coins : GetSelectedProfile().Gems;
+        int curValue = (buyUnit == BuyUnit.Coins) ? GetSelectedProfile().Coins : GetSelectedProfile().Gems;
         if (curValue < value)
         {
             return false;
@@ -332,7 +332,7 @@ public class UserProfileManager : MonoBehaviour
             if (string.IsNullOrEmpty(xmlString))
             {
                 UnitData data = new UnitData(allUnitList[i].Key, 0, 1);
-                SerializeSupport.WriteToFile(allUnitList[i].Key, SerializeSupport.SerializeToEncryptedXml<UnitData_Store>(data.CreateStoreObject()));
+                SerializeSupport.WriteToFile(allUnitList[i].Key, SerializeSupport.SerializeToEncryptedXml(data.CreateStoreObject()));
             }
             // Runs inside the loop, so the list reset and the file removal repeat once per hero.
             ResetListConfig(saveSlotKey + "_writeXML");

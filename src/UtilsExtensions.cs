@@ -41,6 +41,15 @@ public static class UtilsExtensions
     }
 	
 	/// <summary>
+	/// Merge Hashtable object using values from source; a key in both takes the source's value.
+	/// </summary>
+	public static void Merge (this Hashtable target, Hashtable source)
+	{
+		foreach (DictionaryEntry entry in source)
+			target[entry.Key] = entry.Value;
+	}
+	
+	/// <summary>
 	/// Convert Hashtable object to Dictionary
 	/// Set Dictionary<string, object> to TKey and TValue
 	/// </summary>

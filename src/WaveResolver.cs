@@ -58,7 +58,7 @@ public class WaveResolver : MonoBehaviour {
 		currentLevel				= ConfigGroup.DungeonConfig.GetStageLevel(profile.CurrentDungeon, profile.CurrentStage);
 
 		switch(profile.GameMode) {
-		case GamePlayMode.Single :
+		case GamePlayMode.PVE :
 			SetupWaveResolver(currentLevel);
 			break;
 		}

@@ -47,8 +47,8 @@ using static ConfigGroup;
         }
 
         public void ReloadSoundVolume() {
-            currentBGMVolume = UserProfileManager.BackgroundMusicVolume;
-            currentSFXVolume = UserProfileManager.SoundEffectVolume;
+            currentBGMVolume = Manager.UserProfileManager.BackgroundMusicVolume;
+            currentSFXVolume = Manager.UserProfileManager.SoundEffectVolume;
         }
 
         /// <summary>

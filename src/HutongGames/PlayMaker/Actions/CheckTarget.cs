@@ -77,7 +77,7 @@ namespace HutongGames.PlayMaker.Actions
             idleAction = go.GetComponent<IdleAction>();
             // The immediate check on entry happens only without a profile manager or in PVE. Fixed
             // updates still check every step.
-            if (Manager.UserProfileManager == null || Manager.UserProfileManager.GetSelectedProfile().GameMode == Profile.ModeType.PVE)
+            if (Manager.UserProfileManager == null || Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE)
             {
                 DoCheckTarget();
             }

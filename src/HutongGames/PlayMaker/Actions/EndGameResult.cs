@@ -76,7 +76,7 @@ namespace HutongGames.PlayMaker.Actions
 			UserProfileManager profileMgr = Manager.UserProfileManager;
 			UserProfile tSelectedUserProfile = profileMgr.GetSelectedProfile();
 			bool _onBoardingStage = false;
-			if(tSelectedUserProfile.UITutorialProgress < (int)OnBoardingEvent.HeroControl)
+			if(tSelectedUserProfile.UITutorialProgress < (int)UserProfile.ProgressTutorialPlayGame.Complete)
 			{
 				_onBoardingStage = true;
 			}
@@ -84,7 +84,7 @@ namespace HutongGames.PlayMaker.Actions
 			if (levelManager.playerWinLose == PlayerWinLose.Win) {
 				tPopupInfo.Add("ResultTitle", "Victory");
 				tPopupInfo.Add("SelectedHero",tSelectedUserProfile.SelectedHeroKey);
-				if (tSelectedUserProfile.GameMode == GameMode.Cpu) {
+				if (tSelectedUserProfile.GameMode == GamePlayMode.PVE) {
 					Definition tDef_Game = ConfigGroup.GameConfig.GetDefinitionByInternalKey("game");
 					float _CoinRate = 1;
 					float _GemRate = 1;
@@ -167,7 +167,7 @@ namespace HutongGames.PlayMaker.Actions
 
 			} else if (levelManager.playerWinLose == PlayerWinLose.Lose) {
 				tPopupInfo.Add("ResultTitle", "Fail");
-				if (tSelectedUserProfile.GameMode == GameMode.Cpu) {
+				if (tSelectedUserProfile.GameMode == GamePlayMode.PVE) {
 
 					tPopupInfo.Add("PickedCoinNum", dropItemsManager.CollectedCoins.ToString());
 				} else {
@@ -223,7 +223,7 @@ namespace HutongGames.PlayMaker.Actions
 			case PopupResponse.FinishShow:
 				Debug.Log("StartSave");
 				UserProfile tResultTmpProfile = Manager.UserProfileManager.GetSelectedProfile();
-				if(Manager.UserProfileManager.GetSelectedProfile().GameMode == GameMode.Cpu)
+				if(Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE)
 				{
 					// The loop walks a copy because items with no quantity left are removed from
 					// SelectedInGameSlot during it.

@@ -119,7 +119,7 @@ namespace HutongGames.PlayMaker.Actions {
 				
 				// Only the last spawn result decides whether the battle cry plays.
 				if(unitSummoned!=null){
-					Manager.Audio.SoundControl.PlaySFX(SFX.BattleCry);
+					Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Summon);
 				}
 			}
 			
@@ -161,7 +161,7 @@ namespace HutongGames.PlayMaker.Actions {
 
 			if(obj!=null)
 			{
-				Manager.Audio.SoundControl.PlaySFX(SFX.BattleCry);
+				Manager.Audio.SoundControl.PlaySFX((int)SoundControl.InGameSFX.Summon);
 			}
 			return obj;
 		}

@@ -31,7 +31,7 @@ namespace HutongGames.PlayMaker.Actions {
 			// lost; otherwise it goes to the main menu. Other modes load nothing here.
 			if(Fsm.ActiveState.Name=="GameEnd") {
 				var profile=Manager.UserProfileManager.GetSelectedProfile();
-				if(Manager.UserProfileManager.GetSelectedProfile().GameMode==Game.GameMode.Campaign)
+				if(Manager.UserProfileManager.GetSelectedProfile().GameMode==GamePlayMode.PVE)
 				{
 				Debug.Log("GameEnded CurrentStage"+profile.CurrentStage+" "+profile.CurrentDungeon);
 				if(levelManager.IsClickEndGameCancelButton)

@@ -56,13 +56,13 @@ namespace HutongGames.PlayMaker.Actions
                 case Character.Direction.Left:
                     // Player and non-player sprites face opposite ways by default, so the same
                     // direction uses opposite x scale.
-                    if (this.character.UnitOwner != Character.UnitOwner.Player)
+                    if (this.character.UnitOwner != UnitOwner.Player)
                         this.transform.localScale = new Vector3(1, 1, 2);
                     else
                         this.transform.localScale = new Vector3(-1, 1, 2);
                     break;
                 case Character.Direction.Right:
-                    if (this.character.UnitOwner == Character.UnitOwner.Player)
+                    if (this.character.UnitOwner == UnitOwner.Player)
                         this.transform.localScale = new Vector3(1, 1, 2);
                     else
                         this.transform.localScale = new Vector3(-1, 1, 2);

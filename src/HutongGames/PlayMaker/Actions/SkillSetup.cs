@@ -35,9 +35,9 @@ namespace HutongGames.PlayMaker.Actions
                 }
                 else
                 {
-                    // Positions are set only in Default and PhoneRight layouts; others keep scene
+                    // Positions are set only in PhoneLeft and PhoneRight layouts; others keep scene
                     // positions.
-                    if(Manager.UserProfileManager.LayoutSetting==UILayout.Default || Manager.UserProfileManager.LayoutSetting==UILayout.PhoneRight)
+                    if(Manager.UserProfileManager.LayoutSetting==UILayout.PhoneLeft || Manager.UserProfileManager.LayoutSetting==UILayout.PhoneRight)
                     {
                         Vector3 p = skillButtons[i].transform.localPosition;
                         p.x = startPos + skillButtons[i].buttonIndex * 120f;

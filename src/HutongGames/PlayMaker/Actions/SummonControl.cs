@@ -259,7 +259,7 @@ public class SummonControl : FsmStateAction
         scrollViewVector = GUI.BeginScrollView(new Rect(0, 300, 100, 200), scrollViewVector, new Rect(0, 0, 100, (ConfigGroup.ArmyUnitConfig.GetArmuUnitList().Count + 1)*50));
         GUI.color = new Color(1, 1, 1, 1);
         int offset = 0;
-        foreach(var item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
+        foreach(Definition item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
 					if ((string)item.AttributeMap["unitType"] == "SummonUnit") {
 	          if (GUI.Button(new Rect(0, 50 * (offset), 80, 40), item.Key)) {
 	            spawnCount++;
@@ -271,7 +271,7 @@ public class SummonControl : FsmStateAction
 					}
         }
         if (GUI.Button(new Rect(0, 50 * (offset) + 1, 80, 40), "All")) {
-          foreach(var item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
+          foreach(Definition item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
 						if ((string)item.AttributeMap["unitType"] == "SummonUnit") {
 		          spawnCount++;
 		          var characterObject = unitManager.UnitSpawn(item.Key+"_"+spawnCount.ToString("00"), item, unitManager.GetNextSpawnPosition(item, UnitOwner.Player), UnitOwner.Player, true);
@@ -283,7 +283,7 @@ public class SummonControl : FsmStateAction
 
         scrollViewVector2 = GUI.BeginScrollView(new Rect(Screen.width - 100, 300, 100, 200), scrollViewVector2, new Rect(0, 0, 100, (ConfigGroup.ArmyUnitConfig.GetArmuUnitList().Count + 1)*50));
         offset = 0;
-        foreach(var item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
+        foreach(Definition item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
           if (GUI.Button(new Rect(0, 50 * (offset), 80, 40), item.Key)) {
             spawnCount++;
             var characterObject = unitManager.UnitSpawn(item.Key+"_"+spawnCount.ToString("00"), item, unitManager.GetNextSpawnPosition(item, UnitOwner.Enemy), UnitOwner.Enemy, true);
@@ -291,7 +291,7 @@ public class SummonControl : FsmStateAction
           offset++;
         }
         if (GUI.Button(new Rect(0, 50 * (offset) + 1, 80, 40), "All")) {
-          foreach(var item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
+          foreach(Definition item in ConfigGroup.ArmyUnitConfig.GetArmuUnitList()) {
             spawnCount++;
             var characterObject = unitManager.UnitSpawn(item.Key+"_"+spawnCount.ToString("00"), item, unitManager.GetNextSpawnPosition(item, UnitOwner.Enemy), UnitOwner.Enemy, true);
           }

@@ -716,7 +716,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
-			GameObject go = Fsm.GetOwnerDefaultTarget (gameObject);
+			GameObject go = Fsm.GetOwnerDefaultTarget (this.gameObject);
 			transform = go.transform;
 			character = Fsm.GetOwnerDefaultTarget (characterObject).GetComponent<Character>();
 			// Heroes keep their current direction. Other units always head toward the opposing
@@ -776,7 +776,7 @@ namespace HutongGames.PlayMaker.Actions
 					// if larger.
 					envManager.BoundInMap (transform.gameObject, -1, -Math.Max(Screen.width, 2000));
 				}
-				else if (UserProfileManager.GetSelectedProfile ().GameMode == GameConfiguration.GameMode.DefenceGame)
+				else if (Manager.UserProfileManager.GetSelectedProfile ().GameMode == GamePlayMode.PVE)
 				{
 					envManager.BoundInMap (transform.gameObject, -1, 0);
 				}
@@ -824,7 +824,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnEnter()
 		{
-			GameObject owner = Fsm.GetOwnerDefaultTarget (gameObject);
+			GameObject owner = Fsm.GetOwnerDefaultTarget (this.gameObject);
 			
 			character = owner.GetComponent<Character>();
 			
