@@ -149,7 +149,7 @@ public class SelectItem : SelectPanel
     /// Undo of a selection when a slot is pressed: returns one to the count and unmarks the entry.
     /// The key must be in buttonDict. The greyed look stays until the next Refresh.
     /// </summary>
-    public void SlotButtonPress(SlotButton slotButton)
+    public void SlotButtonPress(Slot slotButton)
     {
         if (Manager.UserProfileManager.GetSelectedProfile().GameMode == GamePlayMode.PVE && slotButton.Def != null)
         {

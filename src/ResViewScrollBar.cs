@@ -1,0 +1,10 @@
+// Missing from the game's sources; written from its callers (ResourceCell, ResearchController).
+using UnityEngine;
+
+/// <summary>
+/// The quantity bar of a resource cell. ResourceCell sets numberOfSteps to its count + 1, so the
+/// value snaps to whole counts, and reads UIProgressBar.current in its onChange handler.
+/// </summary>
+public class ResViewScrollBar : UISlider
+{
+}
