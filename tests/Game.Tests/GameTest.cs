@@ -8,7 +8,10 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Each test starts from an empty world and an empty save folder of its own.</summary>
+	/// <summary>
+	/// Each test starts from an empty world, an empty save folder of its own, an empty Parse server
+	/// and no Muneris callbacks.
+	/// </summary>
 	public abstract class GameTest : IDisposable
 	{
 		protected readonly string SaveFolder;
@@ -16,9 +19,25 @@ namespace Game.Tests
 		protected GameTest()
 		{
 			SaveFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(SaveFolder);
 			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", SaveFolder);
 			Player.Reset();
+			Parse.ParseStore.Reset();
+			Muneris.Muneris.Reset();
+		}
+
+		/// <summary>
+		/// Starts the game as the player does: InitScene with the Manager prefab, then frames until
+		/// Manager.Awake's Title level is loaded.
+		/// </summary>
+		protected static GameObject Boot()
+		{
+			Player.LoadLevel("InitScene");
+			GameObject manager = ManagerPrefab.Build();
+			manager.SetActive(true);
+			for (int frame = 0; frame < 300 && Application.loadedLevelName != "Title"; frame++)
+				Player.RunFrame(1f / 30f);
+			Player.RunFrames(10, 1f / 30f);
+			return manager;
 		}
 
 		public void Dispose()
