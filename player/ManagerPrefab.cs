@@ -31,10 +31,11 @@ public static class ManagerPrefab
 		AddConfig<GiftConfiguration>(configs, ConfigType.Gift, "Gift").giftDefinitionXMLName = Data("Gift");
 
 		manager.AddComponent<UserProfileManager>();
-		// The fading backdrop that PanelManager clones, and the loading sign of ParseController.
-		GameObject screenPlane = Child(manager, "ScreenPlane");
-		screenPlane.SetActive(false);
+		// The fading backdrop is a prefab of its own that PanelManager clones; the loading sign is
+		// ParseController's.
+		GameObject screenPlane = new GameObject("ScreenPlane");
 		Child(screenPlane, "Fade").AddComponent<TweenAlpha>().enabled = false;
+		Player.RegisterPrefab("ScreenPlane", screenPlane);
 		manager.AddComponent<PanelManager>().screenPlane = screenPlane;
 		manager.AddComponent<PopupManager>();
 		manager.AddComponent<DramaDirector>();
@@ -43,6 +44,10 @@ public static class ManagerPrefab
 		manager.AddComponent<AchievementManager>();
 		manager.AddComponent<VersionControl>();
 		manager.AddComponent<GachaManager>();
+		// The server side of the profile check: friends, gifts and the player's tiny id.
+		manager.AddComponent<MunerisController>();
+		manager.AddComponent<ParseFriendController>();
+		manager.AddComponent<ParseGiftController>();
 		ParseController parse = manager.AddComponent<ParseController>();
 		parse.loading = Child(manager, "Loading").transform;
 		parse.loading.gameObject.SetActive(false);

@@ -364,8 +364,9 @@ namespace UnityEngine
 			Application.loadedLevel = index;
 			if (!additive) Time.timeSinceLevelLoad = 0f;
 			if (pendingOp != null) { pendingOp.Complete(); pendingOp = null; }
+			// Like a message, it reaches disabled components too (PopupManager re-enables itself with it).
 			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (mb.running && !mb.isDestroyed) Messages.CallMessage(mb, "OnLevelWasLoaded", index);
+				if (!mb.isDestroyed && mb.gameObject.activeInHierarchy) Messages.CallMessage(mb, "OnLevelWasLoaded", index);
 		}
 
 		internal static void Reset()
