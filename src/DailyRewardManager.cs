@@ -81,6 +81,7 @@ public class DailyRewardManager : MonoBehaviour {
 					}
 				}
 			}
+			DeliveryAward(ConfigGroup.GiftConfig.GetDefinitionByInternalKey(awardGift.ToString()));
 			// Recorded after the streak check because AwardDayVisited can change when
 			// FirstAwardDayTime is reset above, which makes the stored value 1 after a reset.
 			Manager.UserProfileManager.LastAwardDay = AwardDayVisited;

@@ -81,9 +81,9 @@ public class PurchaseManager : MonoBehaviour {
             }
 
             // Currency is taken only after the level is stored, and the new level is also saved
-            // under "<heroKey>_<key>".
+            // under "<save slot>_<key>", where GetCurrectLevel reads it.
             Purchase(unit, upgradePrice);
-            userProfileMgr.AddKeyPairConfig(userProfile.SelectedHeroKey + "_" + key, currectLevel.ToString());
+            userProfileMgr.AddKeyPairConfig(userProfile.HeroKey + "_" + key, currectLevel.ToString());
             return true;
         } else{
             Debug.Log("not enough " + unit);
