@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Each test starts from an empty world, an empty save folder of its own, an empty Parse server
-	/// and no Muneris callbacks.
+	/// Each test starts from an empty world, an empty save folder of its own, an empty Parse server,
+	/// no Muneris callbacks and an offline device.
 	/// </summary>
 	public abstract class GameTest : IDisposable
 	{
@@ -23,6 +23,7 @@ namespace Game.Tests
 			Player.Reset();
 			Parse.ParseStore.Reset();
 			Muneris.Muneris.Reset();
+			Application.internetReachability = NetworkReachability.NotReachable;
 		}
 
 		/// <summary>

@@ -1,0 +1,294 @@
+using System.Collections.Generic;
+using System.Linq;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The battle level ("InGame") as its scene holds it: the game core with its managers, the
+	/// in-game panel and the stage background, with the unit, floor and effect prefabs it loads.
+	/// </summary>
+	internal class BattleScene
+	{
+		public GameObject GameCore;
+		public UnitManager Units;
+		public WaveResolver Waves;
+		public MPGenerator MP;
+		public LevelManager Level;
+
+		public static BattleScene Build()
+		{
+			UnitPrefab<Character>(UnitManager.RESOURCE_ARMY_DIR + "PortalA");
+			UnitPrefab<Hero>(UnitManager.RESOURCE_ARMY_DIR + "Hero01");
+			UnitPrefab<Character>(UnitManager.RESOURCE_ARMY_DIR + "G01");
+			UnitPrefab<Character>(UnitManager.RESOURCE_ENEMY_DIR + "UDummy");
+			UnitPrefab<Character>(UnitManager.RESOURCE_ENEMY_DIR + "E01");
+			UnitPrefab<Character>(UnitManager.RESOURCE_ENEMY_DIR + "E08");
+			FloorPrefab("Prefabs/BG/floor_plain01");
+			FloorPrefab("Prefabs/BG/floor_plain02");
+
+			// The battle level; it brings no objects of its own, so they are built after the load.
+			Player.LoadLevel("InGame");
+			BattleScene scene = new BattleScene();
+			new GameObject("StageBG").AddComponent<BoxCollider>().size = new Vector3(5120f, 520f, 1f);
+			SceneBuilder.SoundControl();
+
+			GameObject core = new GameObject("GameCore");
+			core.SetActive(false);
+			scene.GameCore = core;
+			GameTimer gameTimer = SceneBuilder.Child<GameTimer>(core, "Timer");
+			core.AddComponent<PlayMakerFSM>();
+			core.AddComponent<ItemManager>();
+			core.AddComponent<EnvManager>();
+			core.AddComponent<DropItemsManager>();
+			scene.Waves = core.AddComponent<WaveResolver>();
+			core.AddComponent<ReviveManager>();
+			scene.MP = core.AddComponent<MPGenerator>();
+			scene.Level = core.AddComponent<LevelManager>();
+			scene.Units = core.AddComponent<UnitManager>();
+
+			GameObject panel = new GameObject("InGamePanel");
+			panel.SetActive(false);
+			InGamePanel inGamePanel = panel.AddComponent<InGamePanel>();
+			SceneBuilder.Fill(inGamePanel, "stageLabel", "timeLeftLabel");
+			SceneBuilder.Wire(inGamePanel, "gameTimer", gameTimer);
+			SceneBuilder.Wire(inGamePanel, "levelManager", scene.Level);
+			SceneBuilder.Wire(inGamePanel, "waveResolver", scene.Waves);
+			SceneBuilder.Wire(inGamePanel, "summonEffect", EffectPrefab("SummonEffect", 0.5f));
+			ProgressBar progress = SceneBuilder.Child<ProgressBar>(panel, "ProgressBar");
+			SceneBuilder.Fill(progress, "waveBar");
+
+			SceneBuilder.Wire(scene.Units, "inGamePanel", inGamePanel);
+			SceneBuilder.Wire(scene.Units, "progressBar", progress);
+			SceneBuilder.Wire(scene.Units, "playerObjectParent", SceneBuilder.Child(core, "PlayerUnits"));
+			SceneBuilder.Wire(scene.Units, "enemyObjectParent", SceneBuilder.Child(core, "EnemyUnits"));
+			panel.SetActive(true);
+			core.SetActive(true);
+			return scene;
+		}
+
+		/// <summary>
+		/// The game core FSM's start: StartInGame runs the game timer and the MP generator, then the
+		/// waves start.
+		/// </summary>
+		public void StartGame()
+		{
+			StartInGame start = new StartInGame();
+			start.spawnTimerObject = SceneBuilder.Target(GameCore.transform.Find("Timer").gameObject);
+			start.mpGeneratorObject = SceneBuilder.Target(GameCore);
+			PlayMakerFSM fsm = GameCore.GetComponent<PlayMakerFSM>();
+			fsm.Fsm.AddState("Start Game", start);
+			fsm.Fsm.SetState("Start Game");
+			Waves.StartWave();
+		}
+
+		/// <summary>
+		/// The unit's FSM as the unit prefabs hold it: on GO_TO_HELL it leaves for its Death state,
+		/// where GoToHell runs.
+		/// </summary>
+		public static void GiveDeathState(Character unit)
+		{
+			GoToHell death = new GoToHell();
+			death.gameObject = SceneBuilder.Target(unit.gameObject);
+			PlayMakerFSM fsm = unit.transform.parent.Find("FSM").GetComponent<PlayMakerFSM>();
+			fsm.Fsm.AddState("Idle");
+			fsm.Fsm.AddState("Death", death);
+			fsm.Fsm.AddTransition("Idle", Unit.DEATH_EVENT_NAME, "Death");
+			fsm.Fsm.SetState("Idle");
+		}
+
+		static void UnitPrefab<T>(string path) where T : Character
+		{
+			Register(path, SceneBuilder.UnitObject<T>(path.Substring(path.LastIndexOf('/') + 1)));
+		}
+
+		/// <summary>An effect prefab whose one Spine animation plays once for the given seconds.</summary>
+		static GameObject EffectPrefab(string name, float seconds)
+		{
+			GameObject effect = new GameObject(name);
+			effect.SetActive(false);
+			SkeletonAnimation animation = effect.AddComponent<SkeletonAnimation>();
+			animation.skeletonData = new Spine.SkeletonData();
+			animation.skeletonData.Animations.Add(new Spine.Animation("animation", seconds));
+			animation.animationName = "animation";
+			animation.useAnimationName = true;
+			effect.AddComponent<Effect>();
+			return Register("Prefabs/Effects/" + name, effect);
+		}
+
+		static void FloorPrefab(string path)
+		{
+			GameObject floor = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+			floor.SetActive(false);
+			TowerFloor tower = floor.AddComponent<TowerFloor>();
+			tower.leftStaircase = SceneBuilder.Child<Staircase>(floor, "LeftStaircase");
+			tower.leftStaircase.gameObject.AddComponent<BoxCollider>().size = new Vector3(200f, 260f, 1f);
+			tower.RightStaircase = SceneBuilder.Child<Staircase>(floor, "RightStaircase");
+			tower.RightStaircase.transform.localPosition = new Vector3(2460f, 0f, 0f);
+			Register(path, floor);
+		}
+
+		static GameObject Register(string path, GameObject prefab)
+		{
+			Player.RegisterPrefab(path, prefab);
+			prefab.SetActive(true);
+			return prefab;
+		}
+	}
+
+	/// <summary>
+	/// The battle in single-player mode: the MP generator's rate and cap, the level's enemy waves,
+	/// and summoning an ally from its in-game slot.
+	/// </summary>
+	public class BattleTests : GameTest
+	{
+		[Fact]
+		public void MPFillsAtTheSavedGeneratorLevelsRateOnceTheGameStartsUpToItsCapacity()
+		{
+			Boot();
+			Manager.UserProfileManager.AddKeyPairConfig("slot01_mpGeneratorLevel", "2");
+			Manager.UserProfileManager.GetSelectedProfile().ReloadUserProfile();
+			MPGenerator.PlayerMP = 35f;
+			BattleScene scene = BattleScene.Build();
+
+			// With the MP check off the battle starts from 0, not from the level's defaultMP.
+			Player.RunFrames(4, 0.25f);
+			Assert.Equal(0f, MPGenerator.PlayerMP);
+			Assert.Equal(80.0, scene.MP.RequireMP);
+
+			scene.StartGame();
+			Player.RunFrames(8, 0.25f);
+			Assert.Equal(6f, MPGenerator.PlayerMP, 3);
+
+			Player.RunFrames(240, 0.25f);
+			Assert.Equal(150f, MPGenerator.PlayerMP);
+		}
+
+		[Fact]
+		public void TheLevelsWavesSpawnTheirEnemiesOneASecondAndTheNextWaveAfterTheWaveInterval()
+		{
+			Boot();
+			BattleScene scene = BattleScene.Build();
+			scene.StartGame();
+
+			Player.RunFrames(20, 0.25f);
+			Assert.Equal(new[] { "Wave01_01_E01", "Wave01_02_E01", "Wave01_03_E01" }, EnemyNames(scene));
+			Character first = scene.Units.UnitCounter.EnemySpawnList["Wave01_01_E01"];
+			Assert.Equal(1, first.SummonLevel);
+			Assert.Equal(150f, first.Hp);
+			Assert.Equal("EnemyUnits", first.transform.parent.parent.name);
+
+			Player.RunFrames(60, 0.25f);
+			Assert.Equal(3, EnemyNames(scene).Length);
+			Assert.False(scene.Waves.IsFinishWave);
+
+			Player.RunFrames(40, 0.25f);
+			Assert.Equal(new[] { "Wave01_01_E01", "Wave01_02_E01", "Wave01_03_E01",
+				"Wave02_01_E01", "Wave02_02_E01", "Wave02_03_E01", "Wave02_04_E01" }, EnemyNames(scene));
+			Assert.True(scene.Waves.IsFinishWave);
+		}
+
+		[Fact]
+		public void ReleasingASummonSlotSpendsTheUnitsMPAndOneSummonLifeAndSpawnsTheAlly()
+		{
+			Boot();
+			UnitData g01 = SelectSlot("G01", 3);
+			BattleScene scene = BattleScene.Build();
+			GameObject button = SummonBar(scene);
+			scene.StartGame();
+			Player.RunFrames(20, 0.25f);
+			float mp = MPGenerator.PlayerMP;
+
+			UICamera.Press(button, true);
+			UICamera.Press(button, false);
+
+			Character ally = scene.Units.UnitCounter.PlayerSpawnList.Values.Single(c => c.SummonKey == "G01");
+			Assert.Equal(UnitOwner.Player, ally.UnitOwner);
+			Assert.Equal("PlayerUnits", ally.transform.parent.parent.name);
+			Assert.Equal(300f, ally.Hp);
+			Assert.Equal(mp - 20f, MPGenerator.PlayerMP, 3);
+			Assert.Equal(2, g01.SummonLife);
+			Assert.Equal("2", button.GetComponentsInChildren<UILabel>().Single().text);
+		}
+
+		[Fact]
+		public void ASummonSlotIsRefusedDuringTheSharedCoolDownAndWorksAgainAfterIt()
+		{
+			Boot();
+			SelectSlot("G01", 3);
+			BattleScene scene = BattleScene.Build();
+			GameObject button = SummonBar(scene);
+			scene.StartGame();
+			Player.RunFrames(2, 0.25f);
+
+			UICamera.Press(button, true);
+			UICamera.Press(button, false);
+			Player.RunFrames(4, 0.25f);
+			float mp = MPGenerator.PlayerMP;
+			UICamera.Press(button, true);
+			UICamera.Press(button, false);
+			Assert.Single(Summoned(scene, "G01"));
+			Assert.Equal(mp, MPGenerator.PlayerMP);
+
+			Player.RunFrames(12, 0.25f);
+			UICamera.Press(button, true);
+			UICamera.Press(button, false);
+			Assert.Equal(2, Summoned(scene, "G01").Count());
+		}
+
+		static string[] EnemyNames(BattleScene scene)
+		{
+			return scene.Units.UnitCounter.EnemySpawnList.Keys.OrderBy(k => k).ToArray();
+		}
+
+		static IEnumerable<Character> Summoned(BattleScene scene, string key)
+		{
+			return scene.Units.UnitCounter.PlayerSpawnList.Values.Where(c => c.SummonKey == key);
+		}
+
+		/// <summary>Puts a unit in the inventory and in the first in-game slot, as the selection menu does.</summary>
+		static UnitData SelectSlot(string key, int summonLife)
+		{
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			UnitData unit = new UnitData(key, 0, summonLife);
+			profile.AddInvData(unit);
+			profile.SelectedInGameSlot.Add(unit);
+			return unit;
+		}
+
+		/// <summary>
+		/// The in-game summon bar: its FSM runs InGameSlotSetup, which fills the slot group with
+		/// copies of the raw summon button, and InGameSlotControl, which takes the presses. Returns
+		/// the first slot's button.
+		/// </summary>
+		static GameObject SummonBar(BattleScene scene)
+		{
+			GameObject raw = new GameObject("SummonButton");
+			raw.SetActive(false);
+			raw.AddComponent<BoxCollider>();
+			SceneBuilder.Fill(raw.AddComponent<InGameSummonButton>(), "icon", "coolDownLayer", "buttonFrame", "glowBG", "mpLabel");
+			Player.RegisterPrefab("Prefabs/UI/SummonButton", raw);
+			raw.SetActive(true);
+
+			GameObject bar = new GameObject("SummonControl");
+			GameObject group = SceneBuilder.Child(bar, "Slots");
+			InGameFriendButton friendButton = SceneBuilder.Button(bar, "FriendButton").AddComponent<InGameFriendButton>();
+			SceneBuilder.Fill(friendButton, "messageBoxTweenAlpha");
+
+			InGameSlotSetup setup = new InGameSlotSetup();
+			setup.UnitManagerObject = SceneBuilder.Target(scene.GameCore);
+			setup.slotButtonGroup = SceneBuilder.Target(group);
+			setup.rawSlotButton = new[] { SceneBuilder.Target(raw), null, null };
+			InGameSlotControl control = new InGameSlotControl();
+			control.UnitManagerObject = SceneBuilder.Target(scene.GameCore);
+			control.slotButtonGroup = SceneBuilder.Target(group);
+			control.friendButton = friendButton;
+			PlayMakerFSM fsm = bar.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.AddState("Slot Control", setup, control);
+			fsm.Fsm.SetState("Slot Control");
+			return group.transform.GetChild(0).gameObject;
+		}
+	}
+}

@@ -1,0 +1,116 @@
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The battle's end: when the result is decided the game core FSM runs EndGameResult, which
+	/// shows the result popup and pays the level's award into the profile.
+	/// </summary>
+	public class ResultTests : GameTest
+	{
+		[Fact]
+		public void DestroyingTheEnemyBaseWinsAndPaysTheStagesCoinsGemsAndItemIntoTheSavedProfile()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.CurrentStage = 2;
+			BattleScene scene = StartBattle();
+
+			Character enemyBase = scene.Units.EnemyPortal;
+			BattleScene.GiveDeathState(enemyBase);
+			enemyBase.DealDamage(100000f);
+			Player.RunFrames(32, 0.25f);
+
+			BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Result);
+			Assert.Equal(Localization.instance.Get("txt_Victory"), Label(popup, "Title").text);
+			Assert.Equal("250", Label(popup, "CoinsInfo/Coins").text);
+			Assert.Equal("2", Label(popup, "GemsInfo/Gems").text);
+			Assert.Equal(250, profile.Coins);
+			Assert.Equal(2, profile.Gems);
+			Assert.Equal("250", PlayerPrefs.GetString("CoinTotal"));
+			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI05"].Qty);
+			// Stage 2 is the dungeon's last: its progress passes the last stage.
+			Assert.Equal(3, profile.LevelProgress[1]);
+		}
+
+		[Fact]
+		public void RunningOutOfTimeLosesWithoutAwardOrProgress()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			BattleScene scene = StartBattle();
+
+			Player.RunFrames(370, 0.5f);
+
+			BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Result);
+			Assert.Equal(PlayerWinLose.Lose, scene.Level.PlayerWinLose);
+			Assert.Equal(Localization.instance.Get("txt_Fail"), Label(popup, "Title").text);
+			Assert.Equal(0, profile.Coins);
+			Assert.Equal("0", PlayerPrefs.GetString("CoinTotal"));
+			Assert.Equal(1, profile.CurrentStage);
+			Assert.Equal(1, profile.LevelProgress[1]);
+		}
+
+		/// <summary>The battle, started, with the result popup and the game core FSM's end state.</summary>
+		static BattleScene StartBattle()
+		{
+			BattleScene scene = BattleScene.Build();
+			scene.StartGame();
+			AddResultPopup(scene);
+			Player.RunFrames(4, 0.25f);
+			return scene;
+		}
+
+		/// <summary>
+		/// The level's popup root with the result popup, and the game core FSM's end state: on
+		/// GAME_END it runs EndGameResult.
+		/// </summary>
+		static void AddResultPopup(BattleScene scene)
+		{
+			GameObject prefab = new GameObject("ResultPopup");
+			prefab.SetActive(false);
+			prefab.AddComponent<UIPanel>();
+			ResultPopup result = prefab.AddComponent<ResultPopup>();
+			SceneBuilder.Wire(result, "resultTitleLabel", SceneBuilder.Child<UILabel>(prefab, "Title"));
+			SceneBuilder.Fill(result, "tk2dBG", "victoryInfo", "Fire_Effect", "itemTable");
+			UILabel getCoin = SceneBuilder.Child<UILabel>(prefab, "GetCoin");
+			getCoin.gameObject.AddComponent<TweenAlpha>().enabled = false;
+			SceneBuilder.Wire(result, "getCoinLabel", getCoin);
+			GameObject coins = SceneBuilder.Child(prefab, "CoinsInfo");
+			GameObject gems = SceneBuilder.Child(prefab, "GemsInfo");
+			GameObject buttons = SceneBuilder.Child(prefab, "Buttons");
+			foreach (GameObject group in new[] { coins, gems, buttons })
+			{
+				group.AddComponent<UIPanel>();
+				group.AddComponent<TweenAlpha>().enabled = false;
+			}
+			SceneBuilder.Wire(result, "coinsInfo", coins.transform);
+			SceneBuilder.Wire(result, "gemsInfo", gems.transform);
+			SceneBuilder.Wire(result, "buttonObject", buttons.transform);
+			SceneBuilder.Wire(result, "coinLabels", new[] { SceneBuilder.Child<UILabel>(coins, "Coins"), SceneBuilder.Child<UILabel>(gems, "Gems") });
+			ResultItem item = SceneBuilder.Child<ResultItem>(prefab, "ItemIcon");
+			SceneBuilder.Fill(item, "itemIcon", "qtyLabel", "rankBase");
+			SceneBuilder.Wire(result, "iconPrefab", item);
+			Player.RegisterPrefab("Prefabs/Popup/ResultPopup", prefab);
+			prefab.SetActive(true);
+			GameObject root = SceneBuilder.PopupRoot(result);
+
+			EndGameResult end = new EndGameResult();
+			end.spawnTimerObject = SceneBuilder.Target(scene.GameCore.transform.Find("Timer").gameObject);
+			end.mpGeneratorObject = SceneBuilder.Target(scene.GameCore);
+			end.resultPanelObject = SceneBuilder.Target(root);
+			end.sendEvent = FsmEvent.GetFsmEvent("RESULT_CLOSED");
+			Fsm fsm = scene.GameCore.GetComponent<PlayMakerFSM>().Fsm;
+			fsm.AddState("Game End", end);
+			fsm.AddTransition("Start Game", "GameCore/GAME_END", "Game End");
+		}
+
+		static UILabel Label(BasicPopup popup, string path)
+		{
+			return popup.transform.Find(path).GetComponent<UILabel>();
+		}
+	}
+}
