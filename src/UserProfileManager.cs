@@ -349,6 +349,7 @@ public class UserProfileManager : MonoBehaviour
         //Env unit e.i base must be unlock from start
         Definition envBaseDef = ConfigGroup.EnvUnitConfig.BaseDef;
         AddKeyPairConfig(saveSlotKey + "_" + envBaseDef.Key, "1");
+        AddKeyPairConfig(saveSlotKey + "_mpGeneratorLevel", "1");
 
         //Set slot limit
         AddKeyPairConfig(saveSlotKey + "_invSlotLimit", "1");
