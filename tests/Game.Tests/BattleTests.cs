@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker.Actions;
@@ -97,6 +98,177 @@ namespace Game.Tests
 			fsm.Fsm.AddState("Death", death);
 			fsm.Fsm.AddTransition("Idle", Unit.DEATH_EVENT_NAME, "Death");
 			fsm.Fsm.SetState("Idle");
+		}
+
+		/// <summary>
+		/// The in-game slot bar with its friend button. Its objects start with the level, then its
+		/// FSM runs InGameSlotSetup, which fills the slot group with copies of the raw summon, skill
+		/// and item buttons for the profile's in-game slots, and InGameSlotControl, which takes their
+		/// presses and the friend button's. Returns the slot group.
+		/// </summary>
+		public GameObject SlotBar()
+		{
+			GameObject summon = RawSlotButton<InGameSummonButton>("SummonButton", "mpLabel");
+			GameObject skill = RawSlotButton<InGameSkillButton>("SkillButton", "spLabel");
+			GameObject item = RawSlotButton<InGameItemButton>("ItemButton", "label");
+			GameObject bar = new GameObject("SummonControl");
+			GameObject group = SceneBuilder.Child(bar, "Slots");
+			InGameFriendButton friendButton = SceneBuilder.Button(bar, "FriendButton").AddComponent<InGameFriendButton>();
+			SceneBuilder.Fill(friendButton, "spIcon", "spBG", "lblName", "messageBoxTweenAlpha");
+			SceneBuilder.Wire(friendButton, "unitIcon", new[] { SceneBuilder.Child<UISprite>(bar, "Unit1"),
+				SceneBuilder.Child<UISprite>(bar, "Unit2"), SceneBuilder.Child<UISprite>(bar, "Unit3") });
+			Player.RunFrame();
+
+			InGameSlotSetup setup = new InGameSlotSetup();
+			setup.UnitManagerObject = SceneBuilder.Target(GameCore);
+			setup.slotButtonGroup = SceneBuilder.Target(group);
+			setup.rawSlotButton = new[] { SceneBuilder.Target(summon), SceneBuilder.Target(skill), SceneBuilder.Target(item) };
+			InGameSlotControl control = new InGameSlotControl();
+			control.UnitManagerObject = SceneBuilder.Target(GameCore);
+			control.slotButtonGroup = SceneBuilder.Target(group);
+			control.friendButton = friendButton;
+			PlayMakerFSM fsm = bar.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.AddState("Slot Control", setup, control);
+			fsm.Fsm.SetState("Slot Control");
+			return group;
+		}
+
+		/// <summary>A raw slot button prefab: its icon, cool-down layer, frame, glow and count label.</summary>
+		static GameObject RawSlotButton<T>(string name, string countLabel) where T : InGameSlotButton
+		{
+			GameObject raw = new GameObject(name);
+			raw.SetActive(false);
+			raw.AddComponent<BoxCollider>();
+			SceneBuilder.Fill(raw.AddComponent<T>(), "icon", "coolDownLayer", "buttonFrame", "glowBG", countLabel);
+			return Register("Prefabs/UI/" + name, raw);
+		}
+
+		/// <summary>
+		/// The level's popup root with the result popup, and the game core FSM's end state: on
+		/// GAME_END it runs EndGameResult.
+		/// </summary>
+		public void AddResultPopup()
+		{
+			GameObject prefab = new GameObject("ResultPopup");
+			prefab.SetActive(false);
+			prefab.AddComponent<UIPanel>();
+			ResultPopup result = prefab.AddComponent<ResultPopup>();
+			SceneBuilder.Wire(result, "resultTitleLabel", SceneBuilder.Child<UILabel>(prefab, "Title"));
+			SceneBuilder.Fill(result, "tk2dBG", "victoryInfo", "Fire_Effect", "itemTable");
+			UILabel getCoin = SceneBuilder.Child<UILabel>(prefab, "GetCoin");
+			getCoin.gameObject.AddComponent<TweenAlpha>().enabled = false;
+			SceneBuilder.Wire(result, "getCoinLabel", getCoin);
+			GameObject coins = SceneBuilder.Child(prefab, "CoinsInfo");
+			GameObject gems = SceneBuilder.Child(prefab, "GemsInfo");
+			GameObject buttons = SceneBuilder.Child(prefab, "Buttons");
+			foreach (GameObject group in new[] { coins, gems, buttons })
+			{
+				group.AddComponent<UIPanel>();
+				group.AddComponent<TweenAlpha>().enabled = false;
+			}
+			SceneBuilder.Wire(result, "coinsInfo", coins.transform);
+			SceneBuilder.Wire(result, "gemsInfo", gems.transform);
+			SceneBuilder.Wire(result, "buttonObject", buttons.transform);
+			SceneBuilder.Wire(result, "coinLabels", new[] { SceneBuilder.Child<UILabel>(coins, "Coins"), SceneBuilder.Child<UILabel>(gems, "Gems") });
+			ResultItem item = SceneBuilder.Child<ResultItem>(prefab, "ItemIcon");
+			SceneBuilder.Fill(item, "itemIcon", "qtyLabel", "rankBase");
+			SceneBuilder.Wire(result, "iconPrefab", item);
+			Player.RegisterPrefab("Prefabs/Popup/ResultPopup", prefab);
+			prefab.SetActive(true);
+			GameObject root = SceneBuilder.PopupRoot(result);
+
+			EndGameResult end = new EndGameResult();
+			end.spawnTimerObject = SceneBuilder.Target(GameCore.transform.Find("Timer").gameObject);
+			end.mpGeneratorObject = SceneBuilder.Target(GameCore);
+			end.resultPanelObject = SceneBuilder.Target(root);
+			end.sendEvent = HutongGames.PlayMaker.FsmEvent.GetFsmEvent("RESULT_CLOSED");
+			HutongGames.PlayMaker.Fsm fsm = GameCore.GetComponent<PlayMakerFSM>().Fsm;
+			fsm.AddState("Game End", end);
+			fsm.AddTransition("Start Game", "GameCore/GAME_END", "Game End");
+		}
+
+		/// <summary>
+		/// Puts a fighting unit's prefab in place of Build's plain one (after Build, before the first
+		/// frame, when UnitManager preloads and spawns): a Rigidbody on the body, whose collider is on
+		/// the ally body layer (a spawn flips it for the enemy side), so sights and ammo find the unit.
+		/// equip adds the rest the prefab holds. Also sets the project's layer matrix: a side's sights
+		/// and ammo meet only the other side's bodies.
+		/// </summary>
+		public static void Fighter<T>(string path, Action<T> equip = null) where T : Character
+		{
+			GameObject root = SceneBuilder.UnitObject<T>(path.Substring(path.LastIndexOf('/') + 1));
+			Transform body = root.transform.Find("Body");
+			body.gameObject.AddComponent<Rigidbody>();
+			body.Find("Colliders/Body").gameObject.layer = (int)CustomLayer.AllyBody;
+			if (equip != null)
+				equip(body.GetComponent<T>());
+			Register(path, root);
+			for (int layer = 0; layer < 32; layer++)
+			{
+				Physics.IgnoreLayerCollision((int)CustomLayer.AllySight, layer, layer != (int)CustomLayer.EnemyBody);
+				Physics.IgnoreLayerCollision((int)CustomLayer.EnemySight, layer, layer != (int)CustomLayer.AllyBody);
+			}
+		}
+
+		/// <summary>
+		/// An attack on a fighter's body, with no effects or sounds, and the sight it keeps its
+		/// targets in: a trigger box reaching the given distance in front, across the depths (z) the
+		/// units of a lane stand at.
+		/// </summary>
+		public static A Attack<A>(Character unit, float reach) where A : PlayerAction
+		{
+			GameObject sight = SceneBuilder.Child(unit.transform.Find("Colliders").gameObject, typeof(A).Name + "Sight");
+			sight.layer = (int)CustomLayer.AllySight;
+			BoxCollider box = sight.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.center = new Vector3(reach / 2f, 0f, 0f);
+			box.size = new Vector3(reach, 160f, 400f);
+			A attack = unit.gameObject.AddComponent<A>();
+			SceneBuilder.Wire(attack, "sight", sight.AddComponent<PhysicsEventDispatcher>());
+			attack.hitEffects = new GameObject[0];
+			attack.effectPrefabs = new GameObject[0];
+			attack.sfxClips = new AudioClip[0];
+			return attack;
+		}
+
+		/// <summary>
+		/// The hero's prefab as a fighter with its special attacks, one per spIndex (each reaching 400
+		/// in front), in the pool DoHeroSPAttack takes them from, and the one-second "SPnn" clip each
+		/// plays.
+		/// </summary>
+		public static void HeroWithSpecialAttacks()
+		{
+			Fighter<Hero>(UnitManager.RESOURCE_ARMY_DIR + "Hero01", hero =>
+			{
+				SkeletonAnimation skeleton = hero.GetComponent<SkeletonAnimation>();
+				skeleton.skeletonData = new Spine.SkeletonData();
+				SpecialAttack[] attacks = new SpecialAttack[3];
+				for (int i = 0; i < attacks.Length; i++)
+				{
+					attacks[i] = Attack<SpecialAttack>(hero, 400f);
+					skeleton.skeletonData.Animations.Add(new Spine.Animation("SP" + (i + 1).ToString("00"), 1f));
+				}
+				SpecialAttackPool pool = hero.gameObject.AddComponent<SpecialAttackPool>();
+				SceneBuilder.Wire(pool, "specialAttacks", attacks);
+				SceneBuilder.Wire(pool, "effectPrefabs", new GameObject[0]);
+			});
+		}
+
+		/// <summary>
+		/// The hero's FSM as its prefab holds it: on START_SPECIAL_ATTACK its "Special Attack" state
+		/// plays the pending skill's clip (DoSpecialAttack), then it is back in Idle.
+		/// </summary>
+		public static PlayMakerFSM GiveSpecialAttackState(Hero hero)
+		{
+			DoSpecialAttack special = new DoSpecialAttack();
+			special.gameObject = SceneBuilder.Target(hero.gameObject);
+			PlayMakerFSM fsm = hero.Fsm;
+			fsm.Fsm.AddState("Idle");
+			fsm.Fsm.AddState("Special Attack", special);
+			fsm.Fsm.AddTransition("Idle", "START_SPECIAL_ATTACK", "Special Attack");
+			fsm.Fsm.AddTransition("Special Attack", "SPECIAL_ATTACK_FINISHED", "Idle");
+			fsm.Fsm.SetState("Idle");
+			return fsm;
 		}
 
 		static void UnitPrefab<T>(string path) where T : Character
@@ -258,37 +430,10 @@ namespace Game.Tests
 			return unit;
 		}
 
-		/// <summary>
-		/// The in-game summon bar: its FSM runs InGameSlotSetup, which fills the slot group with
-		/// copies of the raw summon button, and InGameSlotControl, which takes the presses. Returns
-		/// the first slot's button.
-		/// </summary>
+		/// <summary>The in-game slot bar's first button.</summary>
 		static GameObject SummonBar(BattleScene scene)
 		{
-			GameObject raw = new GameObject("SummonButton");
-			raw.SetActive(false);
-			raw.AddComponent<BoxCollider>();
-			SceneBuilder.Fill(raw.AddComponent<InGameSummonButton>(), "icon", "coolDownLayer", "buttonFrame", "glowBG", "mpLabel");
-			Player.RegisterPrefab("Prefabs/UI/SummonButton", raw);
-			raw.SetActive(true);
-
-			GameObject bar = new GameObject("SummonControl");
-			GameObject group = SceneBuilder.Child(bar, "Slots");
-			InGameFriendButton friendButton = SceneBuilder.Button(bar, "FriendButton").AddComponent<InGameFriendButton>();
-			SceneBuilder.Fill(friendButton, "messageBoxTweenAlpha");
-
-			InGameSlotSetup setup = new InGameSlotSetup();
-			setup.UnitManagerObject = SceneBuilder.Target(scene.GameCore);
-			setup.slotButtonGroup = SceneBuilder.Target(group);
-			setup.rawSlotButton = new[] { SceneBuilder.Target(raw), null, null };
-			InGameSlotControl control = new InGameSlotControl();
-			control.UnitManagerObject = SceneBuilder.Target(scene.GameCore);
-			control.slotButtonGroup = SceneBuilder.Target(group);
-			control.friendButton = friendButton;
-			PlayMakerFSM fsm = bar.AddComponent<PlayMakerFSM>();
-			fsm.Fsm.AddState("Slot Control", setup, control);
-			fsm.Fsm.SetState("Slot Control");
-			return group.transform.GetChild(0).gameObject;
+			return scene.SlotBar().transform.GetChild(0).gameObject;
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Game.Tests
 		{
 			Boot();
 			Player.LoadLevel("InGame");
-			SceneBuilder.PopupRoot(PausePopup(), SceneBuilder.MessagePopup(PopupType.Message));
+			SceneBuilder.PopupRoot(SceneBuilder.PausePopup(), SceneBuilder.MessagePopup(PopupType.Message));
 			List<PopupResponse> pauseResponses = new List<PopupResponse>();
 
 			// What the pause button does.
@@ -50,16 +50,6 @@ namespace Game.Tests
 			Player.RunFrames(30);
 			Assert.Equal(new[] { PopupResponse.FinishShow, PopupResponse.Confirm, PopupResponse.FinishHide }, responses);
 			Assert.True(popup == null);
-		}
-
-		/// <summary>The pause menu prefab with its continue, restart and exit buttons.</summary>
-		static PausePopup PausePopup()
-		{
-			PausePopup popup = SceneBuilder.Popup<PausePopup>(PopupType.Pause);
-			SceneBuilder.Wire(popup, "continueButtonGO", SceneBuilder.Button(popup.gameObject, "Continue"));
-			SceneBuilder.Wire(popup, "restartButtonGO", SceneBuilder.Button(popup.gameObject, "Restart"));
-			SceneBuilder.Wire(popup, "exitButtonGO", SceneBuilder.Button(popup.gameObject, "Exit"));
-			return popup;
 		}
 	}
 }

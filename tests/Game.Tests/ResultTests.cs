@@ -1,5 +1,3 @@
-using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
@@ -59,53 +57,9 @@ namespace Game.Tests
 		{
 			BattleScene scene = BattleScene.Build();
 			scene.StartGame();
-			AddResultPopup(scene);
+			scene.AddResultPopup();
 			Player.RunFrames(4, 0.25f);
 			return scene;
-		}
-
-		/// <summary>
-		/// The level's popup root with the result popup, and the game core FSM's end state: on
-		/// GAME_END it runs EndGameResult.
-		/// </summary>
-		static void AddResultPopup(BattleScene scene)
-		{
-			GameObject prefab = new GameObject("ResultPopup");
-			prefab.SetActive(false);
-			prefab.AddComponent<UIPanel>();
-			ResultPopup result = prefab.AddComponent<ResultPopup>();
-			SceneBuilder.Wire(result, "resultTitleLabel", SceneBuilder.Child<UILabel>(prefab, "Title"));
-			SceneBuilder.Fill(result, "tk2dBG", "victoryInfo", "Fire_Effect", "itemTable");
-			UILabel getCoin = SceneBuilder.Child<UILabel>(prefab, "GetCoin");
-			getCoin.gameObject.AddComponent<TweenAlpha>().enabled = false;
-			SceneBuilder.Wire(result, "getCoinLabel", getCoin);
-			GameObject coins = SceneBuilder.Child(prefab, "CoinsInfo");
-			GameObject gems = SceneBuilder.Child(prefab, "GemsInfo");
-			GameObject buttons = SceneBuilder.Child(prefab, "Buttons");
-			foreach (GameObject group in new[] { coins, gems, buttons })
-			{
-				group.AddComponent<UIPanel>();
-				group.AddComponent<TweenAlpha>().enabled = false;
-			}
-			SceneBuilder.Wire(result, "coinsInfo", coins.transform);
-			SceneBuilder.Wire(result, "gemsInfo", gems.transform);
-			SceneBuilder.Wire(result, "buttonObject", buttons.transform);
-			SceneBuilder.Wire(result, "coinLabels", new[] { SceneBuilder.Child<UILabel>(coins, "Coins"), SceneBuilder.Child<UILabel>(gems, "Gems") });
-			ResultItem item = SceneBuilder.Child<ResultItem>(prefab, "ItemIcon");
-			SceneBuilder.Fill(item, "itemIcon", "qtyLabel", "rankBase");
-			SceneBuilder.Wire(result, "iconPrefab", item);
-			Player.RegisterPrefab("Prefabs/Popup/ResultPopup", prefab);
-			prefab.SetActive(true);
-			GameObject root = SceneBuilder.PopupRoot(result);
-
-			EndGameResult end = new EndGameResult();
-			end.spawnTimerObject = SceneBuilder.Target(scene.GameCore.transform.Find("Timer").gameObject);
-			end.mpGeneratorObject = SceneBuilder.Target(scene.GameCore);
-			end.resultPanelObject = SceneBuilder.Target(root);
-			end.sendEvent = FsmEvent.GetFsmEvent("RESULT_CLOSED");
-			Fsm fsm = scene.GameCore.GetComponent<PlayMakerFSM>().Fsm;
-			fsm.AddState("Game End", end);
-			fsm.AddTransition("Start Game", "GameCore/GAME_END", "Game End");
 		}
 
 		static UILabel Label(BasicPopup popup, string path)
