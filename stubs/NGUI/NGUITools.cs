@@ -89,4 +89,20 @@ static public class NGUITools
 		for (Transform t = obj.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		return path;
 	}
+
+	/// <summary>
+	/// The children a grid or table lays out: active ones only when hideInactive, by name (ordinal)
+	/// when sorted, else in child order.
+	/// </summary>
+	internal static List<Transform> ChildrenToLayOut (Transform parent, bool hideInactive, bool sorted)
+	{
+		List<Transform> list = new List<Transform>();
+		for (int i = 0; i < parent.childCount; ++i)
+		{
+			Transform t = parent.GetChild(i);
+			if (t != null && (!hideInactive || t.gameObject.activeSelf)) list.Add(t);
+		}
+		if (sorted) list.Sort(delegate(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); });
+		return list;
+	}
 }

@@ -29,14 +29,7 @@ public class UITable : MonoBehaviour
 	public void Reposition ()
 	{
 		repositionNow = false;
-		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
-		{
-			Transform t = myTrans.GetChild(i);
-			if (t != null && (!hideInactive || t.gameObject.activeSelf)) list.Add(t);
-		}
-		if (sorted) list.Sort(delegate(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); });
+		List<Transform> list = NGUITools.ChildrenToLayOut(transform, hideInactive, sorted);
 		if (list.Count == 0) return;
 
 		int cols = columns > 0 ? columns : list.Count;
