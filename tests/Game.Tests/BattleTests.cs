@@ -133,6 +133,40 @@ namespace Game.Tests
 			return group;
 		}
 
+		/// <summary>
+		/// Puts the unit or item in the inventory and in the first in-game slot, as the selection menu
+		/// does, builds the battle with the slot bar and starts the game. Gives the first slot's button.
+		/// </summary>
+		public static BattleScene StartWithSlot(BaseData slot, out GameObject button)
+		{
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.AddInvData(slot);
+			profile.SelectedInGameSlot.Add(slot);
+			BattleScene scene = Build();
+			button = scene.SlotBar().transform.GetChild(0).gameObject;
+			scene.StartGame();
+			return scene;
+		}
+
+		/// <summary>
+		/// The battle for a hero's skill: the skill in the first in-game slot, the hero as a fighter
+		/// with its special attacks and its FSM's "Special Attack" state, and, after a first frame, an
+		/// E01 fighter spawned 200 in front of the hero at a depth of the enemies' band in the front lane.
+		/// </summary>
+		public static BattleScene HeroSkillAgainstAnEnemy(string skill, out Character enemy)
+		{
+			Manager.UserProfileManager.GetSelectedProfile().SelectedInGameSlot.Add(new SkillData(skill));
+			BattleScene scene = Build();
+			HeroWithSpecialAttacks();
+			Fighter<Character>(UnitManager.RESOURCE_ENEMY_DIR + "E01");
+			Player.RunFrame(0.02f);
+			Hero hero = scene.Units.SummonedHero;
+			GiveSpecialAttackState(hero);
+			Vector3 at = hero.transform.parent.position;
+			enemy = scene.Units.UnitSpawn("E01", new Vector3(at.x + 200f, at.y, 201f), UnitOwner.Enemy).GetComponentInChildren<Character>();
+			return scene;
+		}
+
 		/// <summary>A raw slot button prefab: its icon, cool-down layer, frame, glow and count label.</summary>
 		static GameObject RawSlotButton<T>(string name, string countLabel) where T : InGameSlotButton
 		{
@@ -366,10 +400,8 @@ namespace Game.Tests
 		public void ReleasingASummonSlotSpendsTheUnitsMPAndOneSummonLifeAndSpawnsTheAlly()
 		{
 			Boot();
-			UnitData g01 = SelectSlot("G01", 3);
-			BattleScene scene = BattleScene.Build();
-			GameObject button = SummonBar(scene);
-			scene.StartGame();
+			UnitData g01 = new UnitData("G01", 0, 3);
+			BattleScene scene = BattleScene.StartWithSlot(g01, out GameObject button);
 			Player.RunFrames(20, 0.25f);
 			float mp = MPGenerator.PlayerMP;
 
@@ -389,10 +421,7 @@ namespace Game.Tests
 		public void ASummonSlotIsRefusedDuringTheSharedCoolDownAndWorksAgainAfterIt()
 		{
 			Boot();
-			SelectSlot("G01", 3);
-			BattleScene scene = BattleScene.Build();
-			GameObject button = SummonBar(scene);
-			scene.StartGame();
+			BattleScene scene = BattleScene.StartWithSlot(new UnitData("G01", 0, 3), out GameObject button);
 			Player.RunFrames(2, 0.25f);
 
 			UICamera.Press(button, true);
@@ -418,22 +447,6 @@ namespace Game.Tests
 		static IEnumerable<Character> Summoned(BattleScene scene, string key)
 		{
 			return scene.Units.UnitCounter.PlayerSpawnList.Values.Where(c => c.SummonKey == key);
-		}
-
-		/// <summary>Puts a unit in the inventory and in the first in-game slot, as the selection menu does.</summary>
-		static UnitData SelectSlot(string key, int summonLife)
-		{
-			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
-			UnitData unit = new UnitData(key, 0, summonLife);
-			profile.AddInvData(unit);
-			profile.SelectedInGameSlot.Add(unit);
-			return unit;
-		}
-
-		/// <summary>The in-game slot bar's first button.</summary>
-		static GameObject SummonBar(BattleScene scene)
-		{
-			return scene.SlotBar().transform.GetChild(0).gameObject;
 		}
 	}
 }

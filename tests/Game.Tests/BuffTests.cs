@@ -14,17 +14,8 @@ namespace Game.Tests
 		public void TheSlowingSkillsHitSlowsTheEnemyForTheSkillsDurationThenItsSpeedIsBack()
 		{
 			Boot();
-			Manager.UserProfileManager.GetSelectedProfile().SelectedInGameSlot.Add(new SkillData("HEROSP03"));
-			BattleScene scene = BattleScene.Build();
-			BattleScene.HeroWithSpecialAttacks();
-			BattleScene.Fighter<Character>(UnitManager.RESOURCE_ENEMY_DIR + "E01");
-			Player.RunFrame(0.02f);
+			BattleScene scene = BattleScene.HeroSkillAgainstAnEnemy("HEROSP03", out Character enemy);
 			Hero hero = scene.Units.SummonedHero;
-			BattleScene.GiveSpecialAttackState(hero);
-			// In front of the hero, at a depth of the enemies' band in the front lane.
-			Vector3 at = hero.transform.parent.position;
-			Vector3 front = new Vector3(at.x + 200f, at.y, 201f);
-			Character enemy = scene.Units.UnitSpawn("E01", front, UnitOwner.Enemy).GetComponentInChildren<Character>();
 			Player.RunFrame(0.02f);
 
 			// The skill at level 1 (as its slot button fires it), then its clip's first hit event.

@@ -64,15 +64,9 @@ namespace Game.Tests
 		public void ReleasingASkillSlotFiresTheHerosSkillAtItsLevelAndHoldsItBackForItsCoolDown()
 		{
 			Boot();
-			Manager.UserProfileManager.GetSelectedProfile().SelectedInGameSlot.Add(new SkillData("HEROSP03"));
-			BattleScene scene = BattleScene.Build();
-			BattleScene.HeroWithSpecialAttacks();
-			BattleScene.Fighter<Character>(UnitManager.RESOURCE_ENEMY_DIR + "E01");
-			Player.RunFrame(0.02f);
+			BattleScene scene = BattleScene.HeroSkillAgainstAnEnemy("HEROSP03", out Character enemy);
 			Hero hero = scene.Units.SummonedHero;
-			PlayMakerFSM heroFsm = BattleScene.GiveSpecialAttackState(hero);
-			Vector3 at = hero.transform.parent.position;
-			Character enemy = scene.Units.UnitSpawn("E01", new Vector3(at.x + 200f, at.y, 201f), UnitOwner.Enemy).GetComponentInChildren<Character>();
+			PlayMakerFSM heroFsm = hero.Fsm;
 			GameObject button = scene.SlotBar().transform.GetChild(0).gameObject;
 			Player.RunFrames(2, 0.02f);
 

@@ -50,10 +50,8 @@ namespace Game.Tests
 		public void UsingASlotItemFromItsButtonBuffsTheHeroForItsDurationAndSpendsOne()
 		{
 			Boot();
-			ItemData item = SelectItem("CI03", 2);
-			BattleScene scene = BattleScene.Build();
-			GameObject button = scene.SlotBar().transform.GetChild(0).gameObject;
-			scene.StartGame();
+			ItemData item = new ItemData("CI03", 2);
+			BattleScene scene = BattleScene.StartWithSlot(item, out GameObject button);
 			Player.RunFrames(4, 0.25f);
 			float before = SkillSpeed(scene);
 
@@ -75,10 +73,8 @@ namespace Game.Tests
 		public void ASlotItemIsRefusedUntilItsCoolDownIsOver()
 		{
 			Boot();
-			ItemData item = SelectItem("CI03", 2);
-			BattleScene scene = BattleScene.Build();
-			GameObject button = scene.SlotBar().transform.GetChild(0).gameObject;
-			scene.StartGame();
+			ItemData item = new ItemData("CI03", 2);
+			BattleScene.StartWithSlot(item, out GameObject button);
 			Player.RunFrames(4, 0.25f);
 
 			UICamera.Press(button, true);
@@ -93,16 +89,6 @@ namespace Game.Tests
 			UICamera.Press(button, true);
 			UICamera.Press(button, false);
 			Assert.Equal(0, item.Qty);
-		}
-
-		/// <summary>Puts an item in the inventory and in the first in-game slot, as the selection menu does.</summary>
-		static ItemData SelectItem(string key, int qty)
-		{
-			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
-			ItemData item = new ItemData(key, qty);
-			profile.AddInvData(item);
-			profile.SelectedInGameSlot.Add(item);
-			return item;
 		}
 
 		/// <summary>
