@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using static ConfigGroup;
 
 /// <summary>
 /// Unlocks map-clear achievements for the current store and records them locally.

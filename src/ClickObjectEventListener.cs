@@ -1,4 +1,3 @@
-// Missing from the game's sources; written from its callers (FriendListItem, RepairController, ResourceCell, MainMenuPanel, RobotCell, ScienceLabUIController, SelectMenuUIController, UnlockPanel).
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-// Missing from the game's sources; written from its callers (SelectMenuUIController).
 using UnityEngine;
 using Parse;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static ConfigGroup;
 
 /// <summary>
 /// Potion that restores a fixed amount of hit points. Picking it up only stores it in the profile;

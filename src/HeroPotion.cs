@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static ConfigGroup;
 
 /// <summary>
 /// Potion that heals a percentage of the hero's maximum hit points when used.

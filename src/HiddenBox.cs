@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using static ConfigGroup;
 
 /// <summary>
 /// Box whose reward depends on the definition's itemType.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using static GameDelegate;
 using System.Collections.Generic;
 
 [ActionCategory("UIControl")]

@@ -240,18 +240,12 @@ public class M3Wrapper : MonoBehaviour {
 	}
 	public bool HasMoreapps(){
 		Debug.Log (">>>>>> M3Wrapper: HasMoreapps");
-	#if UNITY_ANDROID
 		return Takeovers.HasTakeover(moreapps);
-	#else
-		return false;
-	#endif
 	}
 
 	public void ShowMoreApps(){
 		Debug.Log ("ShowMoreApps");
-	#if UNITY_ANDROID
 		AppEvents.Report(moreapps);
-	#endif
 	}
 	public void ShowPrivacyPolicy(){
 		Debug.Log (">>>> ShowPrivacyPolicy ");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static ConfigGroup;
 
 /// <summary>
 /// Adds affectedValue to the player's MP as soon as the item is touched. It is not stored in the

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static ConfigGroup;
 
 /// <summary>
 /// Potion that adds MP when used. Touching it only stores it in the profile.

@@ -19,7 +19,7 @@ public class MailBoxController : MonoBehaviour {
 	/// The gift poll runs as a coroutine for as long as this component stays active.
 	/// </summary>
 	public void Start() {
-		StartCoroutine(ParseGiftController.Instance.FrequentCheckGift());
+		StartCoroutine(Manager.Parse.ParseGift.FrequentCheckGift());
 	}
 	
 	/// <summary>
@@ -40,7 +40,7 @@ public class MailBoxController : MonoBehaviour {
 	}
 	
 	public void ShowGiftPopup() {
-		List<ParseObject> giftList = ParseGiftController.Instance.ReceiveGiftList;
+		List<ParseObject> giftList = Manager.Parse.ParseGift.ReceiveGiftList;
 		if(giftList.Count <= 0) {
 			return;
 		}
@@ -74,13 +74,13 @@ public class MailBoxController : MonoBehaviour {
 		Manager.UserProfileManager.GetSelectedProfile().SaveInGameQty();
 		
 		if(giftList.Count > 0) {
-			ParseGiftController.Instance.SyncAllGift();
+			Manager.Parse.ParseGift.SyncAllGift();
 		}
 	}
 	
 	void RefreshUnreadMailNo() {
 		unreadMailNo = 0;
-		List<ParseObject> giftList = ParseGiftController.Instance.ReceiveGiftList;
+		List<ParseObject> giftList = Manager.Parse.ParseGift.ReceiveGiftList;
 		// An empty gift list disables the mailbox button and leaves the count at zero.
 		if(giftList.Count <= 0 && mailBoxBtn.isEnabled) {
 			mailBoxBtn.DisableButton();

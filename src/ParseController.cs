@@ -348,7 +348,7 @@ public class ParseController : MonoBehaviour
 		
 		
 		isNeedSetupChannel = true;
-		ParseGiftController.Instance.CheckGift();
+		ParseGift.CheckGift();
 		}
 		
 	}

@@ -9,7 +9,6 @@ using Muneris.Unity;
 using Muneris;
 using SimpleJSON;
 using System.Linq;
-using static ConfigGroup;
 
 public struct Gift
 {

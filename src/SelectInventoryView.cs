@@ -1,4 +1,3 @@
-// Missing from the game's sources; written from its callers (SelectMenuUIController, ScienceLabUIController).
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -78,19 +77,9 @@ public class SelectInventoryView : MonoBehaviour
 
 		for (int i = 0; i < dataList.Count; i++)
 		{
-			InvCell invCell;
-			if (inventoryList.Count > i)
-			{
-				// reuse inventory cells
-				invCell = inventoryList[i];
-			}
-			else
-			{
-				invCell = Instantiate(rawInvCell) as InvCell;
-				invCell.transform.parent = invCellContainer.transform;
-				invCell.transform.localScale = Vector3.one;
-				inventoryList.Add(invCell);
-			}
+			if (inventoryList.Count <= i)
+				inventoryList.Add(NGUITools.AddChild(invCellContainer.gameObject, rawInvCell.gameObject).GetComponent<InvCell>());
+			InvCell invCell = inventoryList[i];
 			invCell.gameObject.SetActive(true);
 			invCell.SetupCell(dataList[i]);
 			ClickObjectEventListener.Get(invCell.gameObject, invCell).onPress = uiController.SelectData;

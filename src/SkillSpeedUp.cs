@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static ConfigGroup;
 
 /// <summary>
 /// On hero summon, passively raises the skill cooldown speed. When pressed, adds a timed cooldown

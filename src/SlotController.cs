@@ -1,4 +1,3 @@
-// Missing from the game's sources; written from its callers (SelectionController).
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -42,13 +41,7 @@ public class SlotController : MonoBehaviour
 
 		for (int i = 0; i < defList.Count; i++)
 		{
-			GameObject slotObj = (GameObject)Instantiate(slotPrefab);
-			Transform slotTrans = slotObj.transform;
-			slotTrans.parent = transform;
-			slotTrans.localScale = Vector3.one;
-			slotTrans.localPosition = Vector3.zero;
-
-			Slot slot = slotObj.GetComponentInChildren<Slot>();
+			Slot slot = NGUITools.AddChild(gameObject, slotPrefab).GetComponentInChildren<Slot>();
 			slot.SetupSlot(currentTab, defList[i], i, clickDelegate);
 			slotList.Add(slot);
 		}

@@ -1,4 +1,3 @@
-// Missing from the game's sources; written from its callers (SelectAlly, SelectItem, SelectSkill, SelectBackButton, SelectContinueButton).
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -31,7 +31,7 @@ public class SpeedBuff: Buff
 
         // Setup spawn list.
 		resetSpawnList = new Dictionary<string, float>();
-        // Hero-owned buffs affect the player list; any other owner affects the enemy list.
+        // Player-owned buffs affect the player list; any other owner affects the enemy list.
         if (character.UnitOwner == UnitOwner.Player)
 		{
 			currentSpawnList = unitManager.UnitCounter.PlayerSpawnList;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static ConfigGroup;
 
 /// <summary>
 /// Usable speed buff that does nothing when touched.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using static ConfigGroup;
 
 /// <summary>
 /// Adds a timed summon cooldown buff to the hero. Repeated use stacks on the existing buff.

@@ -46,7 +46,7 @@ public class SummonCoolDownBuff: Buff
         base.AddBuff(buff);
         
         // The effect shows only for a value of exactly -10 or effect-only buffs, and only on the
-        // hero side.
+        // player side.
         if(buff.value == -10f || buff.effectOnly)
         {
             if (unit.UnitOwner == UnitOwner.Player)

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using static ConfigGroup;
     /// <summary>
     /// Plays background music on a single shared looping source and sound effects on throwaway
     /// objects.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static GameDelegate;
 
 namespace HutongGames.PlayMaker.Actions
 {

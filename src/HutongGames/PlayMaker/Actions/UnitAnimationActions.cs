@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
-using static ConfigGroup;
 
 namespace HutongGames.PlayMaker.Actions
 {
