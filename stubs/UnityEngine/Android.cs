@@ -6,11 +6,8 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 		internal AndroidJavaObject() { }
-		internal string className;
 		static T Default<T>() { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject() : default(T); }
-		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return Default<T>(); }
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return Default<T>(); }
@@ -19,6 +16,6 @@ namespace UnityEngine
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string className) { this.className = className; }
+		public AndroidJavaClass(string className) { }
 	}
 }

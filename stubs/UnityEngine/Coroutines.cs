@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: coroutine handles and the yield instructions the frame loop understands.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -11,7 +10,6 @@ namespace UnityEngine
 	{
 		internal enum Kind { NextFrame, Seconds, EndOfFrame, FixedUpdate, Routine, Async }
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		internal readonly string method;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
@@ -23,7 +21,7 @@ namespace UnityEngine
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string method)
 		{
-			this.owner = owner; root = routine; this.method = method;
+			this.owner = owner; this.method = method;
 			if (routine != null) stack.Push(routine);
 		}
 		internal void SetWait(object y, int nextFrame, int endFrame)
@@ -51,9 +49,6 @@ namespace UnityEngine
 	{
 		bool done;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; }
 		internal void Complete() { done = true; }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: the scene registry, the frame loop, life-cycle messages, coroutines, Invoke and Destroy.
+// Stand-in for Unity's engine: the scene registry, the frame loop, life-cycle messages, coroutines and Destroy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,23 +8,20 @@ namespace UnityEngine
 {
 	internal static class Engine
 	{
-		enum Phase { Outside, Start, Fixed, Update, Coroutines, Invokes, Late, EndOfFrame, Destroy }
+		// Running: inside a frame, before its end; a WaitForEndOfFrame asked for now resumes at the end of this frame.
+		enum Phase { Outside, Running, Ending }
 
 		static readonly List<GameObject> sceneObjects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
-		internal static readonly List<string> levelNames = new List<string>();
+		static readonly List<string> levelNames = new List<string>();
 		static string pendingLevel;
-		static bool pendingAdditive;
 		static AsyncOperation pendingOp;
 		static Phase phase = Phase.Outside;
 		static float fixedTime;
-
-		class InvokeEntry { public MonoBehaviour owner; public string method; public float due, repeat; public bool cancelled; }
 
 		// Engine lists compare by reference: Object's == treats every destroyed object as null.
 		internal static void RemoveRef<T>(this List<T> list, T item) where T : class
@@ -41,12 +38,13 @@ namespace UnityEngine
 			foreach (GameObject g in sceneObjects) if (!g.isDestroyed && !g.isAsset) l.Add(g);
 			return l;
 		}
-		internal static List<Object> FindAll(Type type, bool includeInactive)
+		// The active GameObjects and components that are of the type.
+		internal static List<Object> FindAll(Type type)
 		{
 			var l = new List<Object>();
 			foreach (GameObject g in AllGameObjects())
 			{
-				if (!includeInactive && !g.activeInHierarchy) continue;
+				if (!g.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(g)) { l.Add(g); continue; }
 				foreach (Component c in g.components) if (!c.isDestroyed && type.IsInstanceOfType(c)) l.Add(c);
 			}
@@ -76,7 +74,7 @@ namespace UnityEngine
 			{
 				t.gameObject.isAsset = true;
 				foreach (Component c in t.gameObject.components)
-					if (c is MonoBehaviour) { var mb = (MonoBehaviour)c; mb.running = false; StopCoroutines(mb, null, null); CancelInvoke(mb, null); }
+					if (c is MonoBehaviour) { var mb = (MonoBehaviour)c; mb.running = false; StopCoroutines(mb, null); }
 			}
 		}
 
@@ -101,7 +99,7 @@ namespace UnityEngine
 			else
 			{
 				Messages.CallLife(mb, "OnDisable");
-				if (!mb.go.activeInHierarchy) StopCoroutines(mb, null, null);
+				if (!mb.go.activeInHierarchy) StopCoroutines(mb, null);
 			}
 		}
 		internal static void RefreshHierarchy(GameObject go)
@@ -136,19 +134,16 @@ namespace UnityEngine
 			if (phase != Phase.Outside) throw new InvalidOperationException("Player.RunFrame called from inside a frame");
 			try
 			{
-				phase = Phase.Destroy;
+				phase = Phase.Ending;
 				ProcessDestroys();
 				ProcessPendingLevel();
 				Time.frameCount++;
-				Time.unscaledDeltaTime = dt;
 				Time.realtimeSinceStartup += dt;
 				Time.deltaTime = dt * Time.timeScale;
 				Time.smoothDeltaTime = Time.deltaTime;
 				Time.time += Time.deltaTime;
-				Time.timeSinceLevelLoad += Time.deltaTime;
-				phase = Phase.Start;
+				phase = Phase.Running;
 				RunStarts();
-				phase = Phase.Fixed;
 				float frameDelta = Time.deltaTime;
 				while (Time.fixedDeltaTime > 0f && fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)
 				{
@@ -158,22 +153,14 @@ namespace UnityEngine
 					Physics.Step();
 					RunCoroutines(c => c.kind == Coroutine.Kind.FixedUpdate && c.resumeFrame <= Time.frameCount);
 				}
-				Time.fixedTime = fixedTime;
 				Time.deltaTime = frameDelta;
-				phase = Phase.Update;
 				RunStarts();
 				CallAll("Update");
-				phase = Phase.Coroutines;
 				RunCoroutines(Ready);
-				phase = Phase.Invokes;
-				RunInvokes();
-				phase = Phase.Late;
 				CallAll("LateUpdate");
-				phase = Phase.EndOfFrame;
+				phase = Phase.Ending;
 				RunCoroutines(c => c.kind == Coroutine.Kind.EndOfFrame && c.resumeFrame <= Time.frameCount);
-				phase = Phase.Destroy;
 				ProcessDestroys();
-				Input.EndFrame();
 				ProcessPendingLevel();
 			}
 			finally { phase = Phase.Outside; }
@@ -203,7 +190,7 @@ namespace UnityEngine
 				foreach (var e in due) if (!e.Key.isDestroyed) DestroyNow(e.Key);
 			}
 		}
-		internal static void DestroyNow(Object obj)
+		static void DestroyNow(Object obj)
 		{
 			if (obj.isDestroyed) return;
 			GameObject go = obj as GameObject;
@@ -247,8 +234,7 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb == null) return;
 			behaviours.RemoveRef(mb);
-			StopCoroutines(mb, null, null);
-			CancelInvoke(mb, null);
+			StopCoroutines(mb, null);
 		}
 
 		// ---------- coroutines ----------
@@ -279,7 +265,7 @@ namespace UnityEngine
 				if (!moved) { co.stack.Pop(); continue; }
 				object y = top.Current;
 				if (y is IEnumerator && !(y is Coroutine)) { co.stack.Push((IEnumerator)y); continue; }
-				co.SetWait(y, Time.frameCount + 1, phase < Phase.EndOfFrame && phase != Phase.Outside ? Time.frameCount : Time.frameCount + 1);
+				co.SetWait(y, Time.frameCount + 1, phase == Phase.Running ? Time.frameCount : Time.frameCount + 1);
 				return;
 			}
 			coroutines.Remove(co);
@@ -293,52 +279,24 @@ namespace UnityEngine
 				if (ready(co)) Step(co);
 			}
 		}
-		internal static void StopCoroutines(MonoBehaviour owner, string method, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner, string method)
 		{
 			foreach (Coroutine co in coroutines.ToArray())
-				if (co.owner == (object)owner && (method == null || co.method == method) && (routine == null || co.root == routine))
+				if (co.owner == (object)owner && (method == null || co.method == method))
 				{
 					co.done = true;
 					coroutines.Remove(co);
 				}
 		}
 
-		// ---------- Invoke ----------
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + Math.Max(0f, time), repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			foreach (InvokeEntry e in invokes) if (e.owner == (object)owner && (method == null || e.method == method)) e.cancelled = true;
-			invokes.RemoveAll(e => e.cancelled);
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			foreach (InvokeEntry e in invokes) if (!e.cancelled && e.owner == (object)owner && (method == null || e.method == method)) return true;
-			return false;
-		}
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in invokes.ToArray())
-			{
-				if (e.cancelled) continue;
-				if (e.owner.isDestroyed) { e.cancelled = true; continue; }
-				if (Time.time < e.due) continue;
-				if (e.repeat > 0f) e.due += e.repeat; else if (e.repeat == 0f) e.due = Time.time; else e.cancelled = true;
-				if (e.owner.go.activeInHierarchy || e.repeat < 0f) Messages.Invoke(e.owner, e.method, null, false, true);
-			}
-			invokes.RemoveAll(e => e.cancelled);
-		}
-
 		// ---------- levels ----------
 		// As in Unity the load waits for the end of the frame; asked between frames (e.g. from an Awake run by host
 		// code) it happens as the next frame begins. Only the host's Player.LoadLevel loads at once.
-		internal static AsyncOperation RequestLoadLevel(string name, bool additive, bool now = false)
+		internal static AsyncOperation RequestLoadLevel(string name, bool now = false)
 		{
 			AsyncOperation op = new AsyncOperation();
-			if (now && phase == Phase.Outside) { pendingLevel = null; DoLoadLevel(name, additive); ProcessDestroys(); op.Complete(); return op; }
-			pendingLevel = name; pendingAdditive = additive;
+			if (now && phase == Phase.Outside) { pendingLevel = null; DoLoadLevel(name); ProcessDestroys(); op.Complete(); return op; }
+			pendingLevel = name;
 			if (pendingOp != null) pendingOp.Complete();
 			pendingOp = op;
 			return op;
@@ -348,21 +306,18 @@ namespace UnityEngine
 			while (pendingLevel != null)
 			{
 				string n = pendingLevel; pendingLevel = null;
-				DoLoadLevel(n, pendingAdditive);
+				DoLoadLevel(n);
 				ProcessDestroys();
 			}
 		}
-		internal static string LevelName(int index) { return index >= 0 && index < levelNames.Count ? levelNames[index] : "Level" + index; }
-		static void DoLoadLevel(string name, bool additive)
+		static void DoLoadLevel(string name)
 		{
-			if (!additive)
-				foreach (GameObject g in AllGameObjects())
-					if (!g.isDestroyed && g.transform.parent == null && !g.dontDestroyOnLoad) DestroyNow(g);
+			foreach (GameObject g in AllGameObjects())
+				if (!g.isDestroyed && g.transform.parent == null && !g.dontDestroyOnLoad) DestroyNow(g);
 			int index = levelNames.IndexOf(name);
 			if (index < 0) { levelNames.Add(name); index = levelNames.Count - 1; }
 			Application.loadedLevelName = name;
 			Application.loadedLevel = index;
-			if (!additive) Time.timeSinceLevelLoad = 0f;
 			if (pendingOp != null) { pendingOp.Complete(); pendingOp = null; }
 			// Like a message, it reaches disabled components too (PopupManager re-enables itself with it).
 			foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -375,20 +330,19 @@ namespace UnityEngine
 			foreach (GameObject g in sceneObjects.ToArray()) if (!g.isDestroyed && g.transform.parent == null) DestroyNow(g);
 			foreach (GameObject g in sceneObjects) g.isDestroyed = true;
 			foreach (MonoBehaviour mb in behaviours) mb.isDestroyed = true;
-			sceneObjects.Clear(); behaviours.Clear(); pendingStarts.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
+			sceneObjects.Clear(); behaviours.Clear(); pendingStarts.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			prefabs.Clear(); levelNames.Clear();
 			pendingLevel = null; pendingOp = null; fixedTime = 0f;
 			Time.ResetClock();
 			Application.loadedLevelName = "";
 			Application.loadedLevel = -1;
 			PlayerPrefs.ClearCache();
-			Input.ResetState();
 			Physics.Reset();
 			Resources.Reset();
 		}
 	}
 
-	// Reflection-based message delivery (life cycle, SendMessage, Invoke), cached per type and name.
+	// Reflection-based message delivery (life cycle, SendMessage, StartCoroutine by name), cached per type and name.
 	internal static class Messages
 	{
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> cache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
@@ -445,15 +399,15 @@ namespace UnityEngine
 			MethodInfo m = Find(mb.GetType(), name, value, true);
 			if (m != null) StartIfRoutine(mb, Call(mb, m, value), name);
 		}
-		internal static object Invoke(MonoBehaviour mb, string name, object value, bool hasArg, bool require)
+		internal static object Invoke(MonoBehaviour mb, string name)
 		{
-			MethodInfo m = Find(mb.GetType(), name, value, hasArg);
+			MethodInfo m = Find(mb.GetType(), name, null, false);
 			if (m == null)
 			{
-				if (require) Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " which does not exist.");
+				Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " which does not exist.");
 				return null;
 			}
-			return Call(mb, m, value);
+			return Call(mb, m, null);
 		}
 		internal static void Send(List<GameObject> targets, string name, object value, SendMessageOptions options)
 		{

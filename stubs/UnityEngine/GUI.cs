@@ -1,13 +1,9 @@
 // Stand-in for Unity's engine: immediate-mode GUI and GUIText (nothing is drawn; buttons are never pressed).
-using System;
-
 namespace UnityEngine
 {
 	public class GUIContent
 	{
-		public static readonly GUIContent none = new GUIContent("");
-		public string text { get; set; }
-		public GUIContent(string text) { this.text = text; }
+		public static readonly GUIContent none = new GUIContent();
 	}
 	public class GUIStyleState
 	{
@@ -16,25 +12,24 @@ namespace UnityEngine
 	}
 	public class GUIStyle
 	{
-		public GUIStyleState normal { get; set; } = new GUIStyleState();
+		public GUIStyleState normal { get; } = new GUIStyleState();
 	}
 	public class GUISkin : Object
 	{
-		public GUIStyle box { get; set; } = new GUIStyle();
-		public GUIStyle label { get; set; } = new GUIStyle();
+		public GUIStyle box { get; } = new GUIStyle();
+		public GUIStyle label { get; } = new GUIStyle();
 	}
 	public sealed class GUILayoutOption { internal GUILayoutOption() { } }
 
 	public static class GUI
 	{
 		public delegate void WindowFunction(int id);
-		public static GUISkin skin { get; set; } = new GUISkin();
+		public static GUISkin skin { get; } = new GUISkin();
 		public static Color color { get; set; } = Color.white;
 
 		public static void Label(Rect position, string text) { }
 		public static void Box(Rect position, GUIContent content) { }
 		public static bool Button(Rect position, string text) { return false; }
-		public static string TextField(Rect position, string text) { return text; }
 		public static string TextField(Rect position, string text, int maxLength) { return text; }
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }

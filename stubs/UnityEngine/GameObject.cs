@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine: the GameObject type (components, activation, tags, messages; no rendering).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -12,16 +11,13 @@ namespace UnityEngine
 		Transform trans;
 		string objTag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, new Type[0]) { }
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			trans = new Transform();
 			trans.go = this;
-			this.components.Add(trans);
+			components.Add(trans);
 			Engine.Register(this);
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform { get { return trans; } }
@@ -32,7 +28,6 @@ namespace UnityEngine
 
 		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy { get { return !isDestroyed && activeSelfFlag && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
 		{
 			if (activeSelfFlag == value) return;
@@ -44,8 +39,6 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -84,43 +77,17 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { var l = Collect(typeof(T), includeInactive, true); return l.Count > 0 ? (T)(object)l[0] : default(T); }
-		public Component GetComponentInChildren(Type type) { var l = Collect(type, false, true); return l.Count > 0 ? l[0] : null; }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect(typeof(T), includeInactive, false).ConvertAll(c => (T)(object)c).ToArray(); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Collect(type, includeInactive, false).ToArray(); }
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = trans; t != null; t = t.parent)
-			{
-				if (!t.gameObject.activeInHierarchy) continue;
-				Component c = t.gameObject.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(new List<GameObject> { this }, methodName, value, options); }
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
 		{
 			var l = new List<GameObject>();
 			foreach (Transform t in trans.AllInHierarchy()) if (t.gameObject.activeInHierarchy) l.Add(t.gameObject);
-			Messages.Send(l, methodName, value, options);
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			var l = new List<GameObject>();
-			for (Transform t = trans; t != null; t = t.parent) l.Add(t.gameObject);
 			Messages.Send(l, methodName, value, options);
 		}
 
@@ -138,14 +105,6 @@ namespace UnityEngine
 				if (ok && (!rooted || t.parent == null)) return g;
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var l = new List<GameObject>();
-			foreach (GameObject g in Engine.AllGameObjects()) if (g.activeInHierarchy && g.objTag == tag) l.Add(g);
-			return l.ToArray();
 		}
 	}
 }

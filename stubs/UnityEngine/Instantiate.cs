@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-#pragma warning disable SYSLIB0050 // Unity copies only serialisable data; these flags tell which.
-
 namespace UnityEngine
 {
 	internal static class Cloner
@@ -27,7 +25,6 @@ namespace UnityEngine
 			Transform st = srcGo.transform, ct = copy.transform;
 			ct.localPosition = pos ?? st.position;
 			ct.localRotation = rot ?? st.rotation;
-			ct.localScale = st.localScale;
 			Engine.RefreshHierarchy(copy);
 			return (Object)map[original];
 		}
@@ -61,7 +58,8 @@ namespace UnityEngine
 			return copy;
 		}
 
-		// Fields of the object's own types; the engine's bookkeeping in Object/Component/MonoBehaviour/Transform is left alone.
+		// Fields of the object's own types that Unity would serialise; the engine's bookkeeping in
+		// Object/Component/MonoBehaviour/Transform is left alone.
 		static List<FieldInfo> Fields(Type type)
 		{
 			List<FieldInfo> l;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: Matrix4x4 (TRS, product, inverse, point/vector transforms).
+// Stand-in for Unity's engine: Matrix4x4, as far as Transform's matrices need it (TRS, product, inverse, point transform).
 using System;
 
 namespace UnityEngine
@@ -7,40 +7,16 @@ namespace UnityEngine
 	{
 		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 
-		public float this[int row, int column]
+		float[,] Rows() { return new float[,] { { m00, m01, m02, m03 }, { m10, m11, m12, m13 }, { m20, m21, m22, m23 }, { m30, m31, m32, m33 } }; }
+		static Matrix4x4 FromRows(float[,] r)
 		{
-			get { return this[row + column * 4]; }
-			set { this[row + column * 4] = value; }
-		}
-		// Column-major index, as Unity's.
-		public float this[int index]
-		{
-			get
+			return new Matrix4x4
 			{
-				switch (index)
-				{
-					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-					default: throw new IndexOutOfRangeException();
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException();
-				}
-			}
+				m00 = r[0, 0], m01 = r[0, 1], m02 = r[0, 2], m03 = r[0, 3], m10 = r[1, 0], m11 = r[1, 1], m12 = r[1, 2], m13 = r[1, 3],
+				m20 = r[2, 0], m21 = r[2, 1], m22 = r[2, 2], m23 = r[2, 3], m30 = r[3, 0], m31 = r[3, 1], m32 = r[3, 2], m33 = r[3, 3]
+			};
 		}
 
-		public static Matrix4x4 identity { get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; } }
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			Vector3 x = q * new Vector3(s.x, 0f, 0f), y = q * new Vector3(0f, s.y, 0f), z = q * new Vector3(0f, 0f, s.z);
@@ -49,50 +25,42 @@ namespace UnityEngine
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
-			Matrix4x4 r = new Matrix4x4();
+			float[,] x = a.Rows(), y = b.Rows(), r = new float[4, 4];
 			for (int i = 0; i < 4; i++)
 				for (int j = 0; j < 4; j++)
-				{
-					float sum = 0f;
-					for (int k = 0; k < 4; k++) sum += a[i, k] * b[k, j];
-					r[i, j] = sum;
-				}
-			return r;
+					for (int k = 0; k < 4; k++) r[i, j] += x[i, k] * y[k, j];
+			return FromRows(r);
 		}
 
-		public Matrix4x4 inverse { get { return Inverse(this); } }
 		// Gauss-Jordan elimination; a singular matrix gives zero.
-		public static Matrix4x4 Inverse(Matrix4x4 m)
+		public Matrix4x4 inverse
 		{
-			double[,] a = new double[4, 8];
-			for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) a[i, j] = m[i, j]; a[i, i + 4] = 1.0; }
-			for (int c = 0; c < 4; c++)
+			get
 			{
-				int p = c;
-				for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-				if (Math.Abs(a[p, c]) < 1e-12) return zero;
-				for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[p, j]; a[p, j] = t; }
-				double d = a[c, c];
-				for (int j = 0; j < 8; j++) a[c, j] /= d;
-				for (int r = 0; r < 4; r++)
+				float[,] m = Rows();
+				double[,] a = new double[4, 8];
+				for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) a[i, j] = m[i, j]; a[i, i + 4] = 1.0; }
+				for (int c = 0; c < 4; c++)
 				{
-					if (r == c) continue;
-					double f = a[r, c];
-					for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
+					int p = c;
+					for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
+					if (Math.Abs(a[p, c]) < 1e-12) return new Matrix4x4();
+					for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[p, j]; a[p, j] = t; }
+					double d = a[c, c];
+					for (int j = 0; j < 8; j++) a[c, j] /= d;
+					for (int r = 0; r < 4; r++)
+					{
+						if (r == c) continue;
+						double f = a[r, c];
+						for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
+					}
 				}
+				float[,] res = new float[4, 4];
+				for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) res[i, j] = (float)a[i, j + 4];
+				return FromRows(res);
 			}
-			Matrix4x4 res = new Matrix4x4();
-			for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) res[i, j] = (float)a[i, j + 4];
-			return res;
 		}
 
 		public Vector3 MultiplyPoint3x4(Vector3 p) { return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23); }
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector3 r = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return w == 0f || w == 1f ? r : r / w;
-		}
-		public Vector3 MultiplyVector(Vector3 v) { return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z); }
 	}
 }

@@ -5,42 +5,31 @@ namespace UnityEngine
 {
 	public struct Rect
 	{
-		float xv, yv, w, h;
-		public Rect(float x, float y, float width, float height) { xv = x; yv = y; w = width; h = height; }
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 		public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
 		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) { return new Rect(xmin, ymin, xmax - xmin, ymax - ymin); }
-		public float x { get { return xv; } set { xv = value; } }
-		public float y { get { return yv; } set { yv = value; } }
-		public float width { get { return w; } set { w = value; } }
-		public float height { get { return h; } set { h = value; } }
-		public float xMin { get { return xv; } set { float m = xMax; xv = value; w = m - xv; } }
-		public float yMin { get { return yv; } set { float m = yMax; yv = value; h = m - yv; } }
-		public float xMax { get { return xv + w; } set { w = value - xv; } }
-		public float yMax { get { return yv + h; } set { h = value - yv; } }
-		public Vector2 center { get { return new Vector2(xv + w / 2f, yv + h / 2f); } set { xv = value.x - w / 2f; yv = value.y - h / 2f; } }
-		public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-		public static bool operator ==(Rect a, Rect b) { return a.xv == b.xv && a.yv == b.yv && a.w == b.w && a.h == b.h; }
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Rect && this == (Rect)o; }
-		public override int GetHashCode() { return xv.GetHashCode() ^ (w.GetHashCode() << 2) ^ (yv.GetHashCode() >> 2) ^ (h.GetHashCode() >> 1); }
-		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", xv, yv, w, h); }
+		public float x { get; private set; }
+		public float y { get; private set; }
+		public float width { get; set; }
+		public float height { get; set; }
+		public float xMin { get { return x; } }
+		public float yMin { get { return y; } }
+		public float xMax { get { return x + width; } }
+		public float yMax { get { return y + height; } }
+		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } set { x = value.x - width / 2f; y = value.y - height / 2f; } }
+		public override bool Equals(object o) { if (!(o is Rect)) return false; Rect r = (Rect)o; return x == r.x && y == r.y && width == r.width && height == r.height; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
 	public struct Bounds
 	{
 		Vector3 c, e;
 		public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
-		public Vector3 center { get { return c; } set { c = value; } }
-		public Vector3 size { get { return e * 2f; } set { e = value * 0.5f; } }
-		public Vector3 extents { get { return e; } set { e = value; } }
-		public Vector3 min { get { return c - e; } set { SetMinMax(value, max); } }
-		public Vector3 max { get { return c + e; } set { SetMinMax(min, value); } }
-		public void SetMinMax(Vector3 mn, Vector3 mx) { e = (mx - mn) * 0.5f; c = mn + e; }
-		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
-		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
+		public Vector3 min { get { return c - e; } }
+		public Vector3 max { get { return c + e; } }
+		public void Encapsulate(Vector3 p) { Vector3 mn = Vector3.Min(min, p), mx = Vector3.Max(max, p); e = (mx - mn) * 0.5f; c = mn + e; }
 		public bool Intersects(Bounds o) { Vector3 a = min, b = max, oa = o.min, ob = o.max; return a.x <= ob.x && b.x >= oa.x && a.y <= ob.y && b.y >= oa.y && a.z <= ob.z && b.z >= oa.z; }
-		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
 		public bool IntersectRay(Ray ray, out float distance)
 		{
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
@@ -63,21 +52,17 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		Vector3 o, d;
-		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-		public Vector3 origin { get { return o; } set { o = value; } }
-		public Vector3 direction { get { return d; } set { d = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return o + d * distance; }
-		public override string ToString() { return "Origin: " + o + ", Dir: " + d; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 origin { get; }
+		public Vector3 direction { get; }
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+		public override string ToString() { return "Origin: " + origin + ", Dir: " + direction; }
 	}
 
 	public struct Plane
 	{
 		Vector3 n; float dist;
 		public Plane(Vector3 inNormal, Vector3 inPoint) { n = inNormal.normalized; dist = -Vector3.Dot(n, inPoint); }
-		public Vector3 normal { get { return n; } set { n = value; } }
-		public float distance { get { return dist; } set { dist = value; } }
-		public float GetDistanceToPoint(Vector3 p) { return Vector3.Dot(n, p) + dist; }
 		public bool Raycast(Ray ray, out float enter)
 		{
 			float vd = Vector3.Dot(ray.direction, n), nd = -Vector3.Dot(ray.origin, n) - dist;

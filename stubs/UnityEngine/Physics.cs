@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: colliders, Rigidbody and a small contact pass (box/sphere bounds overlap gives the
+// Stand-in for Unity's engine: colliders, Rigidbody and a small contact pass (box bounds overlap gives the
 // trigger and collision messages; ray casts test collider bounds). No forces or motion are simulated.
 using System;
 using System.Collections.Generic;
@@ -16,7 +16,7 @@ namespace UnityEngine
 			float d;
 			hitInfo = new RaycastHit();
 			if (!bounds.IntersectRay(ray, out d) || d > distance) return false;
-			hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this, normal = -ray.direction };
+			hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this };
 			return true;
 		}
 	}
@@ -36,15 +36,6 @@ namespace UnityEngine
 			}
 		}
 	}
-	public class SphereCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public override Bounds bounds
-		{
-			get { Vector3 s = transform.lossyScale; float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); return new Bounds(transform.TransformPoint(center), Vector3.one * r * 2f); }
-		}
-	}
 
 	public class Rigidbody : Component
 	{
@@ -56,23 +47,14 @@ namespace UnityEngine
 		public void WakeUp() { }
 	}
 
-	public class Collision
-	{
-		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public GameObject gameObject { get { return collider == null ? null : collider.gameObject; } }
-		public Vector3 relativeVelocity { get; internal set; }
-	}
+	public class Collision { }
 
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public static class Physics
@@ -80,7 +62,6 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = -5;
 		static readonly HashSet<int> ignored = new HashSet<int>();
 
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
 		{
 			int k = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
@@ -91,7 +72,7 @@ namespace UnityEngine
 		static List<Collider> Live()
 		{
 			var l = new List<Collider>();
-			foreach (Object o in Engine.FindAll(typeof(Collider), false)) { Collider c = (Collider)o; if (c.enabled) l.Add(c); }
+			foreach (Object o in Engine.FindAll(typeof(Collider))) { Collider c = (Collider)o; if (c.enabled) l.Add(c); }
 			return l;
 		}
 
@@ -114,9 +95,7 @@ namespace UnityEngine
 			hitInfo = all.Length > 0 ? all[0] : new RaycastHit();
 			return all.Length > 0;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
 
 		// Contact pass, run after each FixedUpdate. As in Unity, a pair needs a Rigidbody on one side and layers that
 		// collide; triggers get OnTrigger*, solid pairs OnCollision*. No Exit is sent for objects that went inactive.
@@ -150,9 +129,8 @@ namespace UnityEngine
 		{
 			if (!a || !b) return;
 			if (a.isTrigger || b.isTrigger) { Deliver(a, "OnTrigger" + what, b); Deliver(b, "OnTrigger" + what, a); return; }
-			Vector3 rv = (a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector3.zero) - (b.attachedRigidbody ? b.attachedRigidbody.velocity : Vector3.zero);
-			Deliver(a, "OnCollision" + what, new Collision { collider = b, relativeVelocity = rv });
-			Deliver(b, "OnCollision" + what, new Collision { collider = a, relativeVelocity = -rv });
+			Deliver(a, "OnCollision" + what, new Collision());
+			Deliver(b, "OnCollision" + what, new Collision());
 		}
 		static void Deliver(Collider self, string message, object arg)
 		{

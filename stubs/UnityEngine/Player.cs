@@ -5,7 +5,7 @@ namespace UnityEngine
 	{
 		public static void RunFrame(float deltaTime = 1f / 60f) { Engine.RunFrame(deltaTime); }
 		public static void RunFrames(int n, float deltaTime = 1f / 60f) { for (int i = 0; i < n; i++) Engine.RunFrame(deltaTime); }
-		public static void LoadLevel(string name) { Engine.RequestLoadLevel(name, false, true); }
+		public static void LoadLevel(string name) { Engine.RequestLoadLevel(name, true); }
 		// The prefab leaves the scene (no updates, not found) and is what Resources.Load(resourcesPath) returns.
 		public static void RegisterPrefab(string resourcesPath, GameObject prefab)
 		{

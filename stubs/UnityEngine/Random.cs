@@ -4,8 +4,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		static int seedValue;
-		public static int seed { get { return seedValue; } set { seedValue = value; rng = new System.Random(value); } }
+		public static int seed { set { rng = new System.Random(value); } }
 		public static float value { get { return rng.Next(0, 16777217) / 16777216f; } }
 		// int: max exclusive; float: both ends inclusive.
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }

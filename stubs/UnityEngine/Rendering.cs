@@ -1,5 +1,4 @@
 // Stand-in for Unity's engine: Camera (simple orthographic screen mapping), Renderer, Material, Shader, textures, fonts (no drawing).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,10 +6,9 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
-		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
+		public bool isOrthoGraphic { get { return true; } }
 		public float pixelWidth { get { return Screen.width * rect.width; } }
 		public float pixelHeight { get { return Screen.height * rect.height; } }
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); } }
@@ -24,7 +22,7 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras { get { return Engine.FindAll(typeof(Camera), false).ConvertAll(o => (Camera)o).FindAll(c => c.enabled).ToArray(); } }
+		public static Camera[] allCameras { get { return Engine.FindAll(typeof(Camera)).ConvertAll(o => (Camera)o).FindAll(c => c.enabled).ToArray(); } }
 
 		// Viewport (0..1, z = distance in front) <-> world, through an orthographic box of height 2*orthographicSize.
 		public Vector3 ViewportToWorldPoint(Vector3 v)
@@ -40,7 +38,6 @@ namespace UnityEngine
 		}
 		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
-		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		public Ray ViewportPointToRay(Vector3 v) { v.z = nearClipPlane; return new Ray(ViewportToWorldPoint(v), transform.forward); }
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
@@ -53,28 +50,23 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; protected set; }
+		public int height { get; protected set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		Color[] pixels = new Color[0];
-		internal Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[Math.Max(0, width * height)]; }
-		public Color GetPixel(int x, int y) { return InRange(x, y) ? pixels[y * width + x] : Color.clear; }
-		public void SetPixel(int x, int y, Color c) { if (InRange(x, y)) pixels[y * width + x] = c; }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public void SetPixel(int x, int y, Color c) { }
 		public void Apply() { }
-		bool InRange(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height; }
 	}
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
-		internal Material() { }
+		readonly Shader shader;
 		public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
 		public Material(Material source) { shader = source.shader; name = source.name; renderQueue = source.renderQueue; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
-		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = -1;
 		public Color color { get { object v; return props.TryGetValue("_Color", out v) ? (Color)v : Color.white; } set { props["_Color"] = value; } }
 		public Texture mainTexture { get { object v; return props.TryGetValue("_MainTex", out v) ? (Texture)v : null; } set { props["_MainTex"] = value; } }
@@ -82,25 +74,12 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material[] mats = new Material[0];
 		public bool enabled { get; set; } = true;
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
+		public Material sharedMaterial { get; set; }
 		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public class Font : Object
-	{
-		public Material material { get; set; }
-	}
-
-	public class Sprite : Object
-	{
-		public Rect rect { get; set; }
-		public Texture2D texture { get; set; }
-	}
+	public enum FontStyle { Normal }
+	public class Font : Object { }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		byte[] data = new byte[0];
 		public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return (byte[])data.Clone(); } }
 		internal static TextAsset FromFile(string file, string name) { return new TextAsset { data = File.ReadAllBytes(file), name = name }; }
 		public override string ToString() { return text; }
 	}
@@ -63,12 +62,9 @@ namespace UnityEngine
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (systemTypeInstance == typeof(GameObject)) return Prefab(path);
-			if (typeof(Component).IsAssignableFrom(systemTypeInstance)) { GameObject go = Prefab(path); return go == null ? null : go.GetComponent(systemTypeInstance); }
-			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && systemTypeInstance != typeof(Object)) return LoadText(path);
-			if (systemTypeInstance == typeof(Object)) return Load(path);
+			if (systemTypeInstance == typeof(TextAsset)) return LoadText(path);
 			return Placeholder(path, systemTypeInstance);
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
 		static Object Placeholder(string path, Type type)
 		{
@@ -83,7 +79,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+		// Text files only: src lists its config folders with it.
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
 		{
 			var l = new List<Object>();
@@ -92,12 +88,8 @@ namespace UnityEngine
 				foreach (var kv in Index)
 					if (folder.Length == 0 || kv.Key.StartsWith(folder + "/") || kv.Key == folder)
 						l.Add(TextAsset.FromFile(kv.Value, Path.GetFileNameWithoutExtension(kv.Value)));
-			if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
-				foreach (var kv in Engine.prefabs)
-					if (kv.Value && (folder.Length == 0 || Key(kv.Key).StartsWith(folder + "/"))) l.Add(kv.Value);
 			return l.ToArray();
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
 
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }

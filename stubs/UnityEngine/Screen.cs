@@ -1,13 +1,10 @@
 // Stand-in for Unity's engine: Screen with a fixed 1280x720 size at 160 dpi.
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-
 	public static class Screen
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
 		public static float dpi { get { return 160f; } }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
 }

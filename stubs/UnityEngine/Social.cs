@@ -11,14 +11,14 @@ namespace UnityEngine.SocialPlatforms
 	}
 	public interface IAchievement
 	{
-		string id { get; set; }
-		double percentCompleted { get; set; }
+		string id { get; }
+		double percentCompleted { get; }
 		bool completed { get; }
 	}
 	public interface IScore
 	{
 		string userID { get; }
-		long value { get; set; }
+		long value { get; }
 	}
 	public interface ISocialPlatform
 	{

@@ -6,18 +6,15 @@ namespace UnityEngine
 		static float scale = 1f;
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float smoothDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get; internal set; }
-		public static float timeSinceLevelLoad { get; internal set; }
-		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }
 
 		internal static void ResetClock()
 		{
-			time = deltaTime = unscaledDeltaTime = smoothDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = fixedTime = 0f;
+			time = deltaTime = smoothDeltaTime = realtimeSinceStartup = 0f;
 			frameCount = 0; scale = 1f; fixedDeltaTime = 0.02f;
 		}
 	}

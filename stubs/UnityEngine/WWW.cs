@@ -6,16 +6,13 @@ namespace UnityEngine
 {
 	public class WWWForm
 	{
-		public Hashtable headers { get; private set; } = new Hashtable { { "Content-Type", "application/x-www-form-urlencoded" } };
+		public Hashtable headers { get; } = new Hashtable { { "Content-Type", "application/x-www-form-urlencoded" } };
 	}
 
 	public class WWW : IDisposable
 	{
-		public WWW(string url) { this.url = url; Debug.Log("WWW (no network): " + url); }
+		public WWW(string url) { Debug.Log("WWW (no network): " + url); }
 		public WWW(string url, byte[] postData, Hashtable headers) : this(url) { }
-		public string url { get; private set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public string error { get { return "No network connection"; } }
 		public string text { get { return ""; } }
 		public Texture2D texture { get { return null; } }
