@@ -1,7 +1,7 @@
 // Stand-in for NGUI's Localization: the text of every key in every language, read from the CSV
 // file Resources/Localization.csv (header "KEY,<language>,<language>,..." then one "key,text,..."
-// row per key; fields with commas, quotes or line breaks are quoted, "" is a quote, and \n in a
-// text is a line break). The chosen language is kept in PlayerPrefs "Language".
+// row per key; fields with commas, quotes or line breaks are quoted, "" is a quote). The chosen
+// language is kept in PlayerPrefs "Language".
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -135,7 +135,7 @@ public class Localization : MonoBehaviour
 			List<string> row = rows[r];
 			if (row.Count == 0 || string.IsNullOrEmpty(row[0])) continue;
 			string[] texts = new string[mLanguages.Length];
-			for (int i = 0; i < texts.Length && i + 1 < row.Count; ++i) texts[i] = row[i + 1].Replace("\\n", "\n");
+			for (int i = 0; i < texts.Length && i + 1 < row.Count; ++i) texts[i] = row[i + 1];
 			mTexts[row[0]] = texts;
 		}
 	}
@@ -147,7 +147,6 @@ public class Localization : MonoBehaviour
 		StringBuilder field = new StringBuilder();
 		bool quoted = false;
 		bool rowHasData = false;
-		if (text.Length > 0 && text[0] == '\uFEFF') text = text.Substring(1);
 
 		for (int i = 0; i < text.Length; ++i)
 		{

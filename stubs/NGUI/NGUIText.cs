@@ -8,7 +8,6 @@ public static class NGUIText
 	{
 		None,
 		Normal,
-		Colored,
 	}
 
 	/// <summary>

@@ -11,15 +11,7 @@ static public class NGUITools
 	static public GameObject AddChild (GameObject parent, GameObject prefab)
 	{
 		GameObject go = (GameObject)Object.Instantiate(prefab);
-		if (go != null && parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
+		if (go != null && parent != null) Attach(go, parent);
 		return go;
 	}
 
@@ -32,18 +24,26 @@ static public class NGUITools
 		foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true)) depth = Mathf.Max(depth, w.depth + 1);
 
 		GameObject child = new GameObject("Sprite");
-		Transform t = child.transform;
-		t.parent = go.transform;
-		t.localPosition = Vector3.zero;
-		t.localRotation = Quaternion.identity;
-		t.localScale = Vector3.one;
-		child.layer = go.layer;
+		Attach(child, go);
 
 		UISprite sprite = child.AddComponent<UISprite>();
 		sprite.depth = depth;
 		sprite.atlas = atlas;
 		sprite.spriteName = spriteName;
 		return sprite;
+	}
+
+	/// <summary>
+	/// Makes go a child of parent, placed as AddChild describes.
+	/// </summary>
+	static void Attach (GameObject go, GameObject parent)
+	{
+		Transform t = go.transform;
+		t.parent = parent.transform;
+		t.localPosition = Vector3.zero;
+		t.localRotation = Quaternion.identity;
+		t.localScale = Vector3.one;
+		go.layer = parent.layer;
 	}
 
 	/// <summary>
@@ -91,18 +91,16 @@ static public class NGUITools
 	}
 
 	/// <summary>
-	/// The children a grid or table lays out: active ones only when hideInactive, by name (ordinal)
-	/// when sorted, else in child order.
+	/// The children a grid or table lays out: the active ones, in child order.
 	/// </summary>
-	internal static List<Transform> ChildrenToLayOut (Transform parent, bool hideInactive, bool sorted)
+	internal static List<Transform> ChildrenToLayOut (Transform parent)
 	{
 		List<Transform> list = new List<Transform>();
 		for (int i = 0; i < parent.childCount; ++i)
 		{
 			Transform t = parent.GetChild(i);
-			if (t != null && (!hideInactive || t.gameObject.activeSelf)) list.Add(t);
+			if (t != null && t.gameObject.activeSelf) list.Add(t);
 		}
-		if (sorted) list.Sort(delegate(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); });
 		return list;
 	}
 }

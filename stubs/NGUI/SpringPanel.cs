@@ -12,14 +12,10 @@ public class SpringPanel : IgnoreTimeScale
 
 	void Update ()
 	{
-		float delta = UpdateRealTimeDelta();
-		Vector3 pos = transform.localPosition;
-		pos = Vector3.Lerp(pos, target, 1f - Mathf.Exp(-strength * delta));
-		bool arrived = (pos - target).sqrMagnitude < 0.0001f;
-		if (arrived) pos = target;
+		Vector3 pos = SpringPosition.SpringLerp(transform.localPosition, target, strength, UpdateRealTimeDelta());
 		transform.localPosition = pos;
 
-		if (arrived)
+		if (pos == target)
 		{
 			enabled = false;
 			if (onFinished != null) onFinished();

@@ -15,15 +15,11 @@ public class SpringPosition : IgnoreTimeScale
 	{
 		float realDelta = UpdateRealTimeDelta();
 		float delta = ignoreTimeScale ? realDelta : Time.deltaTime;
-		Vector3 pos = worldSpace ? transform.position : transform.localPosition;
-		// Each second closes the gap by the factor e^-strength, whatever the frame rate.
-		pos = Vector3.Lerp(pos, target, 1f - Mathf.Exp(-strength * delta));
-		bool arrived = (pos - target).sqrMagnitude < 0.0001f;
-		if (arrived) pos = target;
+		Vector3 pos = SpringLerp(worldSpace ? transform.position : transform.localPosition, target, strength, delta);
 		if (worldSpace) transform.position = pos;
 		else transform.localPosition = pos;
 
-		if (arrived)
+		if (pos == target)
 		{
 			enabled = false;
 			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
@@ -31,6 +27,17 @@ public class SpringPosition : IgnoreTimeScale
 				eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
 			}
 		}
+	}
+
+	/// <summary>
+	/// One frame of a spring (also SpringPanel's): pos moves towards target so that each second
+	/// closes the gap by the factor e^-strength, whatever the frame rate; within 0.01 of target it
+	/// is target itself.
+	/// </summary>
+	static internal Vector3 SpringLerp (Vector3 pos, Vector3 target, float strength, float delta)
+	{
+		pos = Vector3.Lerp(pos, target, 1f - Mathf.Exp(-strength * delta));
+		return (pos - target).sqrMagnitude < 0.0001f ? target : pos;
 	}
 
 	/// <summary>

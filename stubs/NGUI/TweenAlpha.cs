@@ -9,29 +9,16 @@ public class TweenAlpha : UITweener
 	UIWidget mWidget;
 	UIPanel mPanel;
 
-	public float value
+	protected override void OnUpdate (float factor, bool isFinished)
 	{
-		get
+		if (mWidget == null && mPanel == null)
 		{
-			Find();
-			if (mWidget != null) return mWidget.alpha;
-			return mPanel != null ? mPanel.alpha : 1f;
+			mWidget = GetComponent<UIWidget>();
+			if (mWidget == null) mPanel = GetComponent<UIPanel>();
+			if (mWidget == null && mPanel == null) mWidget = GetComponentInChildren<UIWidget>();
 		}
-		set
-		{
-			Find();
-			if (mWidget != null) mWidget.alpha = value;
-			else if (mPanel != null) mPanel.alpha = value;
-		}
+		float alpha = Mathf.Lerp(from, to, factor);
+		if (mWidget != null) mWidget.alpha = alpha;
+		else if (mPanel != null) mPanel.alpha = alpha;
 	}
-
-	void Find ()
-	{
-		if (mWidget != null || mPanel != null) return;
-		mWidget = GetComponent<UIWidget>();
-		if (mWidget == null) mPanel = GetComponent<UIPanel>();
-		if (mWidget == null && mPanel == null) mWidget = GetComponentInChildren<UIWidget>();
-	}
-
-	protected override void OnUpdate (float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
 }

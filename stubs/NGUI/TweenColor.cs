@@ -8,19 +8,9 @@ public class TweenColor : UITweener
 
 	UIWidget mWidget;
 
-	public Color value
+	protected override void OnUpdate (float factor, bool isFinished)
 	{
-		get
-		{
-			if (mWidget == null) mWidget = GetComponent<UIWidget>();
-			return mWidget != null ? mWidget.color : Color.white;
-		}
-		set
-		{
-			if (mWidget == null) mWidget = GetComponent<UIWidget>();
-			if (mWidget != null) mWidget.color = value;
-		}
+		if (mWidget == null) mWidget = GetComponent<UIWidget>();
+		if (mWidget != null) mWidget.color = Color.Lerp(from, to, factor);
 	}
-
-	protected override void OnUpdate (float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
 }

@@ -4,8 +4,6 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-	static public UIButton current;
-
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	void OnClick ()
@@ -13,9 +11,6 @@ public class UIButton : MonoBehaviour
 		// A disabled button (component or collider off) ignores the click.
 		Collider col = collider;
 		if (!enabled || (col != null && !col.enabled)) return;
-		UIButton prev = current;
-		current = this;
 		EventDelegate.Execute(onClick);
-		current = prev;
 	}
 }

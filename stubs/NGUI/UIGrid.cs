@@ -1,23 +1,9 @@
-// Stand-in for NGUI's UIGrid: lays its active children out in fixed-size cells, in rows or columns.
-using System.Collections.Generic;
+// Stand-in for NGUI's UIGrid: lays its active children out in a row of fixed-width cells.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	// Cells per row (Horizontal) or per column (Vertical); 0 means no limit.
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	// Sorted children go by name (ordinal); otherwise in child order.
-	public bool sorted = false;
-	public bool hideInactive = true;
 	public bool repositionNow = false;
 
 	void Start () { Reposition(); }
@@ -28,27 +14,16 @@ public class UIGrid : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Places child i at cell (x, y): x advances along the arrangement and wraps after maxPerLine;
-	/// the first cell is at the grid's origin, rows go down.
+	/// Places the children side by side, cellWidth apart, from the grid's origin (NGUI's default
+	/// arrangement: horizontal, no line limit); each keeps its z.
 	/// </summary>
 	public void Reposition ()
 	{
 		repositionNow = false;
-		List<Transform> list = NGUITools.ChildrenToLayOut(transform, hideInactive, sorted);
-
 		int x = 0;
-		int y = 0;
-		foreach (Transform t in list)
+		foreach (Transform t in NGUITools.ChildrenToLayOut(transform))
 		{
-			float z = t.localPosition.z;
-			t.localPosition = (arrangement == Arrangement.Horizontal) ?
-				new Vector3(cellWidth * x, -cellHeight * y, z) :
-				new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+			t.localPosition = new Vector3(cellWidth * x++, 0f, t.localPosition.z);
 		}
 	}
 }

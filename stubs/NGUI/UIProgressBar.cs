@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIProgressBar: a 0..1 value shown by a foreground widget and a thumb over a
-// background; a change runs onChange.
+// Stand-in for NGUI's UIProgressBar: a 0..1 value shown by a thumb over a background; a change
+// runs onChange.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,7 +12,6 @@ public class UIProgressBar : MonoBehaviour
 	/// </summary>
 	static public UIProgressBar current;
 
-	public UIWidget foregroundWidget;
 	public UIWidget backgroundWidget;
 	public Transform thumb;
 	// 0 or 1: any value; 2 or more: the value snaps to that many evenly spaced steps.
@@ -43,19 +42,12 @@ public class UIProgressBar : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the value: a filled foreground sprite fills by it, and the thumb moves along the
-	/// background's width.
+	/// Shows the value: the thumb moves along the background's width.
 	/// </summary>
 	void ForceUpdate ()
 	{
-		float v = this.value;
-		UISprite sprite = foregroundWidget as UISprite;
-		if (sprite != null && sprite.type == UISprite.Type.Filled) sprite.fillAmount = v;
-		if (thumb != null && backgroundWidget != null)
-		{
-			Rect r = backgroundWidget.localRect;
-			Vector3 p = backgroundWidget.transform.TransformPoint(new Vector3(Mathf.Lerp(r.xMin, r.xMax, v), r.center.y, 0f));
-			thumb.position = p;
-		}
+		if (thumb == null || backgroundWidget == null) return;
+		Rect r = backgroundWidget.localRect;
+		thumb.position = backgroundWidget.transform.TransformPoint(new Vector3(Mathf.Lerp(r.xMin, r.xMax, this.value), r.center.y, 0f));
 	}
 }

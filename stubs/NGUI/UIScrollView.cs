@@ -4,18 +4,10 @@ using UnityEngine;
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement
-	{
-		Horizontal,
-		Vertical,
-		Unrestricted,
-		Custom,
-	}
-
 	public delegate void OnDragFinished ();
 
-	public Movement movement = Movement.Horizontal;
-	// The drag axes used when movement is Custom (1 moves along that axis, 0 does not).
+	// A Custom movement's drag axes (1 moves along that axis); only the game reads them, as drags
+	// here keep NGUI's default, horizontal movement.
 	public Vector2 customMovement = new Vector2(1f, 0f);
 	public float momentumAmount = 35f;
 	public UIProgressBar horizontalScrollBar;
@@ -89,18 +81,12 @@ public class UIScrollView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The finger moved by delta screen pixels (one pixel per local unit) along the allowed axes.
+	/// The finger moved by delta screen pixels (one pixel per local unit); the contents follow it
+	/// horizontally.
 	/// </summary>
 	public void Drag (Vector2 delta)
 	{
-		Vector3 offset = new Vector3(delta.x, delta.y, 0f);
-		if (movement == Movement.Horizontal) offset.y = 0f;
-		else if (movement == Movement.Vertical) offset.x = 0f;
-		else if (movement == Movement.Custom)
-		{
-			offset.x *= customMovement.x;
-			offset.y *= customMovement.y;
-		}
+		Vector3 offset = new Vector3(delta.x, 0f, 0f);
 		mMomentum = Vector3.Lerp(mMomentum, mMomentum + offset * (0.01f * momentumAmount), 0.67f);
 		MoveRelative(offset);
 	}

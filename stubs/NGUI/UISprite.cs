@@ -9,7 +9,6 @@ public class UISprite : UIWidget
 		Simple,
 		Sliced,
 		Tiled,
-		Filled,
 	}
 
 	UIAtlas mAtlas;
@@ -28,19 +27,6 @@ public class UISprite : UIWidget
 	public Type type { get { return mType; } set { mType = value; } }
 
 	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
-
-	/// <summary>
-	/// Simple and filled sprites take the pixel size of their sprite in the atlas.
-	/// </summary>
-	public override void MakePixelPerfect ()
-	{
-		base.MakePixelPerfect();
-		if (mType != Type.Simple && mType != Type.Filled) return;
-		UISpriteData sd = mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
-		if (sd == null) return;
-		width = sd.width;
-		height = sd.height;
-	}
 
 	/// <summary>
 	/// Fills the geometry of the sprite: one quad (top-right, bottom-right, bottom-left, top-left)

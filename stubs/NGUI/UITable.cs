@@ -9,9 +9,6 @@ public class UITable : MonoBehaviour
 	public int columns = 0;
 	// Space on each side of a cell.
 	public Vector2 padding = Vector2.zero;
-	// Sorted children go by name (ordinal); otherwise in child order.
-	public bool sorted = false;
-	public bool hideInactive = true;
 	public bool repositionNow = false;
 
 	void Start () { Reposition(); }
@@ -22,14 +19,14 @@ public class UITable : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rows go down from the table's origin; each column is as wide as its widest child and each
-	/// row as tall as its tallest, plus padding on every side. A child's top-left corner goes to
-	/// the top-left of its cell.
+	/// The active children, in child order, fill rows that go down from the table's origin; each
+	/// column is as wide as its widest child and each row as tall as its tallest, plus padding on
+	/// every side. A child's top-left corner goes to the top-left of its cell.
 	/// </summary>
 	public void Reposition ()
 	{
 		repositionNow = false;
-		List<Transform> list = NGUITools.ChildrenToLayOut(transform, hideInactive, sorted);
+		List<Transform> list = NGUITools.ChildrenToLayOut(transform);
 		if (list.Count == 0) return;
 
 		int cols = columns > 0 ? columns : list.Count;

@@ -15,7 +15,6 @@ public abstract class UITweener : IgnoreTimeScale
 	public enum Style
 	{
 		Once,
-		Loop,
 		PingPong,
 	}
 
@@ -28,7 +27,6 @@ public abstract class UITweener : IgnoreTimeScale
 	public Style style = Style.Once;
 	// Applied after the method; the default curve is a straight line from (0,0) to (1,1).
 	public AnimationCurve animationCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
-	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
 	// This project's addition: a play-rate multiplier (2 plays twice as fast).
@@ -52,9 +50,8 @@ public abstract class UITweener : IgnoreTimeScale
 
 	void Update ()
 	{
-		// The real-time clock is read every frame so it stays current for either setting.
-		float realDelta = UpdateRealTimeDelta();
-		float delta = ignoreTimeScale ? realDelta : Time.deltaTime;
+		// Tweens run in real time, so they keep moving while the game is paused.
+		float delta = UpdateRealTimeDelta();
 
 		if (!mStarted)
 		{
@@ -72,12 +69,7 @@ public abstract class UITweener : IgnoreTimeScale
 
 		mFactor += amountPerDelta * delta;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-			else if (mFactor < 0f) mFactor += Mathf.Ceil(-mFactor);
-		}
-		else if (style == Style.PingPong)
+		if (style == Style.PingPong)
 		{
 			// Passing an end bounces the factor back by the overshoot and turns the direction.
 			if (mFactor > 1f)
@@ -115,7 +107,7 @@ public abstract class UITweener : IgnoreTimeScale
 	/// <summary>
 	/// Applies the tween at the given factor: eased by the method, then mapped by animationCurve.
 	/// </summary>
-	public void Sample (float factor, bool isFinished)
+	void Sample (float factor, bool isFinished)
 	{
 		float val = Mathf.Clamp01(factor);
 		if (method == Method.EaseIn)

@@ -42,8 +42,7 @@ public class UIWidget : MonoBehaviour
 	public int height { get { return mHeight; } set { mHeight = Mathf.Max(2, value); } }
 
 	/// <summary>
-	/// Snaps the widget to whole pixels (position and scale); sprites and textures also take their
-	/// image's size.
+	/// Snaps the widget to whole pixels (position and scale); textures also take their image's size.
 	/// </summary>
 	public virtual void MakePixelPerfect ()
 	{

@@ -27,29 +27,13 @@ namespace HutongGames.PlayMaker
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ActionCategoryAttribute : Attribute
 	{
-		public string Category { get; private set; }
-
-		public ActionCategoryAttribute(string category)
-		{
-			Category = category;
-		}
-
-		public ActionCategoryAttribute(ActionCategory category)
-		{
-			Category = category.ToString();
-		}
+		public ActionCategoryAttribute(string category) { }
+		public ActionCategoryAttribute(ActionCategory category) { }
 	}
 
-	// Only action files use [Tooltip]; they sit in namespace HutongGames.PlayMaker.Actions, so this
-	// type is found before UnityEngine.TooltipAttribute and the two do not clash.
 	public sealed class TooltipAttribute : Attribute
 	{
-		public string Text { get; private set; }
-
-		public TooltipAttribute(string text)
-		{
-			Text = text;
-		}
+		public TooltipAttribute(string text) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -60,35 +44,18 @@ namespace HutongGames.PlayMaker
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class CheckForComponentAttribute : Attribute
 	{
-		public Type Type { get; private set; }
-
-		public CheckForComponentAttribute(Type type)
-		{
-			Type = type;
-		}
+		public CheckForComponentAttribute(Type type) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class UIHintAttribute : Attribute
 	{
-		public UIHint Hint { get; private set; }
-
-		public UIHintAttribute(UIHint hint)
-		{
-			Hint = hint;
-		}
+		public UIHintAttribute(UIHint hint) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HasFloatSliderAttribute : Attribute
 	{
-		public float MinValue { get; private set; }
-		public float MaxValue { get; private set; }
-
-		public HasFloatSliderAttribute(float minValue, float maxValue)
-		{
-			MinValue = minValue;
-			MaxValue = maxValue;
-		}
+		public HasFloatSliderAttribute(float minValue, float maxValue) { }
 	}
 }

@@ -186,24 +186,20 @@ namespace HutongGames.PlayMaker
 
 		internal void Update()
 		{
-			Tick(0);
-		}
-
-		internal void LateUpdate()
-		{
-			Tick(1);
+			Tick(false);
 		}
 
 		internal void FixedUpdate()
 		{
 			if (HandleFixedUpdate)
 			{
-				Tick(2);
+				Tick(true);
 			}
 		}
 
-		// Runs one update kind on the active state's unfinished actions, stopping if the FSM moves on.
-		void Tick(int kind)
+		// Runs OnUpdate (or OnFixedUpdate) of the active state's unfinished actions, stopping if the
+		// FSM moves on.
+		void Tick(bool fixedUpdate)
 		{
 			FsmState state = ActiveState;
 			if (state == null)
@@ -214,17 +210,13 @@ namespace HutongGames.PlayMaker
 			{
 				if (!action.Finished)
 				{
-					if (kind == 0)
+					if (fixedUpdate)
 					{
-						action.OnUpdate();
-					}
-					else if (kind == 1)
-					{
-						action.OnLateUpdate();
+						action.OnFixedUpdate();
 					}
 					else
 					{
-						action.OnFixedUpdate();
+						action.OnUpdate();
 					}
 				}
 				if (ActiveState != state)

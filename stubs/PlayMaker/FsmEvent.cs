@@ -28,17 +28,5 @@ namespace HutongGames.PlayMaker
 			}
 			return e;
 		}
-
-		// The event with this name if one was made, else null.
-		public static FsmEvent FindEvent(string name)
-		{
-			FsmEvent e;
-			return name != null && events.TryGetValue(name, out e) ? e : null;
-		}
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 }

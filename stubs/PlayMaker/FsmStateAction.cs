@@ -5,8 +5,8 @@ using UnityEngine;
 namespace HutongGames.PlayMaker
 {
 	// Life cycle (driven by Fsm): Awake once when the action's state is added to an FSM, OnEnter
-	// when the state is entered, then OnUpdate/OnLateUpdate (and OnFixedUpdate when
-	// Fsm.HandleFixedUpdate is set) each frame until Finish, and OnExit when the state is left.
+	// when the state is entered, then OnUpdate (and OnFixedUpdate when Fsm.HandleFixedUpdate is set)
+	// each frame until Finish, and OnExit when the state is left.
 	// Reset is the editor's "defaults" call and is not part of the run.
 	public abstract class FsmStateAction
 	{
@@ -14,7 +14,7 @@ namespace HutongGames.PlayMaker
 		bool entered;
 
 		public Fsm Fsm { get; private set; }
-		public bool Finished { get; internal set; }
+		internal bool Finished { get; set; }
 
 		public GameObject Owner { get { return Fsm == null ? null : Fsm.GameObject; } }
 
@@ -43,7 +43,6 @@ namespace HutongGames.PlayMaker
 		public virtual void Awake() { }
 		public virtual void OnEnter() { }
 		public virtual void OnUpdate() { }
-		public virtual void OnLateUpdate() { }
 		public virtual void OnFixedUpdate() { }
 		public virtual void OnExit() { }
 

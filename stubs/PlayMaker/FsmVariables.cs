@@ -7,54 +7,38 @@ namespace HutongGames.PlayMaker
 {
 	public abstract class NamedVariable
 	{
-		public string Name { get; set; }
-
-		internal abstract object RawValue { get; }
-
 		internal NamedVariable Copy()
 		{
 			return (NamedVariable)MemberwiseClone();
-		}
-
-		public override string ToString()
-		{
-			object v = RawValue;
-			return v == null ? "" : v.ToString();
 		}
 	}
 
 	public class FsmInt : NamedVariable
 	{
 		public int Value { get; set; }
-		internal override object RawValue { get { return Value; } }
 		public static implicit operator FsmInt(int value) { return new FsmInt { Value = value }; }
 	}
 
 	public class FsmFloat : NamedVariable
 	{
 		public float Value { get; set; }
-		internal override object RawValue { get { return Value; } }
 		public static implicit operator FsmFloat(float value) { return new FsmFloat { Value = value }; }
 	}
 
 	public class FsmBool : NamedVariable
 	{
 		public bool Value { get; set; }
-		internal override object RawValue { get { return Value; } }
 		public static implicit operator FsmBool(bool value) { return new FsmBool { Value = value }; }
 	}
 
 	public class FsmString : NamedVariable
 	{
 		public string Value { get; set; }
-		internal override object RawValue { get { return Value; } }
-		public static implicit operator FsmString(string value) { return new FsmString { Value = value }; }
 	}
 
 	public class FsmGameObject : NamedVariable
 	{
 		public GameObject Value { get; set; }
-		internal override object RawValue { get { return Value; } }
 		public static implicit operator FsmGameObject(GameObject value) { return new FsmGameObject { Value = value }; }
 	}
 
@@ -76,34 +60,16 @@ namespace HutongGames.PlayMaker
 		}
 	}
 
-	// A method argument: a fixed value, or a named variable read again by UpdateValue.
+	// A method argument. What it is bound to is scene data, which is not written, so it holds no value.
 	public class FsmVar
 	{
-		readonly NamedVariable variable;
-		object value;
-
-		public FsmVar(object value)
-		{
-			this.value = value;
-		}
-
-		public FsmVar(NamedVariable variable)
-		{
-			this.variable = variable;
-			UpdateValue();
-		}
-
 		public void UpdateValue()
 		{
-			if (variable != null)
-			{
-				value = variable.RawValue;
-			}
 		}
 
 		public object GetValue()
 		{
-			return value;
+			return null;
 		}
 	}
 
@@ -125,7 +91,7 @@ namespace HutongGames.PlayMaker
 			NamedVariable v;
 			if (!variables.TryGetValue(key, out v))
 			{
-				v = new T { Name = name };
+				v = new T();
 				variables[key] = v;
 			}
 			return (T)v;

@@ -25,12 +25,6 @@ public class PlayMakerFSM : MonoBehaviour
 		}
 	}
 
-	public string FsmName
-	{
-		get { return Fsm.Name; }
-		set { Fsm.Name = value; }
-	}
-
 	public FsmVariables FsmVariables { get { return Fsm.Variables; } }
 
 	public string ActiveStateName { get { return Fsm.ActiveStateName; } }
@@ -52,11 +46,6 @@ public class PlayMakerFSM : MonoBehaviour
 	void Update()
 	{
 		Fsm.Update();
-	}
-
-	void LateUpdate()
-	{
-		Fsm.LateUpdate();
 	}
 
 	void FixedUpdate()
