@@ -1,14 +1,8 @@
-// Stand-in for HOTween: src only imports Holoville.HOTween and Holoville.HOTween.Core (PlayCustomAnimation.cs) and calls nothing in them, so these hold just their namespaces' main types.
+// Stand-in for HOTween: src only imports Holoville.HOTween and Holoville.HOTween.Core (PlayCustomAnimation.cs) and calls nothing in them, so only the namespaces are declared.
 namespace Holoville.HOTween
 {
-	public static class HOTween
-	{
-	}
 }
 
 namespace Holoville.HOTween.Core
 {
-	public abstract class ABSTweenComponent
-	{
-	}
 }

@@ -5,12 +5,6 @@ namespace Muneris.BannerAd
 {
 	public class BannerAdEvent
 	{
-		readonly string zone;
-
-		public BannerAdEvent(string zone)
-		{
-			this.zone = zone;
-		}
 	}
 
 	public class BannerAdResponse
@@ -37,7 +31,7 @@ namespace Muneris.BannerAd
 	public class BannerAds
 	{
 		const string DefaultZone = "";
-		static readonly Dictionary<string, BannerSize> zones = new Dictionary<string, BannerSize>();
+		static readonly HashSet<string> zones = new HashSet<string>();
 
 		public static void RegisterBannerAd(BannerSize size)
 		{
@@ -46,7 +40,7 @@ namespace Muneris.BannerAd
 
 		public static void RegisterBannerAd(string zone, BannerSize size)
 		{
-			zones[zone ?? DefaultZone] = size;
+			zones.Add(zone ?? DefaultZone);
 		}
 
 		/// <summary>
@@ -55,9 +49,9 @@ namespace Muneris.BannerAd
 		/// </summary>
 		internal static void OnEventReported(string eventName)
 		{
-			if(eventName != null && zones.ContainsKey(eventName))
+			if(eventName != null && zones.Contains(eventName))
 			{
-				BannerAdEvent bannerAdEvent = new BannerAdEvent(eventName);
+				BannerAdEvent bannerAdEvent = new BannerAdEvent();
 				BannerAdException noAd = new BannerAdException("No banner ad for zone " + eventName);
 				Muneris.Post<IBannerAdCallback>(callback => callback.OnBannerAdFail(bannerAdEvent, noAd));
 			}

@@ -26,7 +26,7 @@ namespace Muneris
 	}
 
 	/// <summary>
-	/// A native view laid over the game; here nothing is drawn, only the state is kept.
+	/// A native view laid over the game; here nothing is drawn.
 	/// </summary>
 	public class NativeUIView
 	{
@@ -36,28 +36,16 @@ namespace Muneris
 			BOTTOM_CENTER
 		}
 
-		bool showing;
-		bool removed;
-		UIPosition position;
-
 		public void Show(UIPosition at)
 		{
-			if(!removed)
-			{
-				position = at;
-				showing = true;
-			}
 		}
 
 		public void Hide()
 		{
-			showing = false;
 		}
 
 		public void Remove()
 		{
-			showing = false;
-			removed = true;
 		}
 	}
 

@@ -28,6 +28,10 @@ namespace Muneris
 
 	public class MunerisException : Exception
 	{
+		public MunerisException()
+		{
+		}
+
 		public MunerisException(string message) : base(message)
 		{
 		}
@@ -36,7 +40,6 @@ namespace Muneris
 	public class Muneris
 	{
 		static readonly List<IMunerisCallback> callbacks = new List<IMunerisCallback>();
-		static Hashtable cargo = new Hashtable();
 
 		public static void AddCallback(IMunerisCallback callback, params string[] tags)
 		{
@@ -47,28 +50,19 @@ namespace Muneris
 		}
 
 		/// <summary>
-		/// The remote settings the service hands out; empty until something sets them.
+		/// The remote settings the service hands out; there is no service, so there are none.
 		/// </summary>
 		public static Hashtable GetCargo()
 		{
-			return cargo;
+			return new Hashtable();
 		}
 
 		/// <summary>
-		/// Not SDK API: lets a test play the server that hands out cargo.
-		/// </summary>
-		public static void SetCargo(Hashtable newCargo)
-		{
-			cargo = newCargo ?? new Hashtable();
-		}
-
-		/// <summary>
-		/// Not SDK API: forgets callbacks, cargo, tiny ids, banner zones and any purchase result a test set.
+		/// Not SDK API: forgets callbacks, tiny ids, banner zones and any purchase result a test set.
 		/// </summary>
 		public static void Reset()
 		{
 			callbacks.Clear();
-			cargo = new Hashtable();
 			global::Muneris.TinyId.TinyId.Clear();
 			global::Muneris.VirtualStore.VirtualStore.Clear();
 			global::Muneris.BannerAd.BannerAds.Clear();

@@ -3,34 +3,24 @@ namespace Muneris.AppState
 {
 	public class AppStateBackupException : MunerisException
 	{
-		public AppStateBackupException(string message) : base(message)
-		{
-		}
 	}
 
 	public class AppStateRestoreException : MunerisException
 	{
-		public AppStateRestoreException(string message) : base(message)
-		{
-		}
 	}
 
 	/// <summary>
 	/// A saved state on the device that differs from the backup; the owner picks which one wins.
+	/// There is no backup service here, so the choice goes nowhere.
 	/// </summary>
 	public class AppStateConflict
 	{
-		// null until the owner chooses; true when the device state replaces the backup.
-		bool? replaceBackup;
-
 		public void Replace()
 		{
-			replaceBackup = true;
 		}
 
 		public void Restore()
 		{
-			replaceBackup = false;
 		}
 	}
 }
@@ -53,16 +43,10 @@ namespace Muneris.PushNotification
 
 	public class GooglePushRegistrationException : MunerisException
 	{
-		public GooglePushRegistrationException(string message) : base(message)
-		{
-		}
 	}
 
 	public class ApplePushRegistrationException : MunerisException
 	{
-		public ApplePushRegistrationException(string message) : base(message)
-		{
-		}
 	}
 }
 
@@ -82,9 +66,6 @@ namespace Muneris.Membership
 
 	public class MembershipException : MunerisException
 	{
-		public MembershipException(string message) : base(message)
-		{
-		}
 	}
 }
 
@@ -92,23 +73,14 @@ namespace Muneris.Facebook
 {
 	public class FacebookApiException : MunerisException
 	{
-		public FacebookApiException(string message) : base(message)
-		{
-		}
 	}
 
 	public class FacebookDialogException : MunerisException
 	{
-		public FacebookDialogException(string message) : base(message)
-		{
-		}
 	}
 
 	public class FacebookSessionException : MunerisException
 	{
-		public FacebookSessionException(string message) : base(message)
-		{
-		}
 	}
 }
 
@@ -120,9 +92,6 @@ namespace Muneris.GooglePlus
 
 	public class GooglePlusSessionException : MunerisException
 	{
-		public GooglePlusSessionException(string message) : base(message)
-		{
-		}
 	}
 }
 
@@ -130,8 +99,5 @@ namespace Muneris.SinaWeibo
 {
 	public class SinaWeiboSessionException : MunerisException
 	{
-		public SinaWeiboSessionException(string message) : base(message)
-		{
-		}
 	}
 }

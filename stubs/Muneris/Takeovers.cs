@@ -4,18 +4,10 @@ namespace Muneris.Takeover
 	public class TakeoverEvent
 	{
 		public string Event { get; private set; }
-
-		public TakeoverEvent(string eventName)
-		{
-			Event = eventName;
-		}
 	}
 
 	public class TakeoverException : MunerisException
 	{
-		public TakeoverException(string message) : base(message)
-		{
-		}
 	}
 
 	public class Takeovers

@@ -30,10 +30,6 @@ namespace Parse
 
 		public ParseObject(string className)
 		{
-			if(string.IsNullOrEmpty(className))
-			{
-				throw new ArgumentException("A ParseObject needs a class name.");
-			}
 			this.className = className;
 			dataAvailable = true;
 		}
@@ -88,14 +84,7 @@ namespace Parse
 
 		public void Add(string key, object value)
 		{
-			lock(ParseStore.Gate)
-			{
-				if(data.ContainsKey(key))
-				{
-					throw new ArgumentException("Key already exists: " + key);
-				}
-				this[key] = value;
-			}
+			this[key] = value;
 		}
 
 		public bool ContainsKey(string key)
@@ -108,24 +97,7 @@ namespace Parse
 
 		public T Get<T>(string key)
 		{
-			object value = this[key];
-			if(value is T)
-			{
-				return (T)value;
-			}
-			if(value == null && default(T) == null)
-			{
-				return default(T);
-			}
-			if(value is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T)))
-			{
-				return (T)Convert.ChangeType(value, typeof(T));
-			}
-			if(typeof(T) == typeof(List<object>) && value is IEnumerable)
-			{
-				return (T)(object)new List<object>(System.Linq.Enumerable.Cast<object>((IEnumerable)value));
-			}
-			throw new InvalidCastException("Value of " + key + " is a " + value.GetType().Name + ", not a " + typeof(T).Name);
+			return (T)this[key];
 		}
 
 		public ParseRelation<T> GetRelation<T>(string key) where T : ParseObject
@@ -160,28 +132,6 @@ namespace Parse
 					data[key] = new ParseRelation<ParseObject>(this, key);
 				}
 			}
-		}
-
-		/// <summary>
-		/// The class of the objects in a relation: from unsaved changes, else from the server.
-		/// </summary>
-		internal string RelationTargetClass(string key)
-		{
-			Dictionary<ParseObject, bool> changes;
-			if(relationChanges.TryGetValue(key, out changes))
-			{
-				foreach(ParseObject target in changes.Keys)
-				{
-					return target.className;
-				}
-			}
-			ParseStore.Record record = ParseStore.Find(className, objectId);
-			object saved;
-			if(record != null && record.Data.TryGetValue(key, out saved) && saved is ParseStore.RelationValue)
-			{
-				return ((ParseStore.RelationValue)saved).TargetClass;
-			}
-			return null;
 		}
 
 		public Task SaveAsync()
@@ -255,14 +205,10 @@ namespace Parse
 
 		/// <summary>
 		/// Writes the changed keys and relation changes to the store; a new object first gets its id
-		/// and dates, and unsaved objects it points to are saved before it.
+		/// and dates.
 		/// </summary>
 		void Save()
 		{
-			foreach(string key in dirtyKeys)
-			{
-				SaveUnsavedChildren(data[key]);
-			}
 			ParseStore.Record record;
 			if(objectId == null)
 			{
@@ -281,10 +227,7 @@ namespace Parse
 			}
 			foreach(string key in dirtyKeys)
 			{
-				if(!(data[key] is IParseRelation))
-				{
-					record.Data[key] = ParseStore.Encode(data[key]);
-				}
+				record.Data[key] = ParseStore.Encode(data[key]);
 			}
 			foreach(KeyValuePair<string, Dictionary<ParseObject, bool>> changes in relationChanges)
 			{
@@ -311,26 +254,6 @@ namespace Parse
 			dirtyKeys.Clear();
 			relationChanges.Clear();
 			updatedAt = record.UpdatedAt;
-		}
-
-		static void SaveUnsavedChildren(object value)
-		{
-			ParseObject child = value as ParseObject;
-			if(child != null)
-			{
-				if(child.objectId == null)
-				{
-					child.Save();
-				}
-				return;
-			}
-			if(value is IEnumerable && !(value is string))
-			{
-				foreach(object item in (IEnumerable)value)
-				{
-					SaveUnsavedChildren(item);
-				}
-			}
 		}
 
 		/// <summary>

@@ -1,7 +1,7 @@
 // Stand-in for the Parse SDK's ParseQuery<T>: filters, orders and pages the objects of one class in the ParseStore.
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace Parse
@@ -13,8 +13,8 @@ namespace Parse
 	{
 		readonly string className;
 		readonly List<Func<ParseStore.Record, bool>> filters = new List<Func<ParseStore.Record, bool>>();
-		readonly List<KeyValuePair<string, bool>> orderings = new List<KeyValuePair<string, bool>>();
 		readonly List<string> includes = new List<string>();
+		string descendingKey;
 		int skip;
 		// Set for a relation's query: the objects are those linked from this parent under this key.
 		ParseObject relationParent;
@@ -29,8 +29,8 @@ namespace Parse
 		{
 			className = source.className;
 			filters.AddRange(source.filters);
-			orderings.AddRange(source.orderings);
 			includes.AddRange(source.includes);
+			descendingKey = source.descendingKey;
 			skip = source.skip;
 			relationParent = source.relationParent;
 			relationKey = source.relationKey;
@@ -53,36 +53,29 @@ namespace Parse
 
 		public ParseQuery<T> WhereEqualTo(string key, object value)
 		{
-			object wanted = ParseStore.Encode(value);
-			return Where(r => ParseStore.HasField(r, key) && ParseStore.Matches(ParseStore.Field(r, key), wanted));
+			return Where(r => ParseStore.HasField(r, key) && Equals(ParseStore.Field(r, key), value));
 		}
 
 		public ParseQuery<T> WhereNotEqualTo(string key, object value)
 		{
-			object unwanted = ParseStore.Encode(value);
-			return Where(r => !ParseStore.Matches(ParseStore.Field(r, key), unwanted));
+			return Where(r => !Equals(ParseStore.Field(r, key), value));
 		}
 
 		public ParseQuery<T> WhereContainedIn<TIn>(string key, IEnumerable<TIn> values)
 		{
-			List<object> wanted = (List<object>)ParseStore.Encode(values);
-			return Where(r => ParseStore.HasField(r, key) && AnyMatches(ParseStore.Field(r, key), wanted));
+			List<object> wanted = new List<object>(values.Cast<object>());
+			return Where(r => ParseStore.HasField(r, key) && wanted.Contains(ParseStore.Field(r, key)));
 		}
 
 		public ParseQuery<T> WhereNotContainedIn<TIn>(string key, IEnumerable<TIn> values)
 		{
-			List<object> unwanted = (List<object>)ParseStore.Encode(values);
-			return Where(r => !ParseStore.HasField(r, key) || !AnyMatches(ParseStore.Field(r, key), unwanted));
+			List<object> unwanted = new List<object>(values.Cast<object>());
+			return Where(r => !ParseStore.HasField(r, key) || !unwanted.Contains(ParseStore.Field(r, key)));
 		}
 
 		public ParseQuery<T> WhereGreaterThan(string key, object value)
 		{
-			object bound = ParseStore.Encode(value);
-			return Where(r =>
-			{
-				int? order = ParseStore.HasField(r, key) ? ParseStore.Compare(ParseStore.Field(r, key), bound) : null;
-				return order.HasValue && order.Value > 0;
-			});
+			return Where(r => ParseStore.HasField(r, key) && ParseStore.Compare(ParseStore.Field(r, key), value) > 0);
 		}
 
 		/// <summary>
@@ -100,15 +93,14 @@ namespace Parse
 						values.Add(ParseStore.Field(other, keyInQuery));
 					}
 				}
-				return ParseStore.HasField(r, key) && AnyMatches(ParseStore.Field(r, key), values);
+				return ParseStore.HasField(r, key) && values.Contains(ParseStore.Field(r, key));
 			});
 		}
 
 		public ParseQuery<T> OrderByDescending(string key)
 		{
 			ParseQuery<T> query = new ParseQuery<T>(this);
-			query.orderings.Clear();
-			query.orderings.Add(new KeyValuePair<string, bool>(key, true));
+			query.descendingKey = key;
 			return query;
 		}
 
@@ -166,7 +158,7 @@ namespace Parse
 		}
 
 		/// <summary>
-		/// The matching records in order, after the skip.
+		/// The matching records in order (oldest first unless ordered), after the skip.
 		/// </summary>
 		List<ParseStore.Record> Run()
 		{
@@ -188,37 +180,18 @@ namespace Parse
 						}
 					}
 				}
-				candidates.Sort((a, b) => a.CreatedAt.CompareTo(b.CreatedAt));
 			}
 			else
 			{
 				candidates = ParseStore.All(className);
-				candidates.Sort((a, b) => a.CreatedAt.CompareTo(b.CreatedAt));
 			}
-			List<ParseStore.Record> results = candidates.FindAll(r => filters.TrueForAll(f => f(r)));
-			if(orderings.Count > 0)
+			IEnumerable<ParseStore.Record> results = candidates.Where(r => filters.TrueForAll(f => f(r))).OrderBy(r => r.CreatedAt);
+			if(descendingKey != null)
 			{
-				// List.Sort is not stable, so ties keep their creation order through the index.
-				List<KeyValuePair<ParseStore.Record, int>> indexed = new List<KeyValuePair<ParseStore.Record, int>>();
-				for(int i = 0; i < results.Count; i++)
-				{
-					indexed.Add(new KeyValuePair<ParseStore.Record, int>(results[i], i));
-				}
-				indexed.Sort((a, b) =>
-				{
-					foreach(KeyValuePair<string, bool> ordering in orderings)
-					{
-						int order = ParseStore.Compare(ParseStore.Field(a.Key, ordering.Key), ParseStore.Field(b.Key, ordering.Key)) ?? 0;
-						if(order != 0)
-						{
-							return ordering.Value ? -order : order;
-						}
-					}
-					return a.Value.CompareTo(b.Value);
-				});
-				results = indexed.ConvertAll(pair => pair.Key);
+				// OrderByDescending is stable, so ties keep their creation order.
+				results = results.OrderByDescending(r => ParseStore.Field(r, descendingKey), Comparer<object>.Create(ParseStore.Compare));
 			}
-			return skip >= results.Count ? new List<ParseStore.Record>() : results.GetRange(skip, results.Count - skip);
+			return results.Skip(skip).ToList();
 		}
 
 		T ToObject(ParseStore.Record record)
@@ -226,18 +199,6 @@ namespace Parse
 			ParseObject parseObject = ParseObject.CreateWithoutData(record.ClassName, record.ObjectId);
 			parseObject.Load(record, includes);
 			return (T)parseObject;
-		}
-
-		static bool AnyMatches(object field, List<object> values)
-		{
-			foreach(object value in values)
-			{
-				if(ParseStore.Matches(field, value))
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 	}
 }

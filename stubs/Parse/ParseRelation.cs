@@ -3,15 +3,11 @@ using System;
 
 namespace Parse
 {
-	internal interface IParseRelation
-	{
-	}
-
 	/// <summary>
 	/// Add and Remove take effect on the server when the parent object is saved; Query finds what
 	/// the server holds.
 	/// </summary>
-	public class ParseRelation<T> : IParseRelation where T : ParseObject
+	public class ParseRelation<T> where T : ParseObject
 	{
 		readonly ParseObject parent;
 		readonly string key;

@@ -138,7 +138,7 @@ namespace Parse
 		}
 
 		/// <summary>
-		/// Turns a value from the game into its saved form (objects become pointers, containers are copied).
+		/// Turns a value from the game into its saved form (objects become pointers, lists are copied).
 		/// </summary>
 		internal static object Encode(object value)
 		{
@@ -153,16 +153,6 @@ namespace Parse
 			if(value is string)
 			{
 				return value;
-			}
-			IDictionary dictionary = value as IDictionary;
-			if(dictionary != null)
-			{
-				Dictionary<string, object> copy = new Dictionary<string, object>();
-				foreach(DictionaryEntry entry in dictionary)
-				{
-					copy[entry.Key.ToString()] = Encode(entry.Value);
-				}
-				return copy;
 			}
 			IEnumerable list = value as IEnumerable;
 			if(list != null)
@@ -179,7 +169,7 @@ namespace Parse
 
 		/// <summary>
 		/// Turns a saved value back into what the game reads: pointers become objects (fetched when
-		/// included), containers are fresh copies.
+		/// included), lists are fresh copies.
 		/// </summary>
 		internal static object Decode(object value, bool fetchPointers)
 		{
@@ -193,16 +183,6 @@ namespace Parse
 					parseObject.Load(record);
 				}
 				return parseObject;
-			}
-			Dictionary<string, object> dictionary = value as Dictionary<string, object>;
-			if(dictionary != null)
-			{
-				Dictionary<string, object> copy = new Dictionary<string, object>();
-				foreach(KeyValuePair<string, object> entry in dictionary)
-				{
-					copy[entry.Key] = Decode(entry.Value, false);
-				}
-				return copy;
 			}
 			List<object> list = value as List<object>;
 			if(list != null)
@@ -218,77 +198,15 @@ namespace Parse
 		}
 
 		/// <summary>
-		/// Equality as the server's queries see it: numbers by value, pointers by object, and an
-		/// array field matches any of its elements.
+		/// Order of two saved values of one type (numbers, dates); missing values come first.
 		/// </summary>
-		internal static bool Matches(object field, object wanted)
-		{
-			List<object> array = field as List<object>;
-			if(array != null && !(wanted is List<object>))
-			{
-				foreach(object item in array)
-				{
-					if(SameValue(item, wanted))
-					{
-						return true;
-					}
-				}
-				return false;
-			}
-			return SameValue(field, wanted);
-		}
-
-		static bool SameValue(object a, object b)
-		{
-			if(a == null || b == null)
-			{
-				return a == null && b == null;
-			}
-			Pointer pa = a as Pointer;
-			Pointer pb = b as Pointer;
-			if(pa != null || pb != null)
-			{
-				return pa != null && pb != null && pa.ClassName == pb.ClassName && pa.ObjectId == pb.ObjectId;
-			}
-			if(IsNumber(a) && IsNumber(b))
-			{
-				return Convert.ToDouble(a) == Convert.ToDouble(b);
-			}
-			return a.Equals(b);
-		}
-
-		/// <summary>
-		/// Order of two saved values (numbers, strings, dates, bools); missing values come first.
-		/// Returns null when the two cannot be compared.
-		/// </summary>
-		internal static int? Compare(object a, object b)
+		internal static int Compare(object a, object b)
 		{
 			if(a == null || b == null)
 			{
 				return a == null ? (b == null ? 0 : -1) : 1;
 			}
-			if(IsNumber(a) && IsNumber(b))
-			{
-				return Convert.ToDouble(a).CompareTo(Convert.ToDouble(b));
-			}
-			if(a is string && b is string)
-			{
-				return string.CompareOrdinal((string)a, (string)b);
-			}
-			if(a is DateTime && b is DateTime)
-			{
-				return ((DateTime)a).ToUniversalTime().CompareTo(((DateTime)b).ToUniversalTime());
-			}
-			if(a is bool && b is bool)
-			{
-				return ((bool)a).CompareTo((bool)b);
-			}
-			return null;
-		}
-
-		static bool IsNumber(object value)
-		{
-			return value is int || value is long || value is short || value is byte || value is float || value is double || value is decimal || value is uint || value is ulong;
+			return ((IComparable)a).CompareTo(b);
 		}
 	}
 }

@@ -108,7 +108,7 @@ public class SpawnPool : MonoBehaviour
 			return;
 		}
 		prefabPools.Add(prefabPool);
-		for (int i = prefabPool.spawned.Count + prefabPool.despawned.Count; i < prefabPool.preloadAmount; i++)
+		for (int i = 0; i < prefabPool.preloadAmount; i++)
 		{
 			Transform instance = MakeInstance(prefabPool, prefabPool.prefab.position, prefabPool.prefab.rotation);
 			instance.gameObject.SetActive(false);

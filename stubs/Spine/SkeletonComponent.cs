@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime's Unity components: SkeletonComponent (skeleton, skin, colour) and SkeletonAnimation (plays over frames).
+// Stand-in for the Spine runtime's Unity components: SkeletonComponent (skeleton, colour) and SkeletonAnimation (plays over frames).
 using System;
 using UnityEngine;
 
@@ -18,12 +18,11 @@ public class SkeletonComponent : MonoBehaviour
 		Initialize();
 	}
 
-	/// <summary>Builds a fresh skeleton from the data and applies initialSkinName (throws for a skin the data lacks).</summary>
+	/// <summary>Builds a fresh skeleton from the data.</summary>
 	public virtual void Initialize()
 	{
 		if (skeletonData == null) skeletonData = new Spine.SkeletonData();
 		skeleton = new Spine.Skeleton(skeletonData);
-		if (!string.IsNullOrEmpty(initialSkinName)) skeleton.SetSkin(initialSkinName);
 	}
 }
 
@@ -37,15 +36,9 @@ public class SkeletonAnimation : SkeletonComponent
 
 	public override void Initialize()
 	{
-		try
-		{
-			base.Initialize();
-		}
-		finally
-		{
-			state = new Spine.AnimationState(skeleton.Data);
-			ApplyAnimationName();
-		}
+		base.Initialize();
+		state = new Spine.AnimationState(skeleton.Data);
+		ApplyAnimationName();
 	}
 
 	protected virtual void Update()

@@ -1,23 +1,13 @@
-// Stand-in for the Spine runtime: skeleton data, skeleton (colour, skin) and the animation state that times the current animation.
+// Stand-in for the Spine runtime: skeleton data, skeleton (colour) and the animation state that times the current animation.
 using System;
 using System.Collections.Generic;
 
 namespace Spine
 {
-	public class Skin
-	{
-		public string Name { get; private set; }
-
-		public Skin(string name)
-		{
-			Name = name;
-		}
-	}
-
 	public class Animation
 	{
 		public string Name { get; private set; }
-		public float Duration { get; set; }
+		public float Duration { get; private set; }
 		/// <summary>Speed factor of this animation wherever it plays (shared by every skeleton of the data).</summary>
 		public float TimeScale { get; set; }
 
@@ -29,21 +19,14 @@ namespace Spine
 		}
 	}
 
-	/// <summary>What a skeleton file holds: its animations and skins (filled by the host).</summary>
+	/// <summary>What a skeleton file holds: its animations (filled by the host).</summary>
 	public class SkeletonData
 	{
 		public List<Animation> Animations = new List<Animation>();
-		public List<Skin> Skins = new List<Skin>();
 
 		public Animation FindAnimation(string name)
 		{
 			foreach (Animation a in Animations) if (a.Name == name) return a;
-			return null;
-		}
-
-		public Skin FindSkin(string name)
-		{
-			foreach (Skin s in Skins) if (s.Name == name) return s;
 			return null;
 		}
 	}
@@ -51,7 +34,6 @@ namespace Spine
 	public class Skeleton
 	{
 		public SkeletonData Data { get; private set; }
-		public Skin Skin { get; private set; }
 		public float R { get; set; }
 		public float G { get; set; }
 		public float B { get; set; }
@@ -63,14 +45,11 @@ namespace Spine
 			R = G = B = A = 1f;
 		}
 
+		/// <summary>Skins, slots and attachments are not modelled (nothing is drawn), so there is nothing to change.</summary>
 		public void SetSkin(string skinName)
 		{
-			Skin skin = Data.FindSkin(skinName);
-			if (skin == null) throw new ArgumentException("Skin not found: " + skinName);
-			Skin = skin;
 		}
 
-		/// <summary>Slots and attachments are not modelled (nothing is drawn), so there is no pose to reset.</summary>
 		public void SetSlotsToSetupPose()
 		{
 		}
@@ -85,8 +64,7 @@ namespace Spine
 		readonly SkeletonData data;
 
 		public Animation Animation { get; private set; }
-		public float Time { get; set; }
-		public bool Loop { get; private set; }
+		public float Time { get; private set; }
 
 		public AnimationState(SkeletonData data)
 		{
@@ -98,7 +76,6 @@ namespace Spine
 			Animation animation = data.FindAnimation(animationName);
 			if (animation == null) throw new ArgumentException("Animation not found: " + animationName);
 			Animation = animation;
-			Loop = loop;
 			Time = 0f;
 		}
 

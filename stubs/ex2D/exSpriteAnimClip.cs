@@ -1,6 +1,4 @@
-// Stand-in for ex2D: the clip data (namespace ex2D) and its frame timing (namespace ex2D.Detail) behind exSpriteAnimation.
-using System;
-using System.Collections.Generic;
+// Stand-in for ex2D: the clip data behind exSpriteAnimation, and the ex2D.Detail namespace that src imports without using anything in it.
 using UnityEngine;
 
 namespace ex2D
@@ -17,22 +15,4 @@ namespace ex2D
 
 namespace ex2D.Detail
 {
-	public static class exFrameTiming
-	{
-		/// <summary>Margin for float sums of frame deltas when comparing with a clip's length.</summary>
-		public const float Epsilon = 1e-5f;
-
-		public static List<float> FrameEndTimes(ex2D.exSpriteAnimClip clip)
-		{
-			List<float> times = new List<float>();
-			float step = clip.fps > 0f ? 1f / clip.fps : 0f;
-			for (int i = 1; i <= clip.frameCount; i++) times.Add(i * step);
-			return times;
-		}
-
-		public static bool EndsAfterOnePass(WrapMode mode)
-		{
-			return mode == WrapMode.Once || mode == WrapMode.Default;
-		}
-	}
 }

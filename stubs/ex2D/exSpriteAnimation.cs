@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ex2D;
-using ex2D.Detail;
 
 /// <summary>
 /// Run-time state of one clip. time keeps growing while the clip plays (callers compare it with
@@ -21,7 +20,9 @@ public class exSpriteAnimState
 	{
 		name = clip.name;
 		wrapMode = clip.wrapMode;
-		frameTimes = exFrameTiming.FrameEndTimes(clip);
+		frameTimes = new List<float>();
+		float step = clip.fps > 0f ? 1f / clip.fps : 0f;
+		for (int i = 1; i <= clip.frameCount; i++) frameTimes.Add(i * step);
 		length = frameTimes.Count > 0 ? frameTimes[frameTimes.Count - 1] : 0f;
 	}
 }
@@ -82,7 +83,8 @@ public class exSpriteAnimation : MonoBehaviour
 		if (current == null) return;
 		current.time += Time.deltaTime;
 		// Once/Default clips end after their last frame; Loop, PingPong and ClampForever keep running.
-		if (exFrameTiming.EndsAfterOnePass(current.wrapMode) && current.time >= current.length - exFrameTiming.Epsilon)
+		// The small margin keeps float sums of frame deltas from missing the end by a rounding step.
+		if ((current.wrapMode == WrapMode.Once || current.wrapMode == WrapMode.Default) && current.time >= current.length - 1e-5f)
 		{
 			current.time = current.length;
 			current = null;

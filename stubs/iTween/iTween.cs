@@ -32,7 +32,6 @@ public class iTween : MonoBehaviour
 	public static Hashtable Hash(params object[] args)
 	{
 		Hashtable table = new Hashtable(args.Length / 2);
-		if (args.Length % 2 != 0) Debug.LogError("iTween.Hash: odd number of arguments, the last one is ignored");
 		for (int i = 0; i + 1 < args.Length; i += 2) table[args[i]] = args[i + 1];
 		return table;
 	}
@@ -64,23 +63,13 @@ public class iTween : MonoBehaviour
 		tween.kind = kind;
 		tween.args = args;
 		tween.delay = args.Contains("delay") ? Convert.ToSingle(args["delay"]) : 0f;
-		tween.ease = args.Contains("easetype") ? ParseEase(args["easetype"]) : DefaultEase;
-		tween.loopType = args.Contains("looptype") ? ParseLoop(args["looptype"]) : LoopType.none;
+		tween.ease = args.Contains("easetype") ? (EaseType)args["easetype"] : DefaultEase;
+		tween.loopType = args.Contains("looptype") ? (LoopType)args["looptype"] : LoopType.none;
 	}
 
 	static int Group(Kind kind)
 	{
 		return kind == Kind.MoveAdd ? (int)Kind.MoveTo : (int)kind;
-	}
-
-	static EaseType ParseEase(object value)
-	{
-		return value is string ? (EaseType)Enum.Parse(typeof(EaseType), (string)value, true) : (EaseType)value;
-	}
-
-	static LoopType ParseLoop(object value)
-	{
-		return value is string ? (LoopType)Enum.Parse(typeof(LoopType), (string)value, true) : (LoopType)value;
 	}
 
 	void Kill()
@@ -117,7 +106,7 @@ public class iTween : MonoBehaviour
 		}
 		stopped = true;
 		Destroy(this);
-		SendCallback("oncomplete", "oncompletetarget", "oncompleteparams");
+		SendComplete();
 	}
 
 	// Start values are taken when the tween starts (after its delay), as the object is then.
@@ -129,10 +118,7 @@ public class iTween : MonoBehaviour
 		{
 			case Kind.MoveTo:
 				fromVector = t.position;
-				toVector = fromVector;
-				if (args.Contains("position"))
-					toVector = args["position"] is Transform ? ((Transform)args["position"]).position : (Vector3)args["position"];
-				toVector = Axes(toVector);
+				toVector = Axes(args.Contains("position") ? (Vector3)args["position"] : fromVector);
 				break;
 			case Kind.MoveAdd:
 				fromVector = t.position;
@@ -163,7 +149,6 @@ public class iTween : MonoBehaviour
 	{
 		if (args.Contains("x")) v.x = Convert.ToSingle(args["x"]);
 		if (args.Contains("y")) v.y = Convert.ToSingle(args["y"]);
-		if (args.Contains("z")) v.z = Convert.ToSingle(args["z"]);
 		return v;
 	}
 
@@ -194,22 +179,18 @@ public class iTween : MonoBehaviour
 				break;
 			case Kind.ValueTo:
 				float value = fromValue + (toValue - fromValue) * e;
-				if (args.Contains("onupdate"))
-				{
-					GameObject target = args["onupdatetarget"] as GameObject ?? gameObject;
-					if (target != null) target.SendMessage((string)args["onupdate"], value, SendMessageOptions.DontRequireReceiver);
-				}
+				if (args.Contains("onupdate")) gameObject.SendMessage((string)args["onupdate"], value, SendMessageOptions.DontRequireReceiver);
 				break;
 		}
 	}
 
-	void SendCallback(string methodKey, string targetKey, string paramsKey)
+	void SendComplete()
 	{
-		if (!args.Contains(methodKey)) return;
-		GameObject target = args[targetKey] as GameObject ?? gameObject;
+		if (!args.Contains("oncomplete")) return;
+		GameObject target = args["oncompletetarget"] as GameObject ?? gameObject;
 		if (target == null) return;
-		string method = (string)args[methodKey];
-		if (args.Contains(paramsKey)) target.SendMessage(method, args[paramsKey], SendMessageOptions.DontRequireReceiver);
+		string method = (string)args["oncomplete"];
+		if (args.Contains("oncompleteparams")) target.SendMessage(method, args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
 		else target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 	}
 
