@@ -7,7 +7,19 @@ using UnityEngine;
 /// </summary>
 public static class ManagerPrefab
 {
-	public static GameObject Build()
+	/// <summary>
+	/// Unity's start: loads "InitScene" with the Manager object and runs frames until Manager.Awake
+	/// has loaded the Title level.
+	/// </summary>
+	public static void Boot()
+	{
+		Player.LoadLevel("InitScene");
+		Build().SetActive(true);
+		for (int frame = 0; frame < 600 && Application.loadedLevelName != "Title"; frame++)
+			Player.RunFrame(1f / 30f);
+	}
+
+	static GameObject Build()
 	{
 		GameObject manager = new GameObject("Manager");
 		manager.SetActive(false);

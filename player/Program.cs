@@ -8,17 +8,10 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-	const float FrameTime = 1f / 30f;
-
 	public static int Main()
 	{
-		Player.LoadLevel("InitScene");
-		GameObject manager = ManagerPrefab.Build();
-		manager.SetActive(true);
-
-		for (int frame = 0; frame < 600 && Application.loadedLevelName != "Title"; frame++)
-			Player.RunFrame(FrameTime);
-		Player.RunFrames(60, FrameTime);
+		ManagerPrefab.Boot();
+		Player.RunFrames(60, 1f / 30f);
 		Player.Quit();
 
 		Console.WriteLine("Loaded level: " + Application.loadedLevelName);

@@ -12,7 +12,7 @@ namespace Game.Tests
 	/// names records it in the profile and reports it to the player's game services account, or
 	/// keeps the report waiting while nobody is signed in.
 	/// </summary>
-	public class AchievementTests : GameTest, IDisposable
+	public class AchievementTests : GameTest
 	{
 		public AchievementTests()
 		{
@@ -60,7 +60,7 @@ namespace Game.Tests
 			Manager.AchManager.ProcessMapAchievemnt();
 		}
 
-		public new void Dispose()
+		public override void Dispose()
 		{
 			Manager.CurrentStore = Manager.Store.Amazon.ToString();
 			Application.platform = RuntimePlatform.LinuxPlayer;

@@ -76,13 +76,19 @@ namespace Game.Tests
 		/// </summary>
 		public void StartGame()
 		{
+			PlayMakerFSM fsm = GameCore.GetComponent<PlayMakerFSM>();
+			fsm.Fsm.AddState("Start Game", StartAction());
+			fsm.Fsm.SetState("Start Game");
+			Waves.StartWave();
+		}
+
+		/// <summary>The game core FSM's StartInGame, on the scene's game timer and MP generator.</summary>
+		public StartInGame StartAction()
+		{
 			StartInGame start = new StartInGame();
 			start.spawnTimerObject = SceneBuilder.Target(GameCore.transform.Find("Timer").gameObject);
 			start.mpGeneratorObject = SceneBuilder.Target(GameCore);
-			PlayMakerFSM fsm = GameCore.GetComponent<PlayMakerFSM>();
-			fsm.Fsm.AddState("Start Game", start);
-			fsm.Fsm.SetState("Start Game");
-			Waves.StartWave();
+			return start;
 		}
 
 		/// <summary>
@@ -101,10 +107,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The in-game slot bar with its friend button. Its objects start with the level, then its
-		/// FSM runs InGameSlotSetup, which fills the slot group with copies of the raw summon, skill
-		/// and item buttons for the profile's in-game slots, and InGameSlotControl, which takes their
-		/// presses and the friend button's. Returns the slot group.
+		/// The in-game slot bar with its friend button; its FSM runs InGameSlotSetup (copies of the raw
+		/// summon, skill and item buttons for the profile's in-game slots in the slot group) and
+		/// InGameSlotControl (their presses and the friend button's). Returns the slot group.
 		/// </summary>
 		public GameObject SlotBar()
 		{
@@ -174,7 +179,7 @@ namespace Game.Tests
 			raw.SetActive(false);
 			raw.AddComponent<BoxCollider>();
 			SceneBuilder.Fill(raw.AddComponent<T>(), "icon", "coolDownLayer", "buttonFrame", "glowBG", countLabel);
-			return Register("Prefabs/UI/" + name, raw);
+			return SceneBuilder.Prefab(raw, "Prefabs/UI/" + name);
 		}
 
 		/// <summary>
@@ -207,8 +212,7 @@ namespace Game.Tests
 			ResultItem item = SceneBuilder.Child<ResultItem>(prefab, "ItemIcon");
 			SceneBuilder.Fill(item, "itemIcon", "qtyLabel", "rankBase");
 			SceneBuilder.Wire(result, "iconPrefab", item);
-			Player.RegisterPrefab("Prefabs/Popup/ResultPopup", prefab);
-			prefab.SetActive(true);
+			SceneBuilder.Prefab(prefab, "Prefabs/Popup/ResultPopup");
 			GameObject root = SceneBuilder.PopupRoot(result);
 
 			EndGameResult end = new EndGameResult();
@@ -236,7 +240,7 @@ namespace Game.Tests
 			body.Find("Colliders/Body").gameObject.layer = (int)CustomLayer.AllyBody;
 			if (equip != null)
 				equip(body.GetComponent<T>());
-			Register(path, root);
+			SceneBuilder.Prefab(root, path);
 			for (int layer = 0; layer < 32; layer++)
 			{
 				Physics.IgnoreLayerCollision((int)CustomLayer.AllySight, layer, layer != (int)CustomLayer.EnemyBody);
@@ -270,7 +274,7 @@ namespace Game.Tests
 		/// in front), in the pool DoHeroSPAttack takes them from, and the one-second "SPnn" clip each
 		/// plays.
 		/// </summary>
-		public static void HeroWithSpecialAttacks()
+		static void HeroWithSpecialAttacks()
 		{
 			Fighter<Hero>(UnitManager.RESOURCE_ARMY_DIR + "Hero01", hero =>
 			{
@@ -292,7 +296,7 @@ namespace Game.Tests
 		/// The hero's FSM as its prefab holds it: on START_SPECIAL_ATTACK its "Special Attack" state
 		/// plays the pending skill's clip (DoSpecialAttack), then it is back in Idle.
 		/// </summary>
-		public static PlayMakerFSM GiveSpecialAttackState(Hero hero)
+		static void GiveSpecialAttackState(Hero hero)
 		{
 			DoSpecialAttack special = new DoSpecialAttack();
 			special.gameObject = SceneBuilder.Target(hero.gameObject);
@@ -302,12 +306,11 @@ namespace Game.Tests
 			fsm.Fsm.AddTransition("Idle", "START_SPECIAL_ATTACK", "Special Attack");
 			fsm.Fsm.AddTransition("Special Attack", "SPECIAL_ATTACK_FINISHED", "Idle");
 			fsm.Fsm.SetState("Idle");
-			return fsm;
 		}
 
 		static void UnitPrefab<T>(string path) where T : Character
 		{
-			Register(path, SceneBuilder.UnitObject<T>(path.Substring(path.LastIndexOf('/') + 1)));
+			SceneBuilder.Prefab(SceneBuilder.UnitObject<T>(path.Substring(path.LastIndexOf('/') + 1)), path);
 		}
 
 		/// <summary>An effect prefab whose one Spine animation plays once for the given seconds.</summary>
@@ -321,7 +324,7 @@ namespace Game.Tests
 			animation.animationName = "animation";
 			animation.useAnimationName = true;
 			effect.AddComponent<Effect>();
-			return Register("Prefabs/Effects/" + name, effect);
+			return SceneBuilder.Prefab(effect, "Prefabs/Effects/" + name);
 		}
 
 		static void FloorPrefab(string path)
@@ -333,14 +336,7 @@ namespace Game.Tests
 			tower.leftStaircase.gameObject.AddComponent<BoxCollider>().size = new Vector3(200f, 260f, 1f);
 			tower.RightStaircase = SceneBuilder.Child<Staircase>(floor, "RightStaircase");
 			tower.RightStaircase.transform.localPosition = new Vector3(2460f, 0f, 0f);
-			Register(path, floor);
-		}
-
-		static GameObject Register(string path, GameObject prefab)
-		{
-			Player.RegisterPrefab(path, prefab);
-			prefab.SetActive(true);
-			return prefab;
+			SceneBuilder.Prefab(floor, path);
 		}
 	}
 

@@ -60,8 +60,7 @@ namespace Game.Tests
 			Bullet bullet = arrow.AddComponent<Bullet>();
 			bullet.distance = new Vector2(600f, 0f);
 			bullet.speed = 1200f;
-			Player.RegisterPrefab("Prefabs/Bullets/Arrow", arrow);
-			arrow.SetActive(true);
+			SceneBuilder.Prefab(arrow, "Prefabs/Bullets/Arrow");
 			BattleScene.Fighter<Character>(UnitManager.RESOURCE_ARMY_DIR + "G02", g02 =>
 			{
 				RangedAttack ranged = BattleScene.Attack<RangedAttack>(g02, 600f);

@@ -45,8 +45,7 @@ namespace Game.Tests
 			UICamera.Click(nextButton);
 			Player.RunFrames(30);
 
-			MessagePopup message = (MessagePopup)Manager.PopupManager.GetPopupByType(PopupType.Message);
-			Assert.Equal(Localization.instance.Get("txt_UserNameIncorrect"), message.transform.Find("Message").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.instance.Get("txt_UserNameIncorrect"), SceneBuilder.PopupMessage(PopupType.Message));
 			Assert.Equal(0, ParseObject.GetQuery(Parse.Table.UserProfile.TABLE_NAME).CountAsync().Result);
 			Assert.Equal(string.Empty, MunerisController.Instance.TinyID);
 			Assert.Equal("CreateSocialProfile", Application.loadedLevelName);

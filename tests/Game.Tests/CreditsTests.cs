@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Muneris;
 using Muneris.VirtualStore;
@@ -29,13 +28,14 @@ namespace Game.Tests
 				new ProductPackageBundle(new Product("gems"), 30)
 			};
 			ProductMessage gift = new ProductMessage("gift", null, bundles, "Welcome back");
-			Send<IProductMessageCallback>(callback => callback.OnProductMessageReceive(gift));
+			// The service's message: queued for the game's callbacks, handed over on a later frame.
+			Muneris.Muneris.Post<IProductMessageCallback>(callback => callback.OnProductMessageReceive(gift));
 			Player.RunFrames(3);
 
 			Assert.Equal(coins + 200, profile.Coins);
 			Assert.Equal(gems + 30, profile.Gems);
 			Assert.Equal((gems + 30).ToString(), Manager.UserProfileManager.GetKeyPairConfig("GemTotal"));
-			string told = ShownMessage();
+			string told = SceneBuilder.PopupMessage(PopupType.Message);
 			Assert.Contains(string.Format(Localization.instance.Get("txt_ReceivedCoins"), 200), told);
 			Assert.Contains("Welcome back", told);
 
@@ -51,28 +51,12 @@ namespace Game.Tests
 			Boot();
 			SceneBuilder.PopupRoot(SceneBuilder.MessagePopup(PopupType.Message, false));
 
-			Send<ITextMessageCallback>(callback => callback.OnTextMessageReceive(new TextMessage("Server maintenance at noon")));
+			Muneris.Muneris.Post<ITextMessageCallback>(callback => callback.OnTextMessageReceive(new TextMessage("Server maintenance at noon")));
 			Player.RunFrames(3);
 
-			Assert.Equal("Server maintenance at noon", ShownMessage());
+			Assert.Equal("Server maintenance at noon", SceneBuilder.PopupMessage(PopupType.Message));
 			CloseMessages();
 			Assert.Null(Manager.PopupManager.GetPopupByType(PopupType.Message));
-		}
-
-		/// <summary>
-		/// The service sends a message: the Muneris stand-in queues it for the game's registered
-		/// callbacks and hands it over on a later frame. The queue is internal (the game has no way
-		/// to send itself messages) and open to the tests only.
-		/// </summary>
-		static void Send<T>(Action<T> call) where T : IMunerisCallback
-		{
-			Muneris.Muneris.Post(call);
-		}
-
-		static string ShownMessage()
-		{
-			MessagePopup popup = (MessagePopup)Manager.PopupManager.GetPopupByType(PopupType.Message);
-			return popup.transform.Find("Message").GetComponent<UILabel>().text;
 		}
 
 		/// <summary>Confirms every message popup as it comes up, running frames in between.</summary>

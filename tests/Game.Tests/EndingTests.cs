@@ -91,25 +91,14 @@ namespace Game.Tests
 			return ending;
 		}
 
-		/// <summary>The credits under the UI root: the scroller, the skip button and the hidden next button.</summary>
+		/// <summary>The credits under the UI root: the scroll screen, whose scroller also turns.</summary>
 		static EndingEventListener Credits()
 		{
 			GameObject root = new GameObject("UI Root");
 			root.AddComponent<UIRoot>();
-			GameObject go = SceneBuilder.Child(root, "EndingEventListener");
-			go.SetActive(false);
-			EndingEventListener credits = go.AddComponent<EndingEventListener>();
-			UIButtonEventDispatcher next = SceneBuilder.Button(go, "NextButton").AddComponent<UIButtonEventDispatcher>();
-			next.gameObject.SetActive(false);
-			SceneBuilder.Wire(credits, "nextButton", next);
-			SceneBuilder.Wire(credits, "skipButton", SceneBuilder.Button(go, "SkipButton").AddComponent<UIButtonEventDispatcher>());
-			TweenPosition scroller = SceneBuilder.Child<TweenPosition>(go, "Scroller");
-			scroller.duration = 60f;
-			scroller.enabled = false;
-			scroller.gameObject.AddComponent<TweenRotation>().enabled = false;
-			SceneBuilder.Wire(credits, "scroller", scroller);
-			SceneBuilder.Fill(credits, "clippedPanel");
-			go.SetActive(true);
+			EndingEventListener credits = SceneBuilder.ScrollScreen<EndingEventListener>(root, "scroller");
+			credits.transform.Find("Scroller").gameObject.AddComponent<TweenRotation>().enabled = false;
+			credits.gameObject.SetActive(true);
 			return credits;
 		}
 	}

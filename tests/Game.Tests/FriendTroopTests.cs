@@ -63,8 +63,7 @@ namespace Game.Tests
 			Character unit = root.GetComponentInChildren<Character>(true);
 			SceneBuilder.Wire(unit, "hpSprite", SceneBuilder.Child<SkeletonAnimation>(hpBar, "HPBar_HP"));
 			SceneBuilder.Wire(unit, "hpBGSprite", SceneBuilder.Child<SkeletonAnimation>(hpBar, "HPBar_Base"));
-			Player.RegisterPrefab(path, root);
-			root.SetActive(true);
+			SceneBuilder.Prefab(root, path);
 		}
 
 		static Character[] FriendTroops(BattleScene scene)

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Each test starts from an empty world, an empty save folder of its own, an empty Parse server,
-	/// no Muneris callbacks and an offline device.
+	/// no Muneris callbacks, no repair slot map (the game keeps it in a static) and an offline device.
 	/// </summary>
 	public abstract class GameTest : IDisposable
 	{
@@ -23,25 +23,18 @@ namespace Game.Tests
 			Player.Reset();
 			Parse.ParseStore.Reset();
 			Muneris.Muneris.Reset();
+			RepairController.inSlotData = null;
 			Application.internetReachability = NetworkReachability.NotReachable;
 		}
 
-		/// <summary>
-		/// Starts the game as the player does: InitScene with the Manager prefab, then frames until
-		/// Manager.Awake's Title level is loaded.
-		/// </summary>
-		protected static GameObject Boot()
+		/// <summary>Starts the game as the player does (ManagerPrefab.Boot), then lets the Title level settle.</summary>
+		protected static void Boot()
 		{
-			Player.LoadLevel("InitScene");
-			GameObject manager = ManagerPrefab.Build();
-			manager.SetActive(true);
-			for (int frame = 0; frame < 300 && Application.loadedLevelName != "Title"; frame++)
-				Player.RunFrame(1f / 30f);
+			ManagerPrefab.Boot();
 			Player.RunFrames(10, 1f / 30f);
-			return manager;
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			Player.Reset();
 			try { Directory.Delete(SaveFolder, true); } catch (IOException) { }

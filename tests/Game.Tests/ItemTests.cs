@@ -105,8 +105,7 @@ namespace Game.Tests
 			box.size = new Vector3(40f, 40f, 1f);
 			coin.AddComponent<PlayMakerFSM>();
 			coin.AddComponent<Coins>();
-			Player.RegisterPrefab("Prefabs/Item/Coins", coin);
-			coin.SetActive(true);
+			SceneBuilder.Prefab(coin, "Prefabs/Item/Coins");
 		}
 
 		/// <summary>The game core FSM's skill cool-down speed, which the skill buttons' timers run at.</summary>

@@ -22,8 +22,6 @@ namespace Game.Tests
 
 		public static LabScene Build()
 		{
-			// A new process has no repair slot map yet; another test's would be stale here.
-			RepairController.inSlotData = null;
 			SelectCellViewPopup picker = SceneBuilder.Popup<SelectCellViewPopup>(PopupType.SelectCellView, false);
 			SceneBuilder.Fill(picker, "widgetContainer");
 			SceneBuilder.PopupRoot(picker, SceneBuilder.MessagePopup(PopupType.Message, false), RecycleResultPopup());

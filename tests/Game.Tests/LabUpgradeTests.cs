@@ -51,8 +51,7 @@ namespace Game.Tests
 			Assert.Equal(49, profile.Coins);
 			Assert.Equal(5, profile.GetItemInfo(UserProfile.ItemDictIndex.Resource)["Res004"].Qty);
 			Assert.Equal(0, robot.Exp);
-			MessagePopup message = (MessagePopup)Manager.PopupManager.GetPopupByType(PopupType.Message);
-			Assert.Equal(Localization.instance.Get("txt_NotEnoughCoinMsg"), message.transform.Find("Message").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.instance.Get("txt_NotEnoughCoinMsg"), SceneBuilder.PopupMessage(PopupType.Message));
 		}
 
 		/// <summary>Boots with the coins given, a level 1 robot in the inventory and five rank B resources.</summary>

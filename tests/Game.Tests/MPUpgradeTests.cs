@@ -19,7 +19,7 @@ namespace Game.Tests
 			MPButton button = HudMPButton();
 			scene.StartGame();
 			Player.RunFrames(90, 0.25f);
-			Assert.Equal("Lv 1", Label(button, "mpLvText").text);
+			Assert.Equal("Lv 1", SceneBuilder.Label(button, "mpLvText").text);
 			button.AllowPass = true;
 
 			UICamera.Click(button.gameObject);
@@ -28,7 +28,7 @@ namespace Game.Tests
 			Assert.Equal(45f - 40f, MPGenerator.PlayerMP, 3);
 			Assert.Equal(150.0, scene.MP.Capacity);
 			Assert.Equal(80.0, scene.MP.RequireMP);
-			Assert.Equal("Lv 2", Label(button, "mpLvText").text);
+			Assert.Equal("Lv 2", SceneBuilder.Label(button, "mpLvText").text);
 			Player.RunFrames(4, 0.25f);
 			Assert.Equal(5f + 3f, MPGenerator.PlayerMP, 3);
 		}
@@ -47,7 +47,7 @@ namespace Game.Tests
 
 			Assert.Equal(39f, MPGenerator.PlayerMP, 3);
 			Assert.Equal(100.0, scene.MP.Capacity);
-			Assert.Equal("Lv 1", Label(button, "mpLvText").text);
+			Assert.Equal("Lv 1", SceneBuilder.Label(button, "mpLvText").text);
 		}
 
 		/// <summary>The HUD's MP button: its bar, glow, MP and level labels and the level-up marker.</summary>
@@ -58,11 +58,6 @@ namespace Game.Tests
 			button.transform.Find("readyGlow").gameObject.AddComponent<TweenAlpha>().enabled = false;
 			SceneBuilder.Wire(button, "blueBar", new UISprite[0]);
 			return button;
-		}
-
-		static UILabel Label(MPButton button, string name)
-		{
-			return button.transform.Find(name).GetComponent<UILabel>();
 		}
 	}
 }

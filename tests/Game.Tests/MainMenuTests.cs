@@ -68,8 +68,7 @@ namespace Game.Tests
 			Assert.Equal("30", PlayerPrefs.GetString("GemTotal"));
 			Assert.Equal(new[] { "E01", "E08", "G01" }, profile.InvData.Values.Select(u => u.Key).OrderBy(k => k).ToArray());
 			Assert.Equal(1, profile.UITutorialProgress);
-			DialogPopup dialog = (DialogPopup)Manager.PopupManager.GetPopupByType(PopupType.Dialog);
-			Assert.Equal(Localization.instance.Get("txt_Dialog018_1"), dialog.transform.Find("Message").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.instance.Get("txt_Dialog018_1"), SceneBuilder.PopupMessage(PopupType.Dialog));
 		}
 
 		/// <summary>

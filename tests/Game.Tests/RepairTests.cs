@@ -31,7 +31,7 @@ namespace Game.Tests
 
 			RobotCell cell = new GameObject("RobotCell").AddComponent<RobotCell>();
 			SceneBuilder.Fill(cell, "label", "icon", "lblLife", "lblLifeMax", "lblLv", "spriteRankBase");
-			Player.RegisterPrefab("Prefabs/RobotCell", cell.gameObject);
+			SceneBuilder.Prefab(cell, "Prefabs/RobotCell");
 
 			RepairController controller = lab.AddComponent<RepairController>();
 			SceneBuilder.Wire(controller, "repairSlotList", new[] { slot });

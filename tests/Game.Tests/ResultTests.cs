@@ -23,9 +23,9 @@ namespace Game.Tests
 			Player.RunFrames(32, 0.25f);
 
 			BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Result);
-			Assert.Equal(Localization.instance.Get("txt_Victory"), Label(popup, "Title").text);
-			Assert.Equal("250", Label(popup, "CoinsInfo/Coins").text);
-			Assert.Equal("2", Label(popup, "GemsInfo/Gems").text);
+			Assert.Equal(Localization.instance.Get("txt_Victory"), SceneBuilder.Label(popup, "Title").text);
+			Assert.Equal("250", SceneBuilder.Label(popup, "CoinsInfo/Coins").text);
+			Assert.Equal("2", SceneBuilder.Label(popup, "GemsInfo/Gems").text);
 			Assert.Equal(250, profile.Coins);
 			Assert.Equal(2, profile.Gems);
 			Assert.Equal("250", PlayerPrefs.GetString("CoinTotal"));
@@ -45,7 +45,7 @@ namespace Game.Tests
 
 			BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Result);
 			Assert.Equal(PlayerWinLose.Lose, scene.Level.PlayerWinLose);
-			Assert.Equal(Localization.instance.Get("txt_Fail"), Label(popup, "Title").text);
+			Assert.Equal(Localization.instance.Get("txt_Fail"), SceneBuilder.Label(popup, "Title").text);
 			Assert.Equal(0, profile.Coins);
 			Assert.Equal("0", PlayerPrefs.GetString("CoinTotal"));
 			Assert.Equal(1, profile.CurrentStage);
@@ -60,11 +60,6 @@ namespace Game.Tests
 			scene.AddResultPopup();
 			Player.RunFrames(4, 0.25f);
 			return scene;
-		}
-
-		static UILabel Label(BasicPopup popup, string path)
-		{
-			return popup.transform.Find(path).GetComponent<UILabel>();
 		}
 	}
 }

@@ -16,10 +16,8 @@ namespace Game.Tests
 			Boot();
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 			profile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)[ReviveManager.REVIVE_ITEM_KEY].Qty = 1;
-			Hero hero = HeroInBattle();
+			Hero hero = HeroFallsInBattle();
 
-			hero.DealDamage(hero.MaxHp);
-			Player.RunFrames(30);
 			RevivePopup popup = (RevivePopup)Manager.PopupManager.GetPopupByType(PopupType.Revive);
 			Assert.Equal(" x 1", popup.transform.Find("gemNum").GetComponent<UILabel>().text);
 			Assert.Equal(0f, Time.timeScale);
@@ -38,10 +36,8 @@ namespace Game.Tests
 			Boot();
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 			profile.Gems = 5;
-			Hero hero = HeroInBattle();
+			Hero hero = HeroFallsInBattle();
 
-			hero.DealDamage(hero.MaxHp);
-			Player.RunFrames(30);
 			BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Revive);
 			UICamera.Click(popup.transform.Find("Confirm").gameObject);
 			Player.RunFrames(30);
@@ -59,10 +55,7 @@ namespace Game.Tests
 			Boot();
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 			profile.Gems = 4;
-			Hero hero = HeroInBattle();
-
-			hero.DealDamage(hero.MaxHp);
-			Player.RunFrames(30);
+			Hero hero = HeroFallsInBattle();
 
 			Assert.False(Manager.PopupManager.IsShowing);
 			Assert.Equal("Death", hero.Fsm.ActiveStateName);
@@ -71,10 +64,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The battle with the level's popup root holding the revive popup, once the hero is out; its
-		/// FSM leaves for its Death state on GO_TO_HELL.
+		/// The battle with the level's popup root holding the revive popup, once the hero is out (its
+		/// FSM leaves for its Death state on GO_TO_HELL); then a blow takes all the hero's health.
 		/// </summary>
-		static Hero HeroInBattle()
+		static Hero HeroFallsInBattle()
 		{
 			BattleScene scene = BattleScene.Build();
 			RevivePopup popup = SceneBuilder.Popup<RevivePopup>(PopupType.Revive);
@@ -86,6 +79,8 @@ namespace Game.Tests
 			Player.RunFrames(2);
 			Hero hero = scene.Units.SummonedHero;
 			BattleScene.GiveDeathState(hero);
+			hero.DealDamage(hero.MaxHp);
+			Player.RunFrames(30);
 			return hero;
 		}
 	}

@@ -13,23 +13,19 @@ namespace Game.Tests
 		SelectInventoryView inventory;
 		GameObject next;
 
-		/// <summary>A prefab built inactive, so its components wake only once their fields are set.</summary>
+		/// <summary>A prefab built inactive, so its components wake only in its copies, with their fields set.</summary>
 		static T Prefab<T>(string name, System.Action<T> fill) where T : Component
 		{
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
 			T component = go.AddComponent<T>();
 			fill(component);
-			go.SetActive(true);
-			Player.RegisterPrefab("Prefabs/" + name, go);
-			return component;
+			return SceneBuilder.Prefab(component, "Prefabs/" + name);
 		}
 
 		/// <summary>The SelectMenu scene: its popups, the slot, inventory cell and helper row prefabs, and the menu.</summary>
 		void OpenSelectMenu()
 		{
-			// A new process has no repair slot map yet; another test's would be stale here.
-			RepairController.inSlotData = null;
 			Player.LoadLevel("SelectMenu");
 			SceneBuilder.PopupRoot(SceneBuilder.MessagePopup(PopupType.Message));
 			SelectMenuSlot slotPrefab = Prefab<SelectMenuSlot>("SelectMenuSlot", slot => {

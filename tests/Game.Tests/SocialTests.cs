@@ -35,8 +35,7 @@ namespace Game.Tests
 			SceneBuilder.Fill(row, "lblFrdName", "lblFrdProgress", "lblRank", "bg", "frdIcon", "rankBG", "sentGiftIcon");
 			SceneBuilder.Wire(row, "sendGiftButton", SceneBuilder.Button(row.gameObject, "SendGift").transform);
 			SceneBuilder.Wire(row, "deleteFriendButton", SceneBuilder.Button(row.gameObject, "Delete").transform);
-			Player.RegisterPrefab("Prefabs/FriendRow", row.gameObject);
-			return row;
+			return SceneBuilder.Prefab(row, "Prefabs/FriendRow");
 		}
 
 		/// <summary>The SocialUI scene: the friend list screen, its popups and its add-friend button.</summary>
@@ -91,8 +90,7 @@ namespace Game.Tests
 			UICamera.Click(addButton);
 			SceneBuilder.RunUntil(() => Manager.PopupManager.IsShowing);
 
-			MessagePopup message = (MessagePopup)Manager.PopupManager.GetPopupByType(PopupType.Message);
-			Assert.Equal(Localization.instance.Get("txt_invalidFriendCode"), message.transform.Find("Message").GetComponent<UILabel>().text);
+			Assert.Equal(Localization.instance.Get("txt_invalidFriendCode"), SceneBuilder.PopupMessage(PopupType.Message));
 			Assert.Empty(SavedFriendList());
 			Assert.Equal("0", count.text);
 		}
@@ -118,7 +116,7 @@ namespace Game.Tests
 			SceneBuilder.PopupRoot(giftBox);
 			GiftListItem giftRow = new GameObject("GiftRow").AddComponent<GiftListItem>();
 			SceneBuilder.Fill(giftRow, "lblGiftName", "lblFrdName", "lblReceiveTime", "overLay", "iconGift", "iconState");
-			Player.RegisterPrefab("Prefabs/GiftRow", giftRow.gameObject);
+			SceneBuilder.Prefab(giftRow, "Prefabs/GiftRow");
 			GameObject menu = new GameObject("MainMenu");
 			MainMenuButton mailButton = SceneBuilder.Button(menu, "MailBox").AddComponent<MainMenuButton>();
 			mailButton.Icon = SceneBuilder.Child(mailButton.gameObject, "Lock");

@@ -23,12 +23,9 @@ namespace Game.Tests
 			LoadStage load = new LoadStage();
 			load.gameCoreObject = SceneBuilder.Target(scene.GameCore);
 			load.sendEvent = FsmEvent.GetFsmEvent("STAGE_LOADED");
-			StartInGame start = new StartInGame();
-			start.spawnTimerObject = SceneBuilder.Target(scene.GameCore.transform.Find("Timer").gameObject);
-			start.mpGeneratorObject = SceneBuilder.Target(scene.GameCore);
 			Fsm fsm = scene.GameCore.GetComponent<PlayMakerFSM>().Fsm;
 			fsm.AddState("Load Stage", load);
-			fsm.AddState("Start Game", start);
+			fsm.AddState("Start Game", scene.StartAction());
 			fsm.AddTransition("Load Stage", "STAGE_LOADED", "Start Game");
 			fsm.SetState("Load Stage");
 			UILabel time = HudLabel("timeLeftLabel");

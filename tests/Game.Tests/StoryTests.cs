@@ -55,7 +55,8 @@ namespace Game.Tests
 		{
 			Boot();
 			Player.LoadLevel("Opening");
-			OpeningEventListener opening = Opening();
+			OpeningEventListener opening = SceneBuilder.ScrollScreen<OpeningEventListener>(null, "openingScroller");
+			opening.gameObject.SetActive(true);
 			GameObject next = opening.transform.Find("NextButton").gameObject;
 			Transform scroller = opening.transform.Find("Scroller");
 
@@ -71,25 +72,6 @@ namespace Game.Tests
 			Assert.True(Manager.UserProfileManager.isWatchedOpening);
 			SceneBuilder.FollowLoadingScreen("InGame");
 			Assert.Equal("InGame", Application.loadedLevelName);
-		}
-
-		/// <summary>The opening scene: the story scroller, the skip button and the hidden next button.</summary>
-		static OpeningEventListener Opening()
-		{
-			GameObject go = new GameObject("OpeningEventListener");
-			go.SetActive(false);
-			OpeningEventListener opening = go.AddComponent<OpeningEventListener>();
-			UIButtonEventDispatcher next = SceneBuilder.Button(go, "NextButton").AddComponent<UIButtonEventDispatcher>();
-			next.gameObject.SetActive(false);
-			SceneBuilder.Wire(opening, "nextButton", next);
-			SceneBuilder.Wire(opening, "skipButton", SceneBuilder.Button(go, "SkipButton").AddComponent<UIButtonEventDispatcher>());
-			TweenPosition scroller = SceneBuilder.Child<TweenPosition>(go, "Scroller");
-			scroller.duration = 60f;
-			scroller.enabled = false;
-			SceneBuilder.Wire(opening, "openingScroller", scroller);
-			SceneBuilder.Fill(opening, "clippedPanel");
-			go.SetActive(true);
-			return opening;
 		}
 
 		/// <summary>

@@ -25,22 +25,10 @@ namespace Game.Tests
 			Assert.Equal(100, profile.Coins);
 			Assert.Equal("2", profile.AllSupportLevel["invSlotLimit"].LevelNum);
 			Assert.Equal("2", Manager.UserProfileManager.GetKeyPairConfig("slot01_invSlotLimit"));
-			Assert.Equal("100", Manager.UserProfileManager.GetKeyPairConfig("CoinTotal"));
-			Assert.Equal("1000", cell.lblPrice.text);
-		}
-
-		[Fact]
-		public void UpgradeScreensReadTheRaisedLevelBackFromTheProfile()
-		{
-			Boot();
-			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
-			profile.Coins = 500;
-
-			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.Support, ConfigGroup.GameConfig, "invSlotLimit"));
-
 			// What the upgrade popup and buttons read back to show the new level.
 			Assert.Equal("2", profile.GetCurrectLevel(ConfigGroup.GameConfig, "invSlotLimit").LevelNum);
-			Assert.Equal(0, profile.Coins);
+			Assert.Equal("100", Manager.UserProfileManager.GetKeyPairConfig("CoinTotal"));
+			Assert.Equal("1000", cell.lblPrice.text);
 		}
 
 		[Fact]
