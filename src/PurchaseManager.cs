@@ -129,8 +129,7 @@ public class PurchaseManager : MonoBehaviour {
             // purchase item
             Purchase(unit, upgradePrice * amount);
 
-            // Quantity is kept per hero, so each hero has its own stock of the same item.
-            string key2 =  userProfile.SelectedHeroKey + "_" + key + "_ItemQty";
+            string key2 =  userProfile.HeroKey + "_" + key + "_ItemQty";
             int ownQTY = 0;
             if (userProfileMgr.GetKeyPairConfig(key2) != null){
                 ownQTY = int.Parse(userProfileMgr.GetKeyPairConfig(key2));
@@ -143,8 +142,6 @@ public class PurchaseManager : MonoBehaviour {
             string itemType = pricaObj == null ? "0"  : pricaObj.ToString(); 
             ItemType itemTypeEnum = (ItemType)Enum.Parse(typeof(ItemType), itemType);
             if (itemTypeEnum == ItemType.BeforeGame){
-                // Throws if the item key is missing from the profile's item dictionary for its
-                // type.
                 userProfile.GetItemInfo(UserProfile.ItemDictIndex.BeforeGameItem)[key].Qty += amount;    
             } else{
                 userProfile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)[key].Qty += amount;

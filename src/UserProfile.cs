@@ -132,19 +132,17 @@ public class UserProfile
 	}
 
 	/// <summary>
-	/// The getter always returns a new empty list and never the stored selection. The setter stores
-	/// the selection for the current selectedHeroKey.
+	/// The stored selection of the current selectedHeroKey, an empty list when none is stored.
 	/// </summary>
 	public List<string> SelectedSP {
-		get { return new List<string>(); }
+		get { return selectedSPDict.ContainsKey(selectedHeroKey) ? selectedSPDict[selectedHeroKey] : new List<string>(); }
 		set { 
             selectedSPDict[selectedHeroKey] =  value ;
 		}
 	}
 
 	public Dictionary<string, ObjectLevelDefinition> SPLevel {
-		// Throws KeyNotFoundException if selectedHeroKey has no entry yet. ResetUserProfile leaves
-		// spLevelDict empty.
+		// Load fills the entry of the selected hero only.
 		get { return spLevelDict[selectedHeroKey]; }
 		set { spLevelDict[selectedHeroKey] =  value ; }
 	}
@@ -604,6 +602,11 @@ public class UserProfile
 		List<Definition> alist = ConfigGroup.ArmyUnitConfig.GetHeroList().ArrayToList<Definition>();
 
 		allHeroLevel = LoadLevelDef(alist,-1);
+		spLevelDict[selectedHeroKey] = LoadLevelDef(ConfigGroup.SpConfig.GetHeroSPList(selectedHeroKey),0);
+		selectedSPDict[selectedHeroKey] = userProfileMgr.GetListConfig(saveSlotKey+"_"+selectedHeroKey+"_SelectedSP");
+		List<Definition> army = ConfigGroup.ArmyUnitConfig.GetSummonableUnitList().ArrayToList<Definition>();
+		army.AddRange(ConfigGroup.EnvUnitConfig.EnvUnitList.ArrayToList<Definition>());
+		allArmyLevel = LoadLevelDef(army,0);
 		// Only the first hero in the config list is loaded from file.
 		for(int i=0;i<1;i++)
 		{
@@ -721,9 +724,8 @@ public class UserProfile
 
 
 		Definition def= ConfigGroup.GameConfig.GetDefinitionByInternalKey("inGameSlotLimit");
-		// Both limits come from the size attribute of the last level of "inGameSlotLimit".
 		summonLimitMax = int.Parse(((ObjectLevelDefinition)def.LevelArray[def.LevelArray.Count-1]).GetAttributeValue("size"));
-        ingameSlotLimit = int.Parse(((ObjectLevelDefinition)def.LevelArray[def.LevelArray.Count-1]).GetAttributeValue("size"));
+        ingameSlotLimit = int.Parse(allSupportLevel["inGameSlotLimit"].GetAttributeValue("size"));
 
 		foreach(KeyValuePair<string, ObjectLevelDefinition> kvp in allSupportLevel)
 		{
@@ -742,6 +744,14 @@ public class UserProfile
 			inGameItem.Add(ig[i].Key, new ItemData(ig[i].Key, _qty));
 		}
 		itemDict.Add(UserProfile.ItemDictIndex.InGameItem, inGameItem);
+
+		Dictionary<string, ItemData> beforeGameItem = new Dictionary<string, ItemData>();
+		foreach(Definition bg in ConfigGroup.ItemConfig.BeforeItemList)
+		{
+			userKey = userProfileMgr.GetKeyPairConfig(saveSlotKey + "_"+ bg.Key+"_ItemQty");
+			beforeGameItem.Add(bg.Key, new ItemData(bg.Key, userKey == null? 0 : int.Parse(userKey)));
+		}
+		itemDict.Add(UserProfile.ItemDictIndex.BeforeGameItem, beforeGameItem);
 		
 		Dictionary<string, ItemData> resourceItem = new Dictionary<string, ItemData>();
 		List<Definition> resource = ConfigGroup.ItemConfig.GetResourceList();
@@ -1184,7 +1194,7 @@ public class UserProfile
 	public void SaveInGameQty()
 	{
 
-		foreach(KeyValuePair<string,ItemData> kvp in itemDict[UserProfile.ItemDictIndex.InGameItem])
+		foreach(KeyValuePair<string,ItemData> kvp in itemDict[UserProfile.ItemDictIndex.InGameItem].Concat(itemDict[UserProfile.ItemDictIndex.BeforeGameItem]))
 		{
 			userProfileMgr.AddKeyPairConfig(saveSlotKey+"_"+kvp.Key+"_ItemQty", kvp.Value.Qty.ToString());				
 		}

@@ -491,11 +491,11 @@ public class UserProfileManager : MonoBehaviour
                             spList[j].GetAttributeValue("Default").Equals("1"))
                 {
                     AddListConfig(saveSlotKey + "_" + heroList[i].Key + "_SelectedSP", spList[j].Key);
-                    AddKeyPairConfig(saveSlotKey + "_" + heroList[i].Key + "_" + spList[j].Key, "1");
+                    AddKeyPairConfig(saveSlotKey + "_" + spList[j].Key, "1");
                 }
                 else
                 {
-                    AddKeyPairConfig(saveSlotKey + "_" + heroList[i].Key + "_" + spList[j].Key, "-1");
+                    AddKeyPairConfig(saveSlotKey + "_" + spList[j].Key, "-1");
                 }
             }
         }

@@ -114,6 +114,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheMenuShowsTheSlotsOfTheBattleSlotLevelAndMoreAfterItsUpgrade()
+		{
+			Boot();
+			Manager.UserProfileManager.GetSelectedProfile().Gems = 20;
+			OpenSelectMenu();
+			Assert.Equal(4, menu.GetComponentsInChildren<SelectMenuSlot>().Length);
+
+			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.Support, ConfigGroup.GameConfig, "inGameSlotLimit"));
+			Player.Quit();
+			Player.Reset();
+			Boot();
+			OpenSelectMenu();
+			Assert.Equal(6, menu.GetComponentsInChildren<SelectMenuSlot>().Length);
+		}
+
+		[Fact]
 		public void AWorldPlayerAsHelperNeedsTheCoinsAndIsChargedOnlyWhenTheStageStarts()
 		{
 			Boot();
