@@ -469,6 +469,9 @@ public class LoadUpgradeTableCells : FsmStateAction
 
             Configuration configuration = ConfigGroup.GameConfig;
             baseDef = configuration.GetDefinitionByInternalKey(item.Key);
+            // The base and the environment units, also in AllSupportLevel, have their cells above.
+            if (baseDef == null)
+                continue;
             newCell = Object.Instantiate(upgradeCellPrefab) as UpgradeCell;
             Radical.SetParent(newCell.gameObject, cellContainer.gameObject);
             newCell.transform.localScale = Vector3.one;

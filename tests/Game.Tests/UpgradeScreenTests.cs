@@ -1,0 +1,99 @@
+using System.Linq;
+using HutongGames.PlayMaker;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The upgrade screen: the FSM state holding LoadUpgradeTableCells lists the profile's hero,
+	/// skills, allies, support and items from a cloned cell, and a cell's upgrade button opens the
+	/// upgrade popup whose confirm buys the next level or one more item.
+	/// </summary>
+	public class UpgradeScreenTests : GameTest
+	{
+		[Fact]
+		public void TheListShowsEveryTabAndItsPurchasesAreKeptOverARestart()
+		{
+			Boot();
+			// The options' reset: the default skill and the first allies unlocked at level 1.
+			Manager.UserProfileManager.RestoreDefaultProfile("slot01");
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.ReloadUserProfile();
+			profile.Coins = 1000;
+			profile.Gems = 10;
+			LoadUpgradeTableCells screen = Screen(out PlayMakerFSM fsm);
+
+			Assert.Equal(new[] { "Hero01", "HEROSP01", "HEROSP02", "HEROSP03", "G01", "G02", "PortalA", "mpGeneratorLevel" },
+				Cells(screen).Take(8).Select(cell => cell.name));
+			Assert.Contains(Cells(screen), cell => cell.name == "BI01");
+			Assert.Equal(new[] { "Hero01", "HEROSP01", "HEROSP02", "HEROSP03" }, Cells(screen).Where(cell => cell.gameObject.activeSelf).Select(cell => cell.name));
+
+			Buy(screen, fsm, 0, "HEROSP01");
+			Buy(screen, fsm, 1, "G01");
+			Buy(screen, fsm, 3, "BI01");
+
+			Assert.Equal(1000 - 300 - 300, profile.Coins);
+			Assert.Equal(10 - 5, profile.Gems);
+			Player.Quit();
+			Player.Reset();
+			Boot();
+			profile = Manager.UserProfileManager.GetSelectedProfile();
+			Assert.Equal("2", profile.SPLevel["HEROSP01"].LevelNum);
+			Assert.Equal("2", profile.AllArmyLevel["G01"].LevelNum);
+			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.BeforeGameItem)["BI01"].Qty);
+		}
+
+		/// <summary>Shows the tab, clicks the cell's upgrade button and confirms the popup.</summary>
+		static void Buy(LoadUpgradeTableCells screen, PlayMakerFSM fsm, int tab, string key)
+		{
+			screen.targetIndex.Value = tab;
+			fsm.Fsm.SetState("Upgrade");
+			UpgradeCell cell = Cells(screen).Single(c => c.name == key);
+			UICamera.Click(cell.transform.Find("Upgrade").gameObject);
+			Player.RunFrames(30, 1f / 30f);
+			UICamera.Click(Manager.PopupManager.GetPopupByType(PopupType.Upgrade).transform.Find("Confirm").gameObject);
+			Player.RunFrames(30, 1f / 30f);
+		}
+
+		static UpgradeCell[] Cells(LoadUpgradeTableCells screen)
+		{
+			Transform grid = screen.cellContainer.transform;
+			return Enumerable.Range(0, grid.childCount).Select(i => grid.GetChild(i).GetComponent<UpgradeCell>()).ToArray();
+		}
+
+		/// <summary>The upgrade scene: its popup root with the upgrade popup, the list and the FSM state that fills it.</summary>
+		static LoadUpgradeTableCells Screen(out PlayMakerFSM fsm)
+		{
+			UpgradePopup popup = SceneBuilder.Popup<UpgradePopup>(PopupType.Upgrade, false);
+			GameObject go = popup.gameObject;
+			SceneBuilder.Fill(popup, "levelPanel", "atkIcon", "upgradeIcon", "iconBase", "iconShadow", "iconLight", "buyUnitIcon", "warningIcon", "desc");
+			SceneBuilder.Wire(popup, "infoTransform", Enumerable.Range(0, 4).Select(i => SceneBuilder.Child(go, "Info" + i).transform).ToArray());
+			SceneBuilder.Wire(popup, "lvupArrow", Enumerable.Range(0, 2).Select(i => SceneBuilder.Child<UISprite>(go, "Arrow" + i)).ToArray());
+			SceneBuilder.Wire(popup, "infoLabels", Enumerable.Range(0, 10).Select(i => SceneBuilder.Child<UILabel>(go, "Label" + i)).ToArray());
+			SceneBuilder.Wire(popup, "confirmBtnGO", SceneBuilder.Button(go, "Confirm"));
+			SceneBuilder.Wire(popup, "cancelBtnGO", SceneBuilder.Button(go, "Cancel"));
+			SceneBuilder.PopupRoot(popup);
+			SceneBuilder.SoundControl();
+			Player.RunFrame(1f / 30f);
+
+			UpgradeCell cell = SceneBuilder.Child<UpgradeCell>(null, "UpgradeCell");
+			cell.gameObject.SetActive(false);
+			SceneBuilder.Fill(cell, "icon", "nameLabel", "levelLabel", "price", "bg");
+			UICellAttributes attributes = SceneBuilder.Child<UICellAttributes>(cell.gameObject, "Attributes");
+			SceneBuilder.Fill(attributes, "attIcon", "attLabel");
+			SceneBuilder.Wire(cell, "attributes", attributes);
+			SceneBuilder.Wire(cell, "upgradeButton", SceneBuilder.Button(cell.gameObject, "Upgrade"));
+
+			fsm = new GameObject("UpgradeUI").AddComponent<PlayMakerFSM>();
+			LoadUpgradeTableCells screen = new LoadUpgradeTableCells();
+			screen.panel = SceneBuilder.Child<UIScrollView>(fsm.gameObject, "Panel");
+			screen.cellContainer = SceneBuilder.Child<UIGrid>(screen.panel.gameObject, "Grid");
+			screen.upgradeCellPrefab = cell;
+			screen.targetIndex = fsm.Fsm.GetFsmInt("tab");
+			fsm.Fsm.AddState("Upgrade", screen);
+			fsm.Fsm.SetState("Upgrade");
+			return screen;
+		}
+	}
+}
