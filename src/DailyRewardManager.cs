@@ -54,7 +54,7 @@ public class DailyRewardManager : MonoBehaviour {
 			// A gap above 1 means at least one day was missed, so the streak restarts with today
 			// as the new first award day.
 			int result = AwardDayVisited - Manager.UserProfileManager.LastAwardDay;
-			requireSave = false;
+			requireSave = true;
 			if(result > 0)
 			{
 				if(result > 1)

@@ -61,7 +61,7 @@ public class MainMenuPanel : MonoBehaviour {
             	playTutorial = true;
 			}
         	//collect tutorial
-        	if(profile.InvData.Count < 4){
+        	if(profile.InvData.Count < 3){
 				profile.AddInvData(new UnitData("E01", 0, 20));
             	profile.AddInvData(new UnitData("E08", 0, 20));
 				profile.AddInvData(new UnitData("G01", 0, 20));

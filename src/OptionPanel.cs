@@ -106,6 +106,11 @@ public class OptionPanel : MonoBehaviour
 			opcontrol.ClickHandler += HandleOpeningButtonClick;
 		}
 
+		UIButtonEventDispatcher rcontrol = resetButton.GetComponent<UIButtonEventDispatcher>();
+		if (rcontrol != null) {
+			rcontrol.ClickHandler += HandleResetButtonClick;
+		}
+
 		// Sliders are loaded from the profile after the onChange delegates are attached, so
 		// setting them here can run the change handlers once.
 		ResetUI();

@@ -12,6 +12,7 @@ public class  ResetButton : MonoBehaviour
 	}
 
 	public void ShowResetWarningPoup(){
+		Manager.PopupManager.ShowPopup(PressResetWarningPopup, ConfigGroup.PopupConfig.GetMessageSettingHash("reset"));
 	}
 
 	private void PressResetWarningPopup(PopupResponse response){

@@ -27,7 +27,7 @@ public class SelectHeroButton : MonoBehaviour
 	
 	public void OnClick ()
 	{
-		// summonIndex 0 to 2 maps to "Hero1" to "Hero3".
+		// summonIndex 0 to 2 maps to "Hero01" to "Hero03".
 		userProfilePanel.SetupUserProfile(summonIndex);
 	}
 }

@@ -883,9 +883,9 @@ public class UserProfile
 	//get current hero in int;
 	public int GetSelectedHeroInt()
 	{
-		// Reads the fifth character as a 1-based digit. "Hero01" gives 0. This throws if the key
-		// is shorter than 5 characters or that character is not a digit.
-		return int.Parse(selectedHeroKey.Substring(4,1))-1;	
+		// Reads the two digits after "Hero" as a 1-based number. "Hero01" gives 0. This throws if
+		// the key is shorter than 6 characters or those characters are not digits.
+		return int.Parse(selectedHeroKey.Substring(4,2))-1;	
 	}
 
 	//To save current level of each data at object Level Def dictionary in this profile, and in SummonModule

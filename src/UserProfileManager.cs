@@ -875,9 +875,6 @@ public class UserProfileManager : MonoBehaviour
                 EncryptedPlayerPrefs.SetString("UILayout", Enum.GetName(typeof(UILayout), layoutSetting));
             }
             layoutSetting = (UILayout)((int)Enum.Parse(typeof(UILayout), EncryptedPlayerPrefs.GetString("UILayout")));
-            // The parsed value is replaced, so the getter always returns PhoneLeft whatever is
-            // stored.
-            layoutSetting = UILayout.PhoneLeft;
             return layoutSetting;
         }
 

@@ -146,8 +146,8 @@ public class  UserProfilePanel : MonoBehaviour
 	
 	private string ConvertIndexToHeroName(int index)
 	{
-		// 0-based index to a 1-based key, e.g. 0 gives "Hero1".
-		return "Hero" + (index + 1);
+		// 0-based index to a 1-based two-digit key, e.g. 0 gives "Hero01".
+		return "Hero" + (index + 1).ToString("00");
 	}
 	
 	void AnimateHeroSprite()
@@ -183,7 +183,7 @@ public class  UserProfilePanel : MonoBehaviour
 	public void PressResetMessage(PopupResponse response){
 		switch (response){
 		case PopupResponse.Confirm:
-			userProfileMgr.RestoreDefaultProfile(ConvertIndexToHeroName(selectHeroIndex));
+			userProfileMgr.RestoreDefaultProfile(userProfileMgr.GetSelectedProfile().HeroKey);
 			userProfileMgr.GetSelectedProfile().ReloadUserProfile();
 			SetupUserProfile(selectHeroIndex);
 			break;

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The main menu: each of its buttons, once open, loads its screen through the loading screen,
-	/// and the UI tutorial's first step hands a new player units and gems to start with.
+	/// and the UI tutorial's first step hands a new player units and gems to start with, once.
 	/// </summary>
 	public class MainMenuTests : GameTest
 	{
@@ -53,16 +53,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AfterTheFirstBattleTheTutorialStartsAndGivesThreeUnitsAndThirtyGems()
+		public void AfterTheFirstBattleTheTutorialStartsAndGivesThreeUnitsAndThirtyGemsOnce()
 		{
 			Boot();
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 			profile.Advance();
 
-			Player.LoadLevel("MainMenu");
-			SceneBuilder.PopupRoot(SceneBuilder.DialogPopup());
-			MainMenu();
-			Player.RunFrames(60, 1f / 30f);
+			// The main menu is visited twice.
+			for (int visit = 0; visit < 2; visit++)
+			{
+				Player.LoadLevel("MainMenu");
+				SceneBuilder.PopupRoot(SceneBuilder.DialogPopup());
+				MainMenu();
+				Player.RunFrames(60, 1f / 30f);
+			}
 
 			Assert.Equal(30, profile.Gems);
 			Assert.Equal("30", PlayerPrefs.GetString("GemTotal"));

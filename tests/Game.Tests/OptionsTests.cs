@@ -3,17 +3,21 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The options screen: its language buttons and volume steppers change the stored settings.</summary>
+	/// <summary>
+	/// The options screen: its language buttons, volume steppers and layout buttons change the
+	/// stored settings, and its reset button asks before restoring slot01's defaults.
+	/// </summary>
 	public class OptionsTests : GameTest
 	{
 		[Fact]
-		public void JapaneseButtonAndSfxPlusAreKeptAndLocalizationAnswersInJapanese()
+		public void JapaneseSfxPlusAndTabletLayoutAreKeptAndTheLayoutIsReadBackAfterARestart()
 		{
 			Boot();
 			OptionsScene scene = new OptionsScene();
 
 			UICamera.Click(scene.languageButtons[(int)GameLanguage.Japanese]);
 			UICamera.Click(scene.sfxSlider.increaseBtnGo);
+			UICamera.Click(scene.deviceButtons[(int)UILayout.Tablet01]);
 			Player.RunFrames(5);
 
 			Assert.Equal(GameLanguage.Japanese, Manager.UserProfileManager.CurrentLanguage);
@@ -21,15 +25,41 @@ namespace Game.Tests
 			Assert.Equal("フレンド追加", Localization.instance.Get("txt_AddFriend"));
 			Assert.Equal(0.9f, PlayerPrefs.GetFloat("SFXVolume"), 4);
 			Assert.Equal(0.9f, scene.sfxSlider.value, 4);
+
+			Player.Quit();
+			Player.Reset();
+			Boot();
+			Assert.Equal(UILayout.Tablet01, Manager.UserProfileManager.LayoutSetting);
+		}
+
+		[Fact]
+		public void ResetAsksFirstAndConfirmedRestoresSlot01Defaults()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.Advance();
+			profile.SaveLevelProgress();
+			OptionsScene scene = new OptionsScene();
+			SceneBuilder.PopupRoot(SceneBuilder.MessagePopup(PopupType.Message, false));
+
+			UICamera.Click(scene.resetButton);
+			Assert.Equal("txt_ResetMsg", SceneBuilder.PopupMessage(PopupType.Message));
+			Assert.Equal(2, profile.LevelProgress[1]);
+			SceneBuilder.ConfirmMessage();
+
+			Assert.Equal(1, profile.LevelProgress[1]);
 		}
 
 		/// <summary>
 		/// The Options scene as the game would hold it: the scene's SoundControl, the OptionPanel with its
-		/// buttons and two 11-step volume sliders, and the language buttons, one per language.
+		/// buttons, three layout buttons and two 11-step volume sliders, and the language buttons, one
+		/// per language.
 		/// </summary>
 		class OptionsScene
 		{
 			public readonly GameObject[] languageButtons = new GameObject[5];
+			public readonly GameObject[] deviceButtons = new GameObject[3];
+			public readonly GameObject resetButton;
 			public readonly UITicksSlider sfxSlider, bgmSlider;
 
 			public OptionsScene()
@@ -51,13 +81,13 @@ namespace Game.Tests
 					go.AddComponent<UIButtonEventDispatcher>();
 					SceneBuilder.Wire(panel, button, go);
 				}
-				GameObject[] devices = new GameObject[3];
-				for (int i = 0; i < devices.Length; i++)
+				resetButton = panel.transform.Find("resetButton").gameObject;
+				for (int i = 0; i < deviceButtons.Length; i++)
 				{
-					devices[i] = SceneBuilder.Child(panel.gameObject, "Device" + i);
-					devices[i].AddComponent<UIButtonEventDispatcher>();
+					deviceButtons[i] = SceneBuilder.Child(panel.gameObject, "Device" + i);
+					deviceButtons[i].AddComponent<UIButtonEventDispatcher>();
 				}
-				SceneBuilder.Wire(panel, "deviceButtons", devices);
+				SceneBuilder.Wire(panel, "deviceButtons", deviceButtons);
 				SceneBuilder.Fill(panel, "deviceCircle", "versionLabel");
 				sfxSlider = Slider(panel.gameObject, "SFXSlider");
 				bgmSlider = Slider(panel.gameObject, "BGMSlider");
