@@ -16,8 +16,13 @@ namespace Game.Tests
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 			profile.Coins = 600;
 
-			FacilityCell cell = FacilityCell();
-			cell.SetUpCell("invSlotLimit", profile.AllSupportLevel["invSlotLimit"]);
+			GameObject lab = new GameObject("FacilityLab");
+			FacilityLabUIController ui = lab.AddComponent<FacilityLabUIController>();
+			SceneBuilder.Wire(ui, "rawCellPrefab", SceneBuilder.Prefab(FacilityCell(), "Prefabs/UI/FacilityCell").gameObject);
+			UIGrid grid = SceneBuilder.Child<UIGrid>(lab, "Grid");
+			SceneBuilder.Wire(ui, "ListViewGrid", grid);
+			Player.RunFrame();
+			FacilityCell cell = System.Array.Find(grid.GetComponentsInChildren<FacilityCell>(), c => c.spIcon.spriteName == "icon_support_inventory");
 			Assert.Equal("500", cell.lblPrice.text);
 
 			UICamera.Click(cell.btnUpgrade.gameObject);
