@@ -602,6 +602,7 @@ public class UserProfile
 		List<Definition> alist = ConfigGroup.ArmyUnitConfig.GetHeroList().ArrayToList<Definition>();
 
 		allHeroLevel = LoadLevelDef(alist,-1);
+		heroLevel = int.Parse(allHeroLevel[selectedHeroKey].LevelNum);
 		spLevelDict[selectedHeroKey] = LoadLevelDef(ConfigGroup.SpConfig.GetHeroSPList(selectedHeroKey),0);
 		selectedSPDict[selectedHeroKey] = userProfileMgr.GetListConfig(saveSlotKey+"_"+selectedHeroKey+"_SelectedSP");
 		List<Definition> army = ConfigGroup.ArmyUnitConfig.GetSummonableUnitList().ArrayToList<Definition>();
@@ -1248,8 +1249,9 @@ public class UserProfile
 			if(_level == -1)
 			{	
 				int level = Mathf.Clamp(defaultLv,0,keyList[i].LevelArray.Count-1);
-				oDef = (ObjectLevelDefinition)keyList[i].LevelArray[level];
-				oDef.LevelNum = "-1";
+				// A locked copy of the level, so the configuration's own level keeps its number.
+				oDef = new ObjectLevelDefinition("-1");
+				oDef.AttributeMap = ((ObjectLevelDefinition)keyList[i].LevelArray[level]).AttributeMap;
 			}
 			else
 			{

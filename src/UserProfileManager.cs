@@ -346,6 +346,8 @@ public class UserProfileManager : MonoBehaviour
             }
         }
 
+        //the first hero, selected on a first run, is unlocked from start
+        AddKeyPairConfig(saveSlotKey + "_" + allUnitList[0].Key, "1");
         //Env unit e.i base must be unlock from start
         Definition envBaseDef = ConfigGroup.EnvUnitConfig.BaseDef;
         AddKeyPairConfig(saveSlotKey + "_" + envBaseDef.Key, "1");

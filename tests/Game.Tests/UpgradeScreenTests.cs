@@ -16,12 +16,12 @@ namespace Game.Tests
 		public void TheListShowsEveryTabAndItsPurchasesAreKeptOverARestart()
 		{
 			Boot();
-			// The options' reset: the default skill and the first allies unlocked at level 1.
-			Manager.UserProfileManager.RestoreDefaultProfile("slot01");
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
-			profile.ReloadUserProfile();
-			profile.Coins = 1000;
-			profile.Gems = 10;
+			profile.Coins = 2000;
+			profile.Gems = 20;
+			// Unlocked as the unlock notice offers them: the skill for 3 gems, the ally for 200 coins.
+			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.SpecialSkill, ConfigGroup.SpConfig, "HEROSP01"));
+			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.Unit, ConfigGroup.ArmyUnitConfig, "G01"));
 			LoadUpgradeTableCells screen = Screen(out PlayMakerFSM fsm);
 
 			Assert.Equal(new[] { "Hero01", "HEROSP01", "HEROSP02", "HEROSP03", "G01", "G02", "PortalA", "mpGeneratorLevel" },
@@ -29,16 +29,18 @@ namespace Game.Tests
 			Assert.Contains(Cells(screen), cell => cell.name == "BI01");
 			Assert.Equal(new[] { "Hero01", "HEROSP01", "HEROSP02", "HEROSP03" }, Cells(screen).Where(cell => cell.gameObject.activeSelf).Select(cell => cell.name));
 
+			Buy(screen, fsm, 0, "Hero01");
 			Buy(screen, fsm, 0, "HEROSP01");
 			Buy(screen, fsm, 1, "G01");
 			Buy(screen, fsm, 3, "BI01");
 
-			Assert.Equal(1000 - 300 - 300, profile.Coins);
-			Assert.Equal(10 - 5, profile.Gems);
+			Assert.Equal(2000 - 200 - 500 - 300 - 300, profile.Coins);
+			Assert.Equal(20 - 3 - 5, profile.Gems);
 			Player.Quit();
 			Player.Reset();
 			Boot();
 			profile = Manager.UserProfileManager.GetSelectedProfile();
+			Assert.Equal(2, profile.HeroLevel);
 			Assert.Equal("2", profile.SPLevel["HEROSP01"].LevelNum);
 			Assert.Equal("2", profile.AllArmyLevel["G01"].LevelNum);
 			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.BeforeGameItem)["BI01"].Qty);
