@@ -71,6 +71,40 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// What the level's story shots play on: the main camera, the popup root with the dialog popup,
+		/// and the director's actor FSM prefab. The director looks for the game core when a level has
+		/// loaded; it is told again once the core is built.
+		/// </summary>
+		public void Story()
+		{
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			camera.AddComponent<CameraMove>();
+			SceneBuilder.PopupRoot(SceneBuilder.DialogPopup());
+			Manager.DramaDirector.OnLevelWasLoaded(Application.loadedLevel);
+			SceneBuilder.Wire(Manager.DramaDirector, "actorFSMPrefab", ActorPrefab());
+		}
+
+		/// <summary>
+		/// Reads the shown dialog to its end: each line, once shown, closed with the confirm button.
+		/// Gives the lines read.
+		/// </summary>
+		public static string[] ReadDialog(int lines)
+		{
+			BasicPopup dialog = Manager.PopupManager.GetPopupByType(PopupType.Dialog);
+			string[] read = new string[lines];
+			for (int i = 0; i < lines; i++)
+			{
+				Player.RunFrames(60, 1f / 30f);
+				read[i] = SceneBuilder.Label(dialog, "Message").text;
+				UICamera.Click(dialog.transform.Find("Confirm").gameObject);
+			}
+			Player.RunFrames(30);
+			return read;
+		}
+
+		/// <summary>
 		/// The game core FSM's start: StartInGame runs the game timer and the MP generator, then the
 		/// waves start.
 		/// </summary>
@@ -308,6 +342,42 @@ namespace Game.Tests
 			fsm.Fsm.SetState("Idle");
 		}
 
+		/// <summary>
+		/// The actor FSM prefab the director puts on each actor: on ACTION it talks (TriggerDialog
+		/// with the action's dialog), and when the dialog is closed it stops acting, which tells the
+		/// director the action is over.
+		/// </summary>
+		static GameObject ActorPrefab()
+		{
+			GameObject prefab = new GameObject("ActorFSM");
+			prefab.AddComponent<PlayMakerFSM>();
+			prefab.AddComponent<FSMEnentTransporter>();
+			prefab.AddComponent<ActorGraph>();
+			return prefab;
+		}
+
+		/// <summary>The actor FSM's graph, which the prefab holds and each copy gets on Awake.</summary>
+		class ActorGraph : MonoBehaviour
+		{
+			void Awake()
+			{
+				HutongGames.PlayMaker.Fsm fsm = GetComponent<PlayMakerFSM>().Fsm;
+				TriggerDialog talk = new TriggerDialog();
+				talk.actionID = fsm.GetFsmInt("actionID");
+				talk.sendEvent = HutongGames.PlayMaker.FsmEvent.GetFsmEvent("DIALOG_END");
+				StopActing stop = new StopActing();
+				stop.ownerObject = new HutongGames.PlayMaker.FsmOwnerDefault();
+				stop.scriptObject = fsm.Variables.GetFsmGameObject("script");
+				stop.actionID = fsm.GetFsmInt("actionID");
+				fsm.AddState("Wait");
+				fsm.AddState("Talk", talk);
+				fsm.AddState("Stop Acting", stop);
+				fsm.AddTransition("Wait", "ACTION", "Talk");
+				fsm.AddTransition("Talk", "DIALOG_END", "Stop Acting");
+				fsm.SetState("Wait");
+			}
+		}
+
 		static void UnitPrefab<T>(string path) where T : Character
 		{
 			SceneBuilder.Prefab(SceneBuilder.UnitObject<T>(path.Substring(path.LastIndexOf('/') + 1)), path);
@@ -341,8 +411,8 @@ namespace Game.Tests
 	}
 
 	/// <summary>
-	/// The battle in single-player mode: the MP generator's rate and cap, the level's enemy waves,
-	/// and summoning an ally from its in-game slot.
+	/// The battle in single-player mode: the MP generator's rate and cap, the level's enemy waves
+	/// and story shot, and summoning an ally from its in-game slot.
 	/// </summary>
 	public class BattleTests : GameTest
 	{
@@ -369,10 +439,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheLevelsWavesSpawnTheirEnemiesOneASecondAndTheNextWaveAfterTheWaveInterval()
+		public void TheLevelsWavesSpawnTheirEnemiesOneASecondStopForTheStoryShotAndGoOnAfterTheWaveInterval()
 		{
 			Boot();
 			BattleScene scene = BattleScene.Build();
+			scene.Story();
 			scene.StartGame();
 
 			Player.RunFrames(20, 0.25f);
@@ -381,14 +452,18 @@ namespace Game.Tests
 			Assert.Equal(1, first.SummonLevel);
 			Assert.Equal(150f, first.Hp);
 			Assert.Equal("EnemyUnits", first.transform.parent.parent.name);
+			// Wave 2 is the level's story shot: the hero talks until the dialog is read.
+			Assert.Equal(new[] { Localization.instance.Get("txt_Dialog001_1"), Localization.instance.Get("txt_Dialog001_2") },
+				BattleScene.ReadDialog(2));
+			Assert.False(Manager.PopupManager.IsShowing);
 
-			Player.RunFrames(60, 0.25f);
+			Player.RunFrames(40, 0.25f);
 			Assert.Equal(3, EnemyNames(scene).Length);
 			Assert.False(scene.Waves.IsFinishWave);
 
 			Player.RunFrames(40, 0.25f);
 			Assert.Equal(new[] { "Wave01_01_E01", "Wave01_02_E01", "Wave01_03_E01",
-				"Wave02_01_E01", "Wave02_02_E01", "Wave02_03_E01", "Wave02_04_E01" }, EnemyNames(scene));
+				"Wave03_01_E01", "Wave03_02_E01", "Wave03_03_E01", "Wave03_04_E01" }, EnemyNames(scene));
 			Assert.True(scene.Waves.IsFinishWave);
 		}
 

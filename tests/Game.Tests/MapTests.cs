@@ -1,3 +1,4 @@
+using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
@@ -6,8 +7,9 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The map's stage select: the map FSM's CatchLevelButtonEvent turns a tap on a stage button into
-	/// the profile's current dungeon and stage, and the next state loads the selection menu.
+	/// The map: MapUIController lays out every dungeon's stages and marks the reached one; the map
+	/// FSM's SetupMapUI marks the dungeons, and its CatchLevelButtonEvent turns a tap on a stage
+	/// button into the profile's current dungeon and stage, and the next state loads the selection menu.
 	/// </summary>
 	public class MapTests : GameTest
 	{
@@ -57,6 +59,89 @@ namespace Game.Tests
 			Assert.Equal(LevelButton.CURRENT_BUTTON_BG, buttons[2].Background.spriteName);
 			SceneBuilder.FollowLoadingScreen("SelectMenu");
 			Assert.Equal("SelectMenu", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void AfterClearingStagesOneAndTwoTheMapShowsThemOpenAndStageThreeCurrent()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.Advance();
+			profile.Advance();
+			// Past the UI tutorial, which leaves only the current stage tappable.
+			profile.UITutorialProgress = 7;
+			SceneBuilder.SignUp("Ann", 0);
+			Player.LoadLevel("Map");
+
+			MapUIController map = MapScreen();
+			Player.RunFrames(2);
+
+			LevelButton[] stages = map.lvBtnGroup.GetComponentsInChildren<LevelButton>();
+			Assert.Equal(new[] { "btn_map_green", "btn_map_green", "btn_map_red", "btn_map_gray" },
+				stages.Take(4).Select(b => b.Background.spriteName).ToArray());
+			Assert.Equal(new[] { true, true, true, false }, stages.Take(4).Select(b => b.collider.enabled).ToArray());
+			Assert.Equal("2", stages[1].Label.text);
+			Assert.True(stages[1].Label.enabled);
+		}
+
+		[Fact]
+		public void ClearingTheFirstDungeonsLastStageMakesTheSecondDungeonCurrentOnTheMap()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			for (int i = 0; i < 6; i++)
+				profile.Advance();
+			Player.LoadLevel("Map");
+
+			// The map UI's collecter: its first click collection is the dungeon list, an icon per dungeon.
+			GameObject ui = new GameObject("MapUI");
+			ui.SetActive(false);
+			DungeonIcon[] icons = new DungeonIcon[2];
+			for (int i = 0; i < icons.Length; i++)
+			{
+				icons[i] = SceneBuilder.Child<DungeonIcon>(ui, "Dungeon" + (i + 1));
+				SceneBuilder.Fill(icons[i], "iconImage", "bossImage", "dungeonName");
+			}
+			ClickEventCollection dungeons = new ClickEventCollection();
+			dungeons.ClickEventObject = icons.Select(icon => icon.gameObject).ToArray();
+			SceneBuilder.Wire(ui.AddComponent<UIEventCollecter>(), "clickEventCollection", new[] { dungeons });
+			ui.SetActive(true);
+			SetupMapUI setup = new SetupMapUI();
+			setup.eventCollecterObject = SceneBuilder.Target(ui);
+			PlayMakerFSM fsm = ui.AddComponent<PlayMakerFSM>();
+			fsm.Fsm.AddState("Setup Map", setup);
+			fsm.Fsm.SetState("Setup Map");
+
+			Assert.Equal(2, profile.CurrentDungeon);
+			Assert.Equal(new[] { "map_icon_past", "map_icon_current" }, icons.Select(icon => icon.IconImage.spriteName).ToArray());
+			Assert.True(icons[1].gameObject.activeSelf);
+		}
+
+		/// <summary>
+		/// The map screen: the stage strip's button and line groups and prefabs (a stage button is a
+		/// numbered, clickable background with a lock icon), the draggable panel, the map's icon and
+		/// name, and the player's own row.
+		/// </summary>
+		static MapUIController MapScreen()
+		{
+			GameObject button = SceneBuilder.Button(null, "LvButton");
+			button.AddComponent<UIButtonEventDispatcher>();
+			SceneBuilder.Fill(button.AddComponent<LevelButton>(), "icon", "background", "label");
+			GameObject line = new GameObject("MapLine");
+			line.AddComponent<UISprite>();
+
+			GameObject go = new GameObject("MapUI");
+			go.SetActive(false);
+			MapUIController map = go.AddComponent<MapUIController>();
+			SceneBuilder.Fill(map, "lineGroup", "lvBtnGroup", "mapIcon", "mapLabel", "dragCollider", "mapDraggablePanel", "playerInfo");
+			map.transform.Find("mapDraggablePanel").gameObject.AddComponent<UIPanel>();
+			SceneBuilder.Fill(map.transform.Find("playerInfo").GetComponent<FriendListItem>(), "lblFrdName", "frdIcon");
+			SceneBuilder.Wire(map, "lvBtnPrefabs", SceneBuilder.Prefab(button, "Prefabs/UI/LvButton"));
+			SceneBuilder.Wire(map, "linePrefabs", SceneBuilder.Prefab(line, "Prefabs/UI/MapLine"));
+			SceneBuilder.Wire(map, "hasLine", true);
+			map.canSelectLevel = true;
+			go.SetActive(true);
+			return map;
 		}
 	}
 }

@@ -41,6 +41,7 @@ namespace Game.Tests
 		{
 			Boot();
 			BattleScene scene = BattleScene.Build();
+			scene.Story();
 			scene.StartGame();
 			SceneBuilder.RunUntil(() => EnemyCount(scene) == 3, 0.1f);
 			SpawnPool enemies = PoolManager.Pools["Enemy"];
@@ -55,8 +56,10 @@ namespace Game.Tests
 			Assert.False(root.gameObject.activeSelf);
 			Assert.False(scene.Units.UnitCounter.EnemySpawnList.ContainsKey("Wave01_01_E01"));
 
-			SceneBuilder.RunUntil(() => scene.Units.UnitCounter.EnemySpawnList.ContainsKey("Wave02_01_E01"), 0.1f);
-			Character reused = scene.Units.UnitCounter.EnemySpawnList["Wave02_01_E01"];
+			// Wave 2 is the level's story shot; the next wave comes once its dialog is read.
+			BattleScene.ReadDialog(2);
+			SceneBuilder.RunUntil(() => scene.Units.UnitCounter.EnemySpawnList.ContainsKey("Wave03_01_E01"), 0.1f);
+			Character reused = scene.Units.UnitCounter.EnemySpawnList["Wave03_01_E01"];
 			Assert.Same(root, reused.transform.parent);
 			Assert.True(root.gameObject.activeSelf);
 			Assert.Equal(150f, reused.Hp);

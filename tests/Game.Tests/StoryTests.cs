@@ -1,5 +1,3 @@
-using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
@@ -16,14 +14,7 @@ namespace Game.Tests
 		{
 			Boot();
 			BattleScene scene = BattleScene.Build();
-			GameObject camera = new GameObject("Main Camera");
-			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>();
-			camera.AddComponent<CameraMove>();
-			SceneBuilder.PopupRoot(SceneBuilder.DialogPopup());
-			// The director looks for the game core when a level has loaded; told again once it is built.
-			Manager.DramaDirector.OnLevelWasLoaded(Application.loadedLevel);
-			SceneBuilder.Wire(Manager.DramaDirector, "actorFSMPrefab", ActorPrefab());
+			scene.Story();
 			Player.RunFrames(2);
 			int shotsEnded = 0;
 
@@ -72,42 +63,6 @@ namespace Game.Tests
 			Assert.True(Manager.UserProfileManager.isWatchedOpening);
 			SceneBuilder.FollowLoadingScreen("InGame");
 			Assert.Equal("InGame", Application.loadedLevelName);
-		}
-
-		/// <summary>
-		/// The actor FSM prefab the director puts on each actor: on ACTION it talks (TriggerDialog
-		/// with the action's dialog), and when the dialog is closed it stops acting, which tells the
-		/// director the action is over.
-		/// </summary>
-		static GameObject ActorPrefab()
-		{
-			GameObject prefab = new GameObject("ActorFSM");
-			prefab.AddComponent<PlayMakerFSM>();
-			prefab.AddComponent<FSMEnentTransporter>();
-			prefab.AddComponent<ActorGraph>();
-			return prefab;
-		}
-
-		/// <summary>The actor FSM's graph, which the prefab holds and each copy gets on Awake.</summary>
-		class ActorGraph : MonoBehaviour
-		{
-			void Awake()
-			{
-				Fsm fsm = GetComponent<PlayMakerFSM>().Fsm;
-				TriggerDialog talk = new TriggerDialog();
-				talk.actionID = fsm.GetFsmInt("actionID");
-				talk.sendEvent = FsmEvent.GetFsmEvent("DIALOG_END");
-				StopActing stop = new StopActing();
-				stop.ownerObject = new FsmOwnerDefault();
-				stop.scriptObject = fsm.Variables.GetFsmGameObject("script");
-				stop.actionID = fsm.GetFsmInt("actionID");
-				fsm.AddState("Wait");
-				fsm.AddState("Talk", talk);
-				fsm.AddState("Stop Acting", stop);
-				fsm.AddTransition("Wait", "ACTION", "Talk");
-				fsm.AddTransition("Talk", "DIALOG_END", "Stop Acting");
-				fsm.SetState("Wait");
-			}
 		}
 	}
 }
