@@ -67,6 +67,7 @@ public class MapPanel : MonoBehaviour
         
         charaLableList = new List<MapCharacterLable>();
         Init();
+        CreateMap(userProfile.CurrentDungeon);
     }
 
     void OnEnable()
@@ -185,8 +186,7 @@ public class MapPanel : MonoBehaviour
     void Start()
     {
         Debug.Log("currentPoint - "+currentPoint);
-		// Start assumes CreateMap has already filled pointList. With an empty list or currentPoint
-		// 0 this index is out of range.
+		// Awake's CreateMap has filled pointList; currentPoint is 1-based.
 		currentPointSP = pointList[currentPoint -1];
 
         int gameLevel = ConfigGroup.DungeonConfig.GetStageLevel(Manager.UserProfileManager.GetSelectedProfile().CurrentDungeon,Manager.UserProfileManager.GetSelectedProfile().CurrentStage);

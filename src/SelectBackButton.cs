@@ -39,9 +39,10 @@ public class SelectBackButton : BackButton
                     {
                         tabHost.Click(panelTabSeq[i - 1]);
                         slotGroup.RefreshSlotGroup();
-                        // Refreshes the panel being left, after the tab switch, so its buttons
-                        // drop to the non-clickable layer.
+                        // Refreshes both panels after the tab switch, so the left one's buttons
+                        // drop to the non-clickable layer and the shown one's take clicks.
                         selectPanel[i].Refresh();
+                        selectPanel[i - 1].Refresh();
                         titleLabel.text = Localization.instance.Get(selectPanel[i - 1].TitleKey);
                     }
                     break;

@@ -40,9 +40,10 @@ public class SelectContinueButton : ContinueButton
                         tabHost.Click(panelTabSeq[i + 1]);
                         slotGroup.RefreshSlotGroup();
                         titleLabel.text = Localization.instance.Get(selectPanel[i + 1].TitleKey);
-                        // Refreshes the panel just left, after the switch, so its buttons leave
-                        // the UI layer.
+                        // Refreshes both panels after the switch, so the left one's buttons leave
+                        // the UI layer and the shown one's take clicks.
                         selectPanel[i].Refresh();
+                        selectPanel[i + 1].Refresh();
                     }
                     break;
                 }

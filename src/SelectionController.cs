@@ -827,10 +827,10 @@ public class SelectionController : MonoBehaviour
 
 
 		case SelectionTab.Ally:
-			// From Ally the scene moves into the stage, but the code below still reloads the Ally
-			// step's slots and table.
+			// From Ally the scene moves into the stage; reloading the Ally step would reset the
+			// saved army list to "G01".
 			Manager.SceneManager.OnClickContinue();
-			break;
+			return;
 		}
 
 		if (firstDef != null)

@@ -727,6 +727,7 @@ public class UserProfile
 		Definition def= ConfigGroup.GameConfig.GetDefinitionByInternalKey("inGameSlotLimit");
 		summonLimitMax = int.Parse(((ObjectLevelDefinition)def.LevelArray[def.LevelArray.Count-1]).GetAttributeValue("size"));
         ingameSlotLimit = int.Parse(allSupportLevel["inGameSlotLimit"].GetAttributeValue("size"));
+		summonLimit = ingameSlotLimit;
 
 		foreach(KeyValuePair<string, ObjectLevelDefinition> kvp in allSupportLevel)
 		{
@@ -753,6 +754,7 @@ public class UserProfile
 			beforeGameItem.Add(bg.Key, new ItemData(bg.Key, userKey == null? 0 : int.Parse(userKey)));
 		}
 		itemDict.Add(UserProfile.ItemDictIndex.BeforeGameItem, beforeGameItem);
+		itemDict.Add(UserProfile.ItemDictIndex.ActiveItem, new Dictionary<string, ItemData>());
 		
 		Dictionary<string, ItemData> resourceItem = new Dictionary<string, ItemData>();
 		List<Definition> resource = ConfigGroup.ItemConfig.GetResourceList();

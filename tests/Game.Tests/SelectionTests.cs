@@ -13,32 +13,22 @@ namespace Game.Tests
 		SelectInventoryView inventory;
 		GameObject next;
 
-		/// <summary>A prefab built inactive, so its components wake only in its copies, with their fields set.</summary>
-		static T Prefab<T>(string name, System.Action<T> fill) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			go.SetActive(false);
-			T component = go.AddComponent<T>();
-			fill(component);
-			return SceneBuilder.Prefab(component, "Prefabs/" + name);
-		}
-
 		/// <summary>The SelectMenu scene: its popups, the slot, inventory cell and helper row prefabs, and the menu.</summary>
 		void OpenSelectMenu()
 		{
 			Player.LoadLevel("SelectMenu");
 			SceneBuilder.PopupRoot(SceneBuilder.MessagePopup(PopupType.Message));
-			SelectMenuSlot slotPrefab = Prefab<SelectMenuSlot>("SelectMenuSlot", slot => {
+			SelectMenuSlot slotPrefab = SceneBuilder.Prefab<SelectMenuSlot>("Prefabs/SelectMenuSlot", slot => {
 				slot.gameObject.AddComponent<BoxCollider>();
 				SceneBuilder.Fill(slot, "spIcon", "spBase", "spHeart", "spInfoOverLay", "spRecoverLight", "spStar", "lblLv", "lblLvValue", "lblAttributeName", "lblLife", "btnClear", "groupInfo");
 				slot.transform.Find("groupInfo").gameObject.AddComponent<UISprite>();
 				slot.transform.Find("groupInfo").gameObject.AddComponent<TweenAlpha>();
 			});
-			InvCell cellPrefab = Prefab<InvCell>("InvCell", cell => {
+			InvCell cellPrefab = SceneBuilder.Prefab<InvCell>("Prefabs/InvCell", cell => {
 				cell.gameObject.AddComponent<BoxCollider>();
 				SceneBuilder.Fill(cell, "label", "icon", "life", "lv", "spHeart");
 			});
-			FriendHelpItem helperPrefab = Prefab<FriendHelpItem>("FriendHelpItem", row => {
+			FriendHelpItem helperPrefab = SceneBuilder.Prefab<FriendHelpItem>("Prefabs/FriendHelpItem", row => {
 				SceneBuilder.Fill(row, "lblFrdName", "frdIcon", "spSelected", "groupWorldFrdCost");
 				SceneBuilder.Wire(row, "selectFriendButton", SceneBuilder.Button(row.gameObject, "Select").transform);
 			});
