@@ -11,12 +11,12 @@ namespace Game.Tests
 	public class DailyRewardTests : GameTest
 	{
 		[Fact]
-		public void TheDayTwoGiftClaimedFromThePopupIsStillThereAfterARestart()
+		public void TheDayFourGiftClaimedFromThePopupIsStillThereAfterARestart()
 		{
 			Boot();
-			// Yesterday was the first day of the streak and its gift was taken.
-			Manager.UserProfileManager.FirstAwardDayTime = DateTime.Today.AddDays(-1);
-			Manager.UserProfileManager.LastAwardDay = 1;
+			// The streak began three days ago and yesterday's gift was taken.
+			Manager.UserProfileManager.FirstAwardDayTime = DateTime.Today.AddDays(-3);
+			Manager.UserProfileManager.LastAwardDay = 3;
 			DailyRewardPopup popup = SceneBuilder.Popup<DailyRewardPopup>(PopupType.DailyReward);
 			SceneBuilder.Wire(popup, "dailyRewardContentList", new DailyRewardContent[0]);
 			SceneBuilder.PopupRoot(popup);
@@ -25,13 +25,15 @@ namespace Game.Tests
 			Manager.DailyRewardManager.ShowDailyRewardPopup();
 			Player.RunFrames(30);
 
-			// Gift "2" is 150 coins.
-			Assert.Equal(2, Manager.DailyRewardManager.AwardGift);
+			// Gift "4" is 250 coins and an energy cell.
+			Assert.Equal(4, Manager.DailyRewardManager.AwardGift);
 			Player.Quit();
 			Player.Reset();
 			Boot();
-			Assert.Equal(150, Manager.UserProfileManager.GetSelectedProfile().Coins);
-			Assert.Equal(2, Manager.UserProfileManager.LastAwardDay);
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			Assert.Equal(250, profile.Coins);
+			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI05"].Qty);
+			Assert.Equal(4, Manager.UserProfileManager.LastAwardDay);
 		}
 
 		[Fact]
