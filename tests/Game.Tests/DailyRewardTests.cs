@@ -27,9 +27,7 @@ namespace Game.Tests
 
 			// Gift "4" is 250 coins and an energy cell.
 			Assert.Equal(4, Manager.DailyRewardManager.AwardGift);
-			Player.Quit();
-			Player.Reset();
-			Boot();
+			Restart();
 			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
 			Assert.Equal(250, profile.Coins);
 			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI05"].Qty);

@@ -34,6 +34,14 @@ namespace Game.Tests
 			Player.RunFrames(10, 1f / 30f);
 		}
 
+		/// <summary>Quits as the player does (PlayerPrefs written) and starts the game again on the same save.</summary>
+		protected static void Restart()
+		{
+			Player.Quit();
+			Player.Reset();
+			Boot();
+		}
+
 		public virtual void Dispose()
 		{
 			Player.Reset();

@@ -34,25 +34,23 @@ namespace Game.Tests
 		/// <summary>The map scene's panel: its point, line and label prefabs, the scroll view and its buttons.</summary>
 		static MapPanel Build(out GameObject continueButton)
 		{
-			GameObject point = new GameObject("Point");
-			point.SetActive(false);
-			UIEnhancedImageButton button = point.AddComponent<UIEnhancedImageButton>();
-			point.AddComponent<BoxCollider>();
-			point.AddComponent<UIButtonEventDispatcher>();
-			button.label = SceneBuilder.Child<UILabel>(point, "Label");
-			button.target = SceneBuilder.Child<UISprite>(point, "Sprite");
-			GameObject label = new GameObject("CharacterLabel");
-			label.SetActive(false);
-			MapCharacterLable character = label.AddComponent<MapCharacterLable>();
-			character.characterSprite = SceneBuilder.Child<UISprite>(label, "Character");
-			character.mapBoardSpriteList = new GameObject[0];
-			character.mapCharacterPosList = new Vector3[3];
+			UIEnhancedImageButton point = SceneBuilder.Prefab<UIEnhancedImageButton>("Map/Point", button => {
+				button.gameObject.AddComponent<BoxCollider>();
+				button.gameObject.AddComponent<UIButtonEventDispatcher>();
+				button.label = SceneBuilder.Child<UILabel>(button.gameObject, "Label");
+				button.target = SceneBuilder.Child<UISprite>(button.gameObject, "Sprite");
+			});
+			MapCharacterLable label = SceneBuilder.Prefab<MapCharacterLable>("Map/CharacterLabel", character => {
+				character.characterSprite = SceneBuilder.Child<UISprite>(character.gameObject, "Character");
+				character.mapBoardSpriteList = new GameObject[0];
+				character.mapCharacterPosList = new Vector3[3];
+			});
 
 			GameObject go = new GameObject("MapPanel");
 			go.SetActive(false);
 			MapPanel map = go.AddComponent<MapPanel>();
-			SceneBuilder.Wire(map, "pointPrefabs", SceneBuilder.Prefab(point, "Map/Point"));
-			SceneBuilder.Wire(map, "charaLabelPrefabs", SceneBuilder.Prefab(label, "Map/CharacterLabel"));
+			SceneBuilder.Wire(map, "pointPrefabs", point.gameObject);
+			SceneBuilder.Wire(map, "charaLabelPrefabs", label.gameObject);
 			GameObject scroll = SceneBuilder.Child(go, "MapDraggablePanel");
 			scroll.AddComponent<UIPanel>();
 			SceneBuilder.Wire(map, "mapDraggablePanel", scroll.AddComponent<UIScrollView>());

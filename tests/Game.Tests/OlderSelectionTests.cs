@@ -93,15 +93,7 @@ namespace Game.Tests
 			profile.Gems = 9;
 			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.SpecialSkill, ConfigGroup.SpConfig, "HEROSP02"));
 			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.SpecialSkill, ConfigGroup.SpConfig, "HEROSP03"));
-			foreach (string ally in new[] { "G01", "G02" })
-			{
-				GameObject model = SceneBuilder.UnitObject<Character>(ally);
-				SceneBuilder.Child(model, "HUD");
-				SkeletonAnimation skeleton = model.GetComponentInChildren<SkeletonAnimation>(true);
-				skeleton.skeletonData = new Spine.SkeletonData();
-				skeleton.skeletonData.Animations.Add(new Spine.Animation("Idle", 1f));
-				SceneBuilder.Prefab(model, "Prefabs/Creatures/Allies/Units/" + ally);
-			}
+			SceneBuilder.UnitModelPrefabs();
 			OpenSelection();
 
 			ClickCell("Hero01");

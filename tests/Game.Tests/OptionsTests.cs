@@ -26,9 +26,7 @@ namespace Game.Tests
 			Assert.Equal(0.9f, PlayerPrefs.GetFloat("SFXVolume"), 4);
 			Assert.Equal(0.9f, scene.sfxSlider.value, 4);
 
-			Player.Quit();
-			Player.Reset();
-			Boot();
+			Restart();
 			Assert.Equal(UILayout.Tablet01, Manager.UserProfileManager.LayoutSetting);
 		}
 

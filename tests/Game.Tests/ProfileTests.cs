@@ -18,11 +18,9 @@ namespace Game.Tests
 			Assert.False(Manager.UserProfileManager.isWatchedOpening);
 			Manager.UserProfileManager.isWatchedOpening = true;
 			Manager.UserProfileManager.BackgroundMusicVolume = 0.3f;
-			Player.Quit();
 
 			// A new run on the same save folder: nothing is carried over in memory.
-			Player.Reset();
-			Boot();
+			Restart();
 
 			Assert.True(Manager.UserProfileManager.isWatchedOpening);
 			Assert.Equal(0.3f, Manager.UserProfileManager.BackgroundMusicVolume);

@@ -56,20 +56,13 @@ namespace Game.Tests
 		{
 			Player.LoadLevel("SelectMenu");
 			SceneBuilder.PopupRoot(SceneBuilder.MessagePopup(PopupType.Message));
-			foreach (string ally in new[] { "G01", "G02" })
-			{
-				GameObject model = new GameObject(ally);
-				model.AddComponent<PlayMakerFSM>();
-				SceneBuilder.Child(model, "HUD");
-				Player.RegisterPrefab("Prefabs/Creatures/Allies/Units/" + ally, model);
-			}
-			GameObject buttonPrefab = SceneBuilder.Button(null, "SelectButton");
-			buttonPrefab.SetActive(false);
-			SelectButton select = buttonPrefab.AddComponent<SelectButton>();
-			SceneBuilder.Fill(select, "selectName", "attributeIcon", "background");
-			SceneBuilder.Wire(select, "labels", Enumerable.Range(0, 3).Select(i => SceneBuilder.Child<UILabel>(buttonPrefab, "Label" + i)).ToArray());
-			buttonPrefab.AddComponent<UIImageButton>().target = SceneBuilder.Child<UISprite>(buttonPrefab, "Icon");
-			SceneBuilder.Prefab(buttonPrefab, "Prefabs/SelectButton");
+			SceneBuilder.UnitModelPrefabs();
+			GameObject buttonPrefab = SceneBuilder.Prefab<SelectButton>("Prefabs/SelectButton", select => {
+				select.gameObject.AddComponent<BoxCollider>();
+				SceneBuilder.Fill(select, "selectName", "attributeIcon", "background");
+				SceneBuilder.Wire(select, "labels", Enumerable.Range(0, 3).Select(i => SceneBuilder.Child<UILabel>(select.gameObject, "Label" + i)).ToArray());
+				select.gameObject.AddComponent<UIImageButton>().target = SceneBuilder.Child<UISprite>(select.gameObject, "Icon");
+			}).gameObject;
 
 			GameObject screen = new GameObject("SelectUI");
 			screen.SetActive(false);

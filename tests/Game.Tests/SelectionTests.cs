@@ -112,9 +112,7 @@ namespace Game.Tests
 			Assert.Equal(4, menu.GetComponentsInChildren<SelectMenuSlot>().Length);
 
 			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.Support, ConfigGroup.GameConfig, "inGameSlotLimit"));
-			Player.Quit();
-			Player.Reset();
-			Boot();
+			Restart();
 			OpenSelectMenu();
 			Assert.Equal(6, menu.GetComponentsInChildren<SelectMenuSlot>().Length);
 		}

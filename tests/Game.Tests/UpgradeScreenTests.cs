@@ -36,9 +36,7 @@ namespace Game.Tests
 
 			Assert.Equal(2000 - 200 - 500 - 300 - 300, profile.Coins);
 			Assert.Equal(20 - 3 - 5, profile.Gems);
-			Player.Quit();
-			Player.Reset();
-			Boot();
+			Restart();
 			profile = Manager.UserProfileManager.GetSelectedProfile();
 			Assert.Equal(2, profile.HeroLevel);
 			Assert.Equal("2", profile.SPLevel["HEROSP01"].LevelNum);
@@ -79,13 +77,13 @@ namespace Game.Tests
 			SceneBuilder.SoundControl();
 			Player.RunFrame(1f / 30f);
 
-			UpgradeCell cell = SceneBuilder.Child<UpgradeCell>(null, "UpgradeCell");
-			cell.gameObject.SetActive(false);
-			SceneBuilder.Fill(cell, "icon", "nameLabel", "levelLabel", "price", "bg");
-			UICellAttributes attributes = SceneBuilder.Child<UICellAttributes>(cell.gameObject, "Attributes");
-			SceneBuilder.Fill(attributes, "attIcon", "attLabel");
-			SceneBuilder.Wire(cell, "attributes", attributes);
-			SceneBuilder.Wire(cell, "upgradeButton", SceneBuilder.Button(cell.gameObject, "Upgrade"));
+			UpgradeCell cell = SceneBuilder.Prefab<UpgradeCell>("Prefabs/UI/UpgradeCell", upgradeCell => {
+				SceneBuilder.Fill(upgradeCell, "icon", "nameLabel", "levelLabel", "price", "bg");
+				UICellAttributes attributes = SceneBuilder.Child<UICellAttributes>(upgradeCell.gameObject, "Attributes");
+				SceneBuilder.Fill(attributes, "attIcon", "attLabel");
+				SceneBuilder.Wire(upgradeCell, "attributes", attributes);
+				SceneBuilder.Wire(upgradeCell, "upgradeButton", SceneBuilder.Button(upgradeCell.gameObject, "Upgrade"));
+			});
 
 			fsm = new GameObject("UpgradeUI").AddComponent<PlayMakerFSM>();
 			LoadUpgradeTableCells screen = new LoadUpgradeTableCells();
