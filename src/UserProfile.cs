@@ -142,7 +142,6 @@ public class UserProfile
 	}
 
 	public Dictionary<string, ObjectLevelDefinition> SPLevel {
-		// Load fills the entry of the selected hero only.
 		get { return spLevelDict[selectedHeroKey]; }
 		set { spLevelDict[selectedHeroKey] =  value ; }
 	}
@@ -603,8 +602,11 @@ public class UserProfile
 
 		allHeroLevel = LoadLevelDef(alist,-1);
 		heroLevel = int.Parse(allHeroLevel[selectedHeroKey].LevelNum);
-		spLevelDict[selectedHeroKey] = LoadLevelDef(ConfigGroup.SpConfig.GetHeroSPList(selectedHeroKey),0);
-		selectedSPDict[selectedHeroKey] = userProfileMgr.GetListConfig(saveSlotKey+"_"+selectedHeroKey+"_SelectedSP");
+		foreach(Definition hero in alist)
+		{
+			spLevelDict[hero.Key] = LoadLevelDef(ConfigGroup.SpConfig.GetHeroSPList(hero.Key),0);
+			selectedSPDict[hero.Key] = userProfileMgr.GetListConfig(saveSlotKey+"_"+hero.Key+"_SelectedSP");
+		}
 		List<Definition> army = ConfigGroup.ArmyUnitConfig.GetSummonableUnitList().ArrayToList<Definition>();
 		army.AddRange(ConfigGroup.EnvUnitConfig.EnvUnitList.ArrayToList<Definition>());
 		allArmyLevel = LoadLevelDef(army,0);

@@ -108,6 +108,11 @@ public class  UserProfilePanel : MonoBehaviour
 		UserProfile userProfile = userProfileMgr.GetSelectedProfile();
 		userProfile.SelectedHeroKey = heroKey;
 		userProfile.SaveSelectedHero(userProfile.SelectedHeroKey);
+		// A hero picked by its button becomes the screen's hero, as the arrows make it.
+		if (summonIndex != selectHeroIndex){
+			selectHeroIndex = summonIndex;
+			AnimateHeroSprite();
+		}
 		
 		AddStatusValue(heroKey);
 		Definition heroDef = ConfigGroup.ArmyUnitConfig.GetDefinitionByInternalKey(heroKey);

@@ -137,5 +137,24 @@ namespace Game.Tests
 			Player.RunFrame();
 			Assert.Equal(new[] { "icon_sp02", "icon_sp03" }, buttons.Select(b => b.transform.Find("skillIcon").GetComponent<UISprite>().spriteName));
 		}
+
+		[Fact]
+		public void APlayerWhoOwnsHero02SwitchesToItAndTheSkillStepShowsHero02sSkills()
+		{
+			Boot();
+			Manager.UserProfileManager.RestoreDefaultProfile("slot01");
+			// The save holds Hero02 and every skill unlocked.
+			foreach (string key in new[] { "Hero02", "HEROSP02", "HEROSP03" })
+				Manager.UserProfileManager.AddKeyPairConfig("slot01_" + key, "1");
+			Manager.UserProfileManager.GetSelectedProfile().ReloadUserProfile();
+			OpenSelection();
+
+			ClickCell("Hero02");
+			ClickNext();
+
+			// HEROSP03 is Hero01's own skill; the default HEROSP01 fills the slot.
+			Assert.Equal(new[] { "HEROSP01", "HEROSP02" }, table.cellList.Select(cell => cell.Def.Key).OrderBy(key => key));
+			Assert.Equal(new[] { "HEROSP01" }, SlotKeys());
+		}
 	}
 }

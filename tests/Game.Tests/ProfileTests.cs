@@ -46,6 +46,22 @@ namespace Game.Tests
 			Assert.Equal(new[] { "750", "55", "60" }, Stats(panel));
 		}
 
+		[Fact]
+		public void AHeroPickedByItsButtonWhileAnotherIsShownIsTheOneContinueSaves()
+		{
+			Boot();
+			UserProfilePanel panel = OpenProfile();
+			UICamera.Click(panel.transform.Find("rightButton").gameObject);
+			SelectHeroButton hero01Button = SceneBuilder.Button(panel.gameObject, "Hero01Button").AddComponent<SelectHeroButton>();
+			hero01Button.userProfilePanel = panel;
+
+			UICamera.Click(hero01Button.gameObject);
+			UICamera.Click(panel.transform.Find("continueButton").gameObject);
+
+			Assert.Equal("Hero01", Manager.UserProfileManager.GetKeyPairConfig("slot01_SelectedHero"));
+			Assert.Equal(new[] { true, false, false }, Enumerable.Range(0, 3).Select(i => panel.transform.Find("Hero" + i + "/FSM").GetComponent<PlayMakerFSM>().enabled));
+		}
+
 		/// <summary>The screen's own reset button, and a ResetButton redrawing the panel.</summary>
 		[Theory]
 		[InlineData(false)]
