@@ -112,7 +112,9 @@ public class CreateSocialUIController : MonoBehaviour
                     // Builds "icon,qty;" per item, e.g. two items give "iconA,1;iconB,3;" with a
                     // trailing semicolon.
                     gift += "," + (string)childRewardDef.AttributeMap[internalKey] + ";";
+                    Manager.UserProfileManager.GetSelectedProfile().GetItemInfo(UserProfile.ItemDictIndex.InGameItem)[internalKey].Qty += int.Parse((string)childRewardDef.AttributeMap[internalKey]);
                 }
+                Manager.UserProfileManager.GetSelectedProfile().SaveUserProfile();
 
                 Localization local = Localization.instance;
                 Hashtable messageSetting = new Hashtable();

@@ -85,6 +85,8 @@ public class DailyRewardManager : MonoBehaviour {
 			// Recorded after the streak check because AwardDayVisited can change when
 			// FirstAwardDayTime is reset above, which makes the stored value 1 after a reset.
 			Manager.UserProfileManager.LastAwardDay = AwardDayVisited;
+			// The day is written to the save at once, so the gift is saved with it.
+			Manager.UserProfileManager.GetSelectedProfile().SaveUserProfile();
 		}
 		
 	}

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Parse;
 using UnityEngine;
 using Xunit;
@@ -7,11 +9,13 @@ namespace Game.Tests
 	/// <summary>
 	/// The create-profile screen a new player reaches from the title: a name confirmed with the next
 	/// button makes the player's profile on the game's server under a new tiny id, then the game goes
-	/// on to the opening; with no name typed in, it refuses.
+	/// on to the opening; a friend's invitation code also gives the invitation gift; with no name
+	/// typed in, it refuses.
 	/// </summary>
 	public class CreateProfileTests : GameTest
 	{
 		UILabel nameLabel;
+		UILabel inviteLabel;
 		GameObject nextButton;
 
 		[Fact]
@@ -51,6 +55,43 @@ namespace Game.Tests
 			Assert.Equal("CreateSocialProfile", Application.loadedLevelName);
 		}
 
+		[Fact]
+		public void AValidInvitationCodeGivesTheInvitationGiftOfTwoEnergyCellsKeptAfterARestart()
+		{
+			// The inviting friend signed up on another device.
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Boot();
+			SceneBuilder.SignUp("Bo", 0);
+			string friendCode = MunerisController.Instance.TinyID;
+			Player.Reset();
+			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(SaveFolder, "NewDevice"));
+			OpenCreateProfile();
+
+			nameLabel.text = "Ann";
+			inviteLabel.text = friendCode;
+			UICamera.Click(nextButton);
+			SceneBuilder.RunUntil(() => Manager.PopupManager.GetPopupByType(PopupType.Reward) != null);
+			UICamera.Click(Manager.PopupManager.GetPopupByType(PopupType.Reward).transform.Find("Confirm").gameObject);
+			SceneBuilder.FollowLoadingScreen("Opening");
+
+			Assert.Equal(2, Manager.UserProfileManager.GetSelectedProfile().GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI05"].Qty);
+			Restart();
+			Assert.Equal(2, Manager.UserProfileManager.GetSelectedProfile().GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI05"].Qty);
+		}
+
+		/// <summary>The reward popup prefab: its confirm button and the panel that shows an icon and a quantity per item.</summary>
+		static RewardPopup RewardPopup()
+		{
+			RewardPopup popup = SceneBuilder.Popup<RewardPopup>(PopupType.Reward, false);
+			SceneBuilder.Wire(popup, "confirmBtnGO", SceneBuilder.Button(popup.gameObject, "Confirm", true));
+			SceneBuilder.Fill(popup, "itemPanel");
+			GameObject item = SceneBuilder.Child(null, "RewardItem");
+			SceneBuilder.Child<UISprite>(item, "Icon");
+			SceneBuilder.Child<UILabel>(item, "Qty");
+			SceneBuilder.Wire(popup, "itemPrefab", SceneBuilder.Prefab(item, "Popup/RewardItem"));
+			return popup;
+		}
+
 		/// <summary>
 		/// Boots online and builds the CreateSocialProfile scene: its popups, the name and invitation
 		/// code fields (showing their placeholders) and the next button wired to NextButtonClick.
@@ -60,7 +101,7 @@ namespace Game.Tests
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Boot();
 			Player.LoadLevel("CreateSocialProfile");
-			SceneBuilder.PopupRoot(SceneBuilder.MessagePopup(PopupType.Message, false));
+			SceneBuilder.PopupRoot(SceneBuilder.MessagePopup(PopupType.Message, false), RewardPopup());
 
 			GameObject screen = new GameObject("CreateSocialUI");
 			screen.SetActive(false);
@@ -68,7 +109,8 @@ namespace Game.Tests
 			SceneBuilder.Fill(create, "lblPlayerName", "lblInviteCode");
 			nameLabel = screen.transform.Find("lblPlayerName").GetComponent<UILabel>();
 			nameLabel.text = Localization.instance.Get("txt_EnterName");
-			screen.transform.Find("lblInviteCode").GetComponent<UILabel>().text = Localization.instance.Get("txt_EnterInvitationCode");
+			inviteLabel = screen.transform.Find("lblInviteCode").GetComponent<UILabel>();
+			inviteLabel.text = Localization.instance.Get("txt_EnterInvitationCode");
 			nextButton = SceneBuilder.Button(screen, "BtnNext");
 			nextButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(create.NextButtonClick));
 			screen.SetActive(true);

@@ -6,7 +6,8 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The main menu: each of its buttons, once open, loads its screen through the loading screen,
-	/// and the UI tutorial's first step hands a new player units and gems to start with, once.
+	/// the UI tutorial's first step hands a new player units and gems to start with, once, and the
+	/// day's login gift claimed there is kept.
 	/// </summary>
 	public class MainMenuTests : GameTest
 	{
@@ -73,6 +74,21 @@ namespace Game.Tests
 			Assert.Equal(new[] { "E01", "E08", "G01" }, profile.InvData.Values.Select(u => u.Key).OrderBy(k => k).ToArray());
 			Assert.Equal(1, profile.UITutorialProgress);
 			Assert.Equal(Localization.instance.Get("txt_Dialog018_1"), SceneBuilder.PopupMessage(PopupType.Dialog));
+		}
+
+		[Fact]
+		public void TheDayOneGiftClaimedOnTheMainMenuIsStillThereAfterARestart()
+		{
+			Boot();
+			Player.LoadLevel("MainMenu");
+			MainMenu();
+			Player.RunFrames(2);
+
+			// Gift "1" is 100 coins.
+			Assert.Equal(100, Manager.UserProfileManager.GetSelectedProfile().Coins);
+			Restart();
+			Assert.Equal(100, Manager.UserProfileManager.GetSelectedProfile().Coins);
+			Assert.Equal(1, Manager.UserProfileManager.LastAwardDay);
 		}
 
 		/// <summary>
