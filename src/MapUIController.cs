@@ -541,9 +541,8 @@ public class MapUIController : MonoBehaviour {
         if (list != null) {
             Dictionary<int, int> count = new Dictionary<int, int>();
             foreach (Parse.ParseObject obj in list) {
-                // A friend's "Level" is used directly as a pointList index, so it must be below
-                // pointList.Count.
-                int point = obj.Get<int>("Level");
+                // A friend's "Level" counts stages from 1; pointList counts from 0.
+                int point = obj.Get<int>("Level") - 1;
                 if (count.ContainsKey(point)) {
                     count[point]++;
                 } else {

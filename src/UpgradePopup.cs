@@ -215,8 +215,7 @@ public class UpgradePopup : BasicPopup
       }
       if (itemInInven != -1) {
         infoLabels[(int)InfoLabel.UpgradeLabel].text = loc.Get("txt_Buy");
-        // This shows itemQty, which stays 0 here; itemInInven is not used for the label.
-        infoLabels[(int)InfoLabel.Qty].text = "x " + itemQty;
+        infoLabels[(int)InfoLabel.Qty].text = "x " + itemInInven;
         infoLabels[(int)InfoLabel.Qty].enabled = true;
 
         for (int i = 0; i < lvupArrow.Length;i++){

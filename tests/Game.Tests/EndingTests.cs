@@ -1,3 +1,5 @@
+using System.Linq;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
@@ -34,6 +36,32 @@ namespace Game.Tests
 			Assert.False(Manager.UserProfileManager.GetSelectedProfile().IsGameEnded);
 
 			UICamera.Click(screen);
+			SceneBuilder.FollowLoadingScreen("Title");
+			Assert.Equal("Title", Application.loadedLevelName);
+		}
+
+		[Fact]
+		public void TheEndingStateShowsTheSelectedHeroAndTheMessageAndItsButtonGoesToTheTitle()
+		{
+			Boot();
+			Manager.UserProfileManager.GetSelectedProfile().IsGameEnded = true;
+			Player.LoadLevel("Ending");
+			// The state's hero renderers start hidden; its first button goes on.
+			PlayMakerFSM fsm = new GameObject("EndingUI").AddComponent<PlayMakerFSM>();
+			UpdateEndingScene scene = new UpdateEndingScene();
+			scene.heroRenderers = Enumerable.Range(1, 3).Select(i => SceneBuilder.Child<MeshRenderer>(fsm.gameObject, "Hero0" + i)).ToArray();
+			foreach (Renderer hero in scene.heroRenderers)
+				hero.enabled = false;
+			scene.messageLabel = SceneBuilder.Child<UILabel>(fsm.gameObject, "Message");
+			HandleEndingButtons buttons = new HandleEndingButtons();
+			buttons.buttonEventDispatchers = new[] { SceneBuilder.Button(fsm.gameObject, "Next").AddComponent<UIButtonEventDispatcher>() };
+			fsm.Fsm.AddState("Ending", scene, buttons);
+			fsm.Fsm.SetState("Ending");
+
+			Assert.Equal(new[] { true, false, false }, scene.heroRenderers.Select(hero => hero.enabled));
+			Assert.Equal(Localization.instance.Get("txt_EndGameMsg"), scene.messageLabel.text);
+			Assert.False(Manager.UserProfileManager.GetSelectedProfile().IsGameEnded);
+			UICamera.Click(buttons.buttonEventDispatchers[0].gameObject);
 			SceneBuilder.FollowLoadingScreen("Title");
 			Assert.Equal("Title", Application.loadedLevelName);
 		}

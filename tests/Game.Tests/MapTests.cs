@@ -85,6 +85,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFriendsMarkerSitsOnTheStageTheFriendIsOn()
+		{
+			Boot();
+			Parse.ParseObject second = SceneBuilder.ServerProfile("Bo", "BOB234", 2);
+			Parse.ParseObject last = SceneBuilder.ServerProfile("Cy", "CYC345", 12);
+			SceneBuilder.SignUp("Ann", 2);
+			ParseFriendController friends = Manager.Parse.ParseFriend;
+			friends.AddFriend("BOB234", false);
+			SceneBuilder.RunUntil(() => friends.FriendObjectList.Count == 1);
+			friends.AddFriend("CYC345", false);
+			SceneBuilder.RunUntil(() => friends.FriendObjectList.Count == 2);
+			Player.LoadLevel("Map");
+
+			MapUIController map = MapScreen();
+
+			LevelButton[] stages = map.lvBtnGroup.GetComponentsInChildren<LevelButton>();
+			Assert.Equal(new[] { "LvButton 2", "LvButton 12" },
+				stages.Where(b => b.GetComponentInChildren<FriendListItem>() != null).Select(b => b.name));
+			Assert.Equal(second.ObjectId, stages[1].GetComponentInChildren<FriendListItem>().FriendObj.ObjectId);
+			Assert.Equal(last.ObjectId, stages[11].GetComponentInChildren<FriendListItem>().FriendObj.ObjectId);
+		}
+
+		[Fact]
 		public void ClearingTheFirstDungeonsLastStageMakesTheSecondDungeonCurrentOnTheMap()
 		{
 			Boot();
@@ -120,7 +143,7 @@ namespace Game.Tests
 		/// <summary>
 		/// The map screen: the stage strip's button and line groups and prefabs (a stage button is a
 		/// numbered, clickable background with a lock icon), the draggable panel, the map's icon and
-		/// name, and the player's own row.
+		/// name, the player's own row and the friend marker prefab.
 		/// </summary>
 		static MapUIController MapScreen()
 		{
@@ -139,6 +162,7 @@ namespace Game.Tests
 			SceneBuilder.Wire(map, "lvBtnPrefabs", SceneBuilder.Prefab(button, "Prefabs/UI/LvButton"));
 			SceneBuilder.Wire(map, "linePrefabs", SceneBuilder.Prefab(line, "Prefabs/UI/MapLine"));
 			SceneBuilder.Wire(map, "hasLine", true);
+			SceneBuilder.Wire(map, "rawFriendItem", SceneBuilder.Prefab<FriendListItem>("Prefabs/UI/FriendItem", friend => SceneBuilder.Fill(friend, "lblFrdName", "frdIcon")));
 			map.canSelectLevel = true;
 			go.SetActive(true);
 			return map;

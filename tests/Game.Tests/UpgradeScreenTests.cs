@@ -44,6 +44,22 @@ namespace Game.Tests
 			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.BeforeGameItem)["BI01"].Qty);
 		}
 
+		[Fact]
+		public void TheUpgradePopupOfAnOwnedItemShowsTheOwnedQuantity()
+		{
+			Boot();
+			Manager.UserProfileManager.GetSelectedProfile().GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI01"].Qty = 1;
+			LoadUpgradeTableCells screen = Screen(out PlayMakerFSM fsm);
+
+			screen.targetIndex.Value = 3;
+			fsm.Fsm.SetState("Upgrade");
+			UICamera.Click(Cells(screen).Single(c => c.name == "CI01").transform.Find("Upgrade").gameObject);
+			Player.RunFrames(30, 1f / 30f);
+
+			// The popup's ninth label is the quantity.
+			Assert.Equal("x 1", SceneBuilder.Label(Manager.PopupManager.GetPopupByType(PopupType.Upgrade), "Label8").text);
+		}
+
 		/// <summary>Shows the tab, clicks the cell's upgrade button and confirms the popup.</summary>
 		static void Buy(LoadUpgradeTableCells screen, PlayMakerFSM fsm, int tab, string key)
 		{

@@ -502,11 +502,11 @@ public class SummonControl : FsmStateAction
 		public override void OnEnter()
 		{
       int heroIndex;
-      // Reads the fifth character of the hero key as a 1-based digit. Example: a digit '2' there
-      // enables heroRenderers[1]. Substring throws if the key is shorter than five characters.
-      if (int.TryParse(Manager.UserProfileManager.GetSelectedProfile().HeroKey.Substring(4, 1), out heroIndex)) {
+      // Reads the two digits after "Hero" of the selected hero key as a 1-based number. Example:
+      // "Hero02" enables heroRenderers[1].
+      if (int.TryParse(Manager.UserProfileManager.GetSelectedProfile().SelectedHeroKey.Substring(4, 2), out heroIndex)) {
         heroIndex--;
-        // The index is not checked for being below zero, so a '0' digit gives -1.
+        // The index is not checked for being below zero, so "Hero00" gives -1.
         if (heroRenderers.Length > heroIndex) {
           heroRenderers[heroIndex].enabled = true;
         }
