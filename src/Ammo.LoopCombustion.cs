@@ -159,6 +159,8 @@ public class LoopCombustion : Ammo
         // processed.
         chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]]);
 
+        targets.RemoveAll(u => u == null);
+
         foreach (Unit unit in targets)
         {
             if (hitEffects != null && hitEffects.Length > 0)
