@@ -91,11 +91,11 @@ public class Rock : Ammo
         currentFloor = envManager.GetFloorNumberFromPositionY(targetHeight);
         numOfFloor = envManager.NumberOfFloor;
 
-        // Fixed roll length; the rock starts at distance.x / 2 (2760) and ends at 8280.
+        // Fixed roll length; the rock starts at -distance.x / 2 (-2760) and ends at 2760.
         distance.x = 5520f;
         distance.y = 0;
         // Raised by half its size so it rests on the floor surface.
-        ammoTransform.position = new Vector3(distance.x / 2, envManager.GetStageBGPositionY(currentFloor) + rockSize / 2, 0);
+        ammoTransform.position = new Vector3(-distance.x / 2, envManager.GetStageBGPositionY(currentFloor) + rockSize / 2, 0);
 
         RefreshFlyingDirection();
         ActivateCollision(true);
@@ -189,7 +189,7 @@ public class Rock : Ammo
         if (antigravity && currentFloor < numOfFloor - 1 && AttackPower > 0)
         {
             ++currentFloor;
-            // Later floors start at -distance.x / 2, not at the first floor's start x.
+            // Later floors start at -distance.x / 2, the same as the first floor's start x.
             ammoTransform.position = new Vector3(-distance.x / 2, envManager.GetStageBGPositionY(currentFloor) + rockSize / 2, 0);
             iTween.MoveTo(gameObject, iTween.Hash(
                 "x", ammoTransform.position.x + distance.x,
