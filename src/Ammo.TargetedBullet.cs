@@ -34,6 +34,7 @@ public class TargetedBullet : TargetedAmmo
         {
             // When not flying left, the clamp window is shifted by 180 to match the mirrored
             // sprite.
+            if (z < 0) z += 360;
             z = Mathf.Clamp(z, -maxRotateAngle + 180, maxRotateAngle + 180);
         }
         ammoTransform.eulerAngles = new Vector3(ammoTransform.eulerAngles.x, ammoTransform.eulerAngles.y, z);
