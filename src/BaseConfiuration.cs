@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class BaseConfiuration : Configuration
@@ -63,15 +64,15 @@ public class BaseConfiuration : Configuration
 			// Path is actions -> actionDefKey -> actionDefIndex, for example actions/spell/3.
 			Definition actionDef = (Definition) ((Definition) actionsDef.ChildObjectMap[actionDefKey]).ChildObjectMap[actionDefIndex];
 		    
-			playerAction.Power = float.Parse(actionDef.GetAttributeValue("power"));
+			playerAction.Power = float.Parse(actionDef.GetAttributeValue("power"), CultureInfo.InvariantCulture);
 		    
-			playerAction.CriticalRate = float.Parse(actionDef.GetAttributeValue("criticalRate"));
+			playerAction.CriticalRate = float.Parse(actionDef.GetAttributeValue("criticalRate"), CultureInfo.InvariantCulture);
 		    
-			playerAction.interval = float.Parse(actionDef.GetAttributeValue("interval"));
+			playerAction.interval = float.Parse(actionDef.GetAttributeValue("interval"), CultureInfo.InvariantCulture);
 		    
 			if (actionDef.AttributeMap.ContainsKey("attackRatio"))
 			{
-		        playerAction.AttackRatio = float.Parse(actionDef.GetAttributeValue("attackRatio"));
+		        playerAction.AttackRatio = float.Parse(actionDef.GetAttributeValue("attackRatio"), CultureInfo.InvariantCulture);
 		    }
 		    
 			if (actionDef.AttributeMap.ContainsKey("maxDamageTarget"))
