@@ -41,6 +41,11 @@ public class ButtonTransponder : MonoBehaviour
 			sendMsg(ButtonAction.onClick);
 	}
 	
+	private void OnPress(bool isPressed)
+	{
+		onPress(isPressed);
+	}
+	
 	public void onPress(bool isPressed)
 	{
 		if(isPressed)
