@@ -70,6 +70,10 @@ public class Combustion : Ammo {
 	protected override void Explode () {
 		IsFlying = false;
 		
+		if( AmmoOwner != null ) {
+			AmmoOwner.unitDeadEvent -= OwnerDead;
+		}
+		
 		iTween.Stop ( gameObject );
 		
 		base.SelfDestroy();
