@@ -136,6 +136,7 @@ public class DialogPopup : BasicPopup
 		{
 			messageHash = (Hashtable) pAttributeHash[ATTKEY_POPUP_MSG_LIST];
 			Debug.Log("messageHash init" + messageHash.Count);
+			messageVOHash = null;
 			if (pAttributeHash.ContainsKey(ATTKEY_POPUP_MSG_VO_LIST))
 			{
 				messageVOHash = (Hashtable) pAttributeHash[ATTKEY_POPUP_MSG_VO_LIST];
@@ -222,9 +223,13 @@ public class DialogPopup : BasicPopup
 		}
 		
 		// Play the voice over
-		Debug.Log("messageVOHash play : msg" + currentSFXIndex.ToString("000"));
-		// The voice-over clip number comes from currentSFXIndex, which never changes with the
-		// message index, so every message plays the same clip.
+		// The clip listed for this message in MessageVOList; without one, the dialog's own clip.
+		uint sfxIndex = currentSFXIndex;
+		if (messageVOHash != null && messageVOHash.ContainsKey(index.ToString()))
+		{
+			sfxIndex = uint.Parse((string) messageVOHash[index.ToString()]);
+		}
+		Debug.Log("messageVOHash play : msg" + sfxIndex.ToString("000"));
 		string resourcePath = null;
 		try
 		{	
@@ -236,16 +241,16 @@ public class DialogPopup : BasicPopup
 			switch(Localization.instance.startingLanguage)
 			{
 			case "English":
-				resourcePath = "Sound/VO/Story/english/EN_msg" + currentSFXIndex.ToString("000");
+				resourcePath = "Sound/VO/Story/english/EN_msg" + sfxIndex.ToString("000");
 				break;
 			case "Japanese":
-				resourcePath = "Sound/VO/Story/japanese/JP_msg" + currentSFXIndex.ToString("000");
+				resourcePath = "Sound/VO/Story/japanese/JP_msg" + sfxIndex.ToString("000");
 				break;
 			case "zh_Hant":
-				resourcePath = "Sound/VO/Story/cantonese/CAN_msg" + currentSFXIndex.ToString("000");
+				resourcePath = "Sound/VO/Story/cantonese/CAN_msg" + sfxIndex.ToString("000");
 				break;
 			case "Korean":
-				resourcePath = "Sound/VO/Story/korean/KR_msg" + currentSFXIndex.ToString("000");
+				resourcePath = "Sound/VO/Story/korean/KR_msg" + sfxIndex.ToString("000");
 				break;
 			// Languages not listed here get no voice-over. The text is still shown.
 			default:
