@@ -1038,7 +1038,7 @@ public class DramaDirector : MonoBehaviour
 					}
 					else
 					{
-						envManager.GetPositionOnTargetFloor(spawnPos, int.Parse(pointArray[1]));
+						spawnPos = envManager.GetPositionOnTargetFloor(spawnPos, int.Parse(pointArray[1]));
 					}
 					spawnPos.x = float.Parse(pointArray[0]);
 				}
