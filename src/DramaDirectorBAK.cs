@@ -739,9 +739,8 @@ public class DramaDirectorBAK : MonoBehaviour {
 					if (owner == UnitOwner.Player) {
 						startPos.y = envManager.GetStageBGPositionY(int.Parse(xyArray[1])) + unitManager.LANES_POSITION[0];
 					} else {
-						// The return value is discarded, so for enemies only x from startPoint
-						// takes effect.
-						envManager.GetPositionOnTargetFloor(startPos, int.Parse(xyArray[1]));
+						// Enemies take the position on the target floor, then x from startPoint.
+						startPos = envManager.GetPositionOnTargetFloor(startPos, int.Parse(xyArray[1]));
 					}
 					startPos.x = float.Parse(xyArray[0]);
 				}			
