@@ -603,9 +603,10 @@ public class DropItemsManager : MonoBehaviour
 					if ( profile.SelectedInGameSlot.Contains(kv.Value)  )
 					{
 						int targetSlotIndex = profile.SelectedInGameSlot.IndexOf(kv.Value);
+						bool sourceSelected = profile.SelectedInGameSlot.Contains(slotIndex[kv.Value.Key]);
 						profile.SelectedInGameSlot[targetSlotIndex] = sourceItem;
 						
-						if ( profile.SelectedInGameSlot.Contains(slotIndex[kv.Value.Key]) )
+						if ( sourceSelected )
 						{
 							profile.SelectedInGameSlot.Remove(slotIndex[kv.Value.Key]);
 						}
@@ -688,7 +689,7 @@ public class DropItemsManager : MonoBehaviour
 		for ( int i = 0; i < pickedList.Count; i++ )
 		{
 			Definition itemDef = itemConfig.GetDefinitionByInternalKey( pickedList[i] );
-			if ( itemDef.AttributeMap["icon"] != null )
+			if ( itemDef != null && itemDef.AttributeMap["icon"] != null )
 			{
 				icons += itemDef.GetAttributeValue("icon");
 				if ( i < pickedList.Count-1)
