@@ -119,7 +119,10 @@ public class EndingEventListener : MonoBehaviour
 	/// <param name="sender">Sender.</param>
 	public void OnClickSkip(GameObject sender)
 	{
-		scroller.enabled = false;
+		if (canSkip == true)
+		{
+			scroller.enabled = false;
+		}
 		SkipAnimation();
 	}
 
