@@ -40,7 +40,7 @@ public class ExpConfiguration : Configuration
 			if(listAboveCurrent.Count()!=0){
 				pair=Radical.MinBy(listAboveCurrent, item=>int.Parse(item.Value));
 			}else{
-				pair=Radical.MinBy(expList, item=>int.Parse(item.Value));
+				pair=expList.OrderByDescending(item=>int.Parse(item.Value)).FirstOrDefault();
 			}
 			if(pair.Key!=null){
 				return int.Parse(pair.Key);
