@@ -55,8 +55,9 @@ public class FighterPotion : Item
        
         Manager.Audio.SoundControl.PlaySFX(7, false);
 
-        // The effect plays on the hero's body collider, so a hero must be set.
-        PlaySpecifictHealEffect(RESOURCE_HEALING, hero.BodyCollider);
+        // The effect plays on the hero's body collider, so it plays only when a hero is set.
+        if (hero != null)
+            PlaySpecifictHealEffect(RESOURCE_HEALING, hero.BodyCollider);
 
         return true;
     }
