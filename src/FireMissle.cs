@@ -93,6 +93,7 @@ public class FireMissle : Ammo {
 			ammo.CriticalRate = CriticalRate;
 			ammo.KnockbackDistance = KnockbackDistance;
 			ammo.FlyingDirection = FlyingDirection;
+			SelfDestroy();
 		}
 		else {
 			// With a state machine, the camera shakes and the FSM drives the explosion; without
