@@ -212,6 +212,8 @@ public class GachaManager : MonoBehaviour
 		int totalProduceValue = productValue<ubLimit+1000f?productValue:ubLimit;
 		var tmpdict = (from p in filterDict where p.Key>totalProduceValue-1000f && p.Key<totalProduceValue+1000f select p).ToDictionary(p => p.Key, p => p.Value);
 		ItemData res =(ItemData)DrawDataByValue(tmpdict, totalProduceValue, BELL_COVER_RANGE);
+		if(res == null)
+			return null;
 		//debug code
 		Definition def = ConfigGroup.ItemConfig.GetDefinitionByInternalKey(res.Key);
 		Definition rankConfigInDef = (Definition)def.ChildObjectMap ["RankValue"];
