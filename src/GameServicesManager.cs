@@ -163,17 +163,16 @@ public class GameServicesManager
 		if (Application.platform == RuntimePlatform.IPhonePlayer) {
 				if (IsLocalUserExists() && GameCenterManager.Instance.IsUserAuthenticated()) {
 						
-						currentPendingAchievement = achievementId;
-
 						List<KeyValuePair<string, double>> achievementsList = new List<KeyValuePair<string, double>>();
-						// An achievement already complete on the server sends nothing, so no
-						// callback clears currentPendingAchievement.
+						// An achievement already complete on the server sends nothing, so it is
+						// not held in currentPendingAchievement.
 						if (!GameCenterManager.Instance.IsAchievementComplete (achievementId)) {
 								KeyValuePair<string, double> achievementDetail = new KeyValuePair<string, double>(achievementId, 100.0d);
 								achievementsList.Add(achievementDetail);
 						}
 
 						if(achievementsList.Count > 0){
+								currentPendingAchievement = achievementId;
 								GameCenterManager.Instance.AddAchievementsProgress(achievementsList);
 						}
 				} else {
@@ -277,16 +276,15 @@ private void Start ()
 		      // for iOS only
                    if (Application.platform == RuntimePlatform.IPhonePlayer)
                    {
-                  	// On iOS the local list is added again for each completed server entry, so ids
-                  	// can repeat; only server ids are checked with Contains.
+                  	// On iOS the local list is added once; only server ids are checked with Contains.
+                  	foreach (string achievementId in unlockedAchievements) {
+                  			Definition achievementDef = achConfig.GetDefinitionByInternalKey (achievementId);
+                  			string attrstr = achievementDef.GetAttributeValue ("ItunesID");
+                  			serverUnlockedAchievements.Add(attrstr);
+                  	}
                   	for (int counter = 0, len = serverAchievements.Length; counter < len; counter++) {
                   			if (serverAchievements [counter].completed) {
                   					achievementMap.Add (serverAchievements [counter].id, 100.00);
-                  					foreach (string achievementId in unlockedAchievements) {
-                  							Definition achievementDef = achConfig.GetDefinitionByInternalKey (achievementId);
-                  							string attrstr = achievementDef.GetAttributeValue ("ItunesID");
-                  							serverUnlockedAchievements.Add(attrstr);
-                  					}
 
                   					if(!serverUnlockedAchievements.Contains(serverAchievements[counter].id)){
                   							serverUnlockedAchievements.Add(serverAchievements[counter].id);
@@ -296,7 +294,7 @@ private void Start ()
                   	}
                  } else if (Application.platform == RuntimePlatform.Android)
                  {
-                  	       // On Android every server entry is added whether completed or not, and
+                  	       // On Android only completed server entries are added, and
                   	       // achievementMap stays empty, so every collected id is resent.
                   	       for (int counter = 0, len = serverAchievements.Length; counter < len; counter++) {
 
@@ -306,7 +304,7 @@ private void Start ()
                                      serverUnlockedAchievements.Add(attrstr);
                              }
 
-                             if(!serverUnlockedAchievements.Contains(serverAchievements[counter].id)){
+                             if(serverAchievements[counter].completed && !serverUnlockedAchievements.Contains(serverAchievements[counter].id)){
                                      serverUnlockedAchievements.Add(serverAchievements[counter].id);
                              }
 
@@ -332,7 +330,7 @@ private void Start ()
 	public void LoadUserAchievementsFromServer ()
 	{
 			if (IsNetworkConnected ()) {
-					Social.ShowAchievementsUI();
+					Social.LoadAchievements(OnLoadAC);
 			}
 	}
 	
