@@ -72,14 +72,14 @@ public class GiftListItem : MonoBehaviour
             // The Read flag makes the item grant happen only the first time the gift is displayed.
             if (false == giftObject.Get<bool>("Read"))
             {
-                // add one of the gift item, capped at 99
+                // add the gift quantity of the item, capped at 99
                 UserProfile userProfile = Manager.UserProfileManager.GetSelectedProfile();
                 if (userProfile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem).ContainsKey(key))
                 {
                     // The quantity is capped at 99; an item the profile does not already hold is
                     // not added.
                     userProfile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)[key].Qty = 
-                        Math.Min(99, userProfile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)[key].Qty + 1);
+                        Math.Min(99, userProfile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)[key].Qty + qty);
                 }
                 
             }
