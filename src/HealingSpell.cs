@@ -125,10 +125,10 @@ public class HealingSpell : PlayerAction
         // The cooldown restarts even when no target needs healing.
         ResetCooldown();
 
-        // Heals only the first target below max hp, then stops. Dead targets can also match.
+        // Heals only the first target below max hp, then stops. Dead targets are skipped.
         foreach (Unit item in targets)
         {
-            if (item.Hp < item.MaxHp)
+            if (item.Hp > 0 && item.Hp < item.MaxHp)
             {
                 item.HealDamage(power, criticalRate);
                 // The effect is spawned only if there is an entry for the current combo index.
