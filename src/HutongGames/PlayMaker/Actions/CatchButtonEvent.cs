@@ -37,11 +37,18 @@ namespace HutongGames.PlayMaker.Actions
 		}
 		
 		public override void OnExit(){
+			if(eventCollection!=null)
+			{
+				for(int i=0;i<eventCollection.ClickEventObject.Length;i++)
+				{
+					UIEventListener.Get(eventCollection.ClickEventObject[i]).onClick=null;
+				}
+				eventCollection=null;
+			}
 		}
 				
 		void InitEventListener(){
-			// Listeners are wired once per action instance; later entries reuse the cached
-			// collection and its delegates.
+			// Listeners are wired on each entry and removed again on exit.
 			if(eventCollection==null)
 			{
 				eventCollecter= Fsm.GetOwnerDefaultTarget(eventCollecterObject).GetComponent<UIEventCollecter>();
