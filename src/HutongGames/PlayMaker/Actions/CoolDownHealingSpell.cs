@@ -23,6 +23,11 @@ namespace HutongGames.PlayMaker.Actions
             gameObject = null;
         }
 
+        public override void Awake()
+        {
+            Fsm.HandleFixedUpdate = true;
+        }
+
         public override void OnEnter()
         {
             GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
@@ -30,8 +35,7 @@ namespace HutongGames.PlayMaker.Actions
         }
 
         /// <summary>
-        /// Unlike the other cooldown actions, this one does not set HandleFixedUpdate, so it relies
-        /// on another action in the FSM to enable it.
+        /// Like the other cooldown actions, this one sets HandleFixedUpdate in Awake.
         /// </summary>
         public override void OnFixedUpdate()
         {
