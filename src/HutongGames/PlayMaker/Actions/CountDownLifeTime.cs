@@ -50,6 +50,7 @@ namespace HutongGames.PlayMaker.Actions
                 return;
             }
             startTime = FsmTime.RealtimeSinceStartup;
+            currentTime.Value = 0;
         }
 
         public override void OnUpdate()
