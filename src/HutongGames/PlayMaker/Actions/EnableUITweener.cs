@@ -44,6 +44,7 @@ namespace HutongGames.PlayMaker.Actions
 					DoEnableBehaviour(go);
 			
 			}else{
+				callbackTime=0;
 				DoEnableBehaviour(Fsm.GetOwnerDefaultTarget(targetObject));
 				
 			}
