@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -93,8 +94,8 @@ namespace HutongGames.PlayMaker.Actions
 					if(Manager.UserProfileManager.GetSelectedProfile().IsReplay())
 					{
 						
-						_CoinRate = float.Parse((string)tDef_Game.AttributeMap["coinsAwardReplayFactor"]);
-						_GemRate = float.Parse((string)tDef_Game.AttributeMap["gemsAwardReplayFactor"]);
+						_CoinRate = float.Parse((string)tDef_Game.AttributeMap["coinsAwardReplayFactor"], CultureInfo.InvariantCulture);
+						_GemRate = float.Parse((string)tDef_Game.AttributeMap["gemsAwardReplayFactor"], CultureInfo.InvariantCulture);
 					}
 					
 					Definition tDef = ConfigGroup.LevelConfig.GetLevelSetting(ConfigGroup.DungeonConfig.GetStageLevel(tSelectedUserProfile.CurrentDungeon,tSelectedUserProfile.CurrentStage));
@@ -179,8 +180,9 @@ namespace HutongGames.PlayMaker.Actions
 				nextStage = tSelectedUserProfile.CurrentStage;
 				
 			} else {
-				// A draw never sets nextStage or nextDungeon, so Cancel applies the values left
-				// from before (1 on first use).
+				// A draw keeps the current stage and dungeon as the Cancel target.
+				nextDungeon = tSelectedUserProfile.CurrentDungeon;
+				nextStage = tSelectedUserProfile.CurrentStage;
 				tPopupInfo.Add("ResultTitle", "Draw");
 				tPopupInfo.Add("SelectedHero",tSelectedUserProfile.SelectedHeroKey);
 				awardCoins = PVP_DRAW_AWARD_POINT + unitManager.UnitCounter.CalculatePVPAward(UnitOwner.Player);
