@@ -27,6 +27,7 @@ namespace HutongGames.PlayMaker.Actions
 		/// zero or less means ready.
 		/// </summary>
 		private List<float> spCoolDownTimer;
+		private List<float> spLevelCoolDown;
 
 		private UserProfileManager userProfileMgr;
 		private UserProfile userProfile;
@@ -87,6 +88,7 @@ namespace HutongGames.PlayMaker.Actions
 					spCoolDownTimer.Add(float.Parse((string)sp.AttributeMap["attackCoolDown"]));
 				}
 			}
+			spLevelCoolDown = new List<float>(spCoolDownTimer);
 
 			// The layout setting picks the button path, so every layout must have an entry in
 			// GAMEOBJ_SKILLCONTROL.
@@ -186,8 +188,8 @@ namespace HutongGames.PlayMaker.Actions
 
 		public void StartSPAttack(int spIndex) {
 			int skillLvl = int.Parse(userProfile.SPLevel[hero.SpDef[spIndex].Key].LevelNum);
-			// The restarted cooldown is the base attackCoolDown, not the level value from OnEnter.
-			spCoolDownTimer[spIndex] = float.Parse((string)hero.SpDef[spIndex].AttributeMap["attackCoolDown"]);
+			// The restarted cooldown is the level value from OnEnter.
+			spCoolDownTimer[spIndex] = spLevelCoolDown[spIndex];
 			hero.DoHeroSPAttack(spIndex, skillLvl);
 			List<string> selectedSP = userProfile.SelectedSP;
 			// Every other selected skill button is greyed out; UpdateSkillButton turns them on
