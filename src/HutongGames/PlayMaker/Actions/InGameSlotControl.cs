@@ -200,7 +200,7 @@ namespace HutongGames.PlayMaker.Actions {
 					return true;
 				}
 			}catch(Exception ex){
-				Debug.LogWarning(ex.Message+"\n"+coolDownTimer.Count+" "+buttonIndex+" "+freezeSkill.Value+" "+hero.Fsm);
+				Debug.LogWarning(ex.Message+"\n"+coolDownTimer.Count+" "+buttonIndex+" "+freezeSkill.Value+" "+(hero!=null?hero.Fsm:null));
 			}
 			return false;
 		}
