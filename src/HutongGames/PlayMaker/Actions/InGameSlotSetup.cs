@@ -71,7 +71,7 @@ namespace HutongGames.PlayMaker.Actions {
 		private TSlotButton CreateSlotbutton<TSlotData,TSlotButton>(GameObject rawSlotButton,int buttonIndex,Definition def) where TSlotData : BaseData where TSlotButton : InGameSlotButton
 		{
 			var btn=(GameObject)GameObject.Instantiate(rawSlotButton);
-			btn.transform.parent=slotButtonGroup.GameObject.Value.transform;
+			btn.transform.parent=Fsm.GetOwnerDefaultTarget(slotButtonGroup).transform;
 			// Two-digit index prefix keeps children sorted by slot, e.g. slot 3 becomes "03_".
 			btn.name=buttonIndex.ToString("00")+"_"+btn.name;
 			// Buttons sit 88 units apart, e.g. slot 3 at x=264.
