@@ -40,10 +40,10 @@ namespace HutongGames.PlayMaker.Actions
 				UnityEngine.Object.DontDestroyOnLoad(parent.gameObject);
 
 			}
-			// When async is set, OnEnter returns without loading, and asyncOperation is never
+			// When async is set, OnEnter starts the load and returns; asyncOperation is never
 			// assigned.
-			if(async) return;
 			Manager.SceneManager.LoadSceneWithLoadingScreen(targetScene);
+			if(async) return;
 			Log("LOAD COMPLETE");
 			Fsm.Event(loadedEvent);
 			Finish();
@@ -52,8 +52,8 @@ namespace HutongGames.PlayMaker.Actions
 		
 		public override void OnUpdate()
 		{
-			// asyncOperation is only read here, so this requires it to have been set.
-			if(asyncOperation.isDone)
+			// asyncOperation is only read here; when it is unset the load is treated as done.
+			if(asyncOperation == null || asyncOperation.isDone)
 			{
 				Fsm.Event(loadedEvent);
 				Finish();
