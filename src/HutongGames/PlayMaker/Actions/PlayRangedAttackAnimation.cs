@@ -148,9 +148,8 @@ namespace HutongGames.PlayMaker.Actions
                 var animCom = go.GetComponent<exSpriteAnimation>();
                 if (animCom != null)
                 {
-                    // Checks the base name, not the combo-suffixed clip actually played, so
-                    // stopOnExit may not stop it.
-                    if (animCom.IsPlaying(animName.Value))
+                    // Checks the combo-suffixed clip actually played.
+                    if (anim != null && animCom.IsPlaying(anim.name))
                     {
                         animCom.Stop();
                     }
