@@ -84,8 +84,7 @@ namespace HutongGames.PlayMaker.Actions
             }
 
             animCom.Play(this.animName.Value);
-            // Only set on enter; loopEvent keeps firing each frame once time exceeds length while
-            // prevAnimTime is below it.
+            // Set on enter and updated every frame so loopEvent fires once per loop.
             this.prevAnimTime = anim.time;
         }
 
@@ -115,11 +114,13 @@ namespace HutongGames.PlayMaker.Actions
 
 			if (this.anim.wrapMode!=WrapMode.ClampForever && this.anim.time > this.anim.length)
             {
-                if(prevAnimTime < this.anim.length)
+                if(Mathf.Floor(this.anim.time / this.anim.length) > Mathf.Floor(prevAnimTime / this.anim.length))
                 {
                     Fsm.Event(loopEvent);
                 }
             }
+
+            this.prevAnimTime = this.anim.time;
         }
 
         public override void OnExit()
