@@ -29,6 +29,8 @@ namespace HutongGames.PlayMaker.Actions
             {
                 meleeAttack.ResetCombo();
             }
+
+            Finish();
         }
     }
 }
