@@ -29,6 +29,8 @@ namespace HutongGames.PlayMaker.Actions
             {
                 rangedAttack.ResetCombo();
             }
+
+            Finish();
         }
     }
 }
