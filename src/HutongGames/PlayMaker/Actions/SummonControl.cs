@@ -69,6 +69,7 @@ public class SummonControl : FsmStateAction
       //on/off auto hero
       if (GlobalConfig.ENABLE_AUTO_HERO) {
         heroSummonButtons = GameObject.Find("AutoHeroControl").GetComponentsInChildren<AutoHeroSummonButton>();        
+        buttonList.AddRange (heroSummonButtons);
         buttonList.AddRange (summonButtons);
       }
       else {
