@@ -30,7 +30,7 @@ public class InGameItemButton : InGameSlotButton, IComparable<InGameItemButton>{
         
         // Items fall back to a 5 second cooldown when none is configured.
         if(def.AttributeMap.ContainsKey("itemCoolDown")){
-            maxCDTime = float.Parse((string)def.AttributeMap["itemCoolDown"]);
+            maxCDTime = float.Parse((string)def.AttributeMap["itemCoolDown"], System.Globalization.CultureInfo.InvariantCulture);
         }else{
             maxCDTime = 5f;
         }
