@@ -174,8 +174,11 @@ public class InGameSlotButton : MonoBehaviour {
         if(!isPop){
             return;
         }
-        // The lowering here runs even on Tablet01, where the press never raised the button.
+        // The lowering here is skipped on Tablet01, where the press never raised the button.
         isPop = false;
+        if(Manager.UserProfileManager.LayoutSetting == UILayout.Tablet01){
+            return;
+        }
         Vector3 newPosition = buttonFrame.cachedTransform.localPosition;
         newPosition.y -= IconPopOffsetY;
         buttonFrame.cachedTransform.localPosition = newPosition;
