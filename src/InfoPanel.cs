@@ -55,7 +55,7 @@ public class InfoPanel : MonoBehaviour {
 
 	/// <summary>
 	/// Only slots whose name appears in DisplayEnemy get a unit; unmatched slots stay empty. If
-	/// EnemySpawn caught an exception it returns null and the parent assignment below throws.
+	/// EnemySpawn caught an exception it returns null and that slot is left empty.
 	/// </summary>
 	public void setupDisplayEnemy() {
 		foreach(KeyValuePair<string, Transform> kvp in enemyPosDict) {
@@ -63,6 +63,8 @@ public class InfoPanel : MonoBehaviour {
 				string enemyInternal = levelDef.DisplayEnemy[kvp.Key];
 				Definition enemyDef = ConfigGroup.ArmyUnitConfig.GetDefinitionByInternalKey(enemyInternal);
 				GameObject enemyObj = this.EnemySpawn(enemyInternal, enemyDef, kvp.Value.position);
+				if(enemyObj == null)
+					continue;
 				enemyObj.transform.parent = kvp.Value;
 				// Overrides the 0.4 scale EnemySpawn set, now relative to the slot parent.
 				enemyObj.transform.localScale = Vector3.one * 0.7f;
