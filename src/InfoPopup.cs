@@ -70,6 +70,8 @@ public class InfoPopup : MessagePopup
 			
 			upgradeIcon.MakePixelPerfect();
 			
+			upgradeIcon.enabled = true;
+			
 			iconBase.enabled = true;
 		}
 	}
