@@ -174,9 +174,9 @@ public class ItemManager : MonoBehaviour
 			Definition itemDef = itemConfig.GetDefinitionByInternalKey (key);
 			Item newItem;
 			// The part after the first underscore is the fallback class name, e.g. "item_Shield"
-			// gives "Shield"; a key with no underscore throws.
+			// gives "Shield"; a key with no underscore gives an empty name.
 			string[] parseString = key.Split (new char[] { '_' });
-			string itemClassName = parseString [1];
+			string itemClassName = parseString.Length > 1 ? parseString [1] : string.Empty;
 			if (itemDef.AttributeMap.ContainsKey ("itemClass")) {
 					itemClassName = (string)itemDef.AttributeMap ["itemClass"];
 			}
