@@ -220,9 +220,9 @@ public class LevelManager : MonoBehaviour
             result = checkObj.CheckWinLose();
         }
 
-        // Ignores Normal and any result equal to the one already stored, so repeated checks after
+        // Ignores Normal and any result once one is already stored, so repeated checks after
         // the end do not restart the end sequence.
-        if (playerWinLose != result && result != PlayerWinLose.Normal)
+        if (playerWinLose == PlayerWinLose.Normal && result != PlayerWinLose.Normal)
         {
             ProcessGameEnd(result);
         }
