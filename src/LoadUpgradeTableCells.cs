@@ -218,9 +218,9 @@ public class LoadUpgradeTableCells : FsmStateAction
                 
                 string attribute = string.Empty;
                 string maxLife = levelDef.GetAttributeValue("maxLife");
-                if (maxLife == null)
+                if (maxLife != null)
                 {
-                    attribute = attribute + "0," + levelDef.GetAttributeValue("maxLife") + ",";
+                    attribute = attribute + "0," + levelDef.GetAttributeValue("maxLife");
                 }
                 // Only the first matching source is used, in this order: the attribute named by
                 // upgradeAttribute with its attributeType, then attackDamage (type 1),
