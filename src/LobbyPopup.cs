@@ -44,9 +44,9 @@ public class LobbyPopup : BasicPopup
 	
     void UpdateCountDown(float value)
     {
-        // The label shows COUNT_DOWN_LIMIT minus elapsed seconds, clamped at 0; after 12.4 s it
-        // reads "48", whatever countDownLimit is.
-        countDownMessage.text = Math.Max(0, (COUNT_DOWN_LIMIT - value)).ToString("0");
+        // The label shows countDownLimit minus elapsed seconds, clamped at 0; with a limit of 60,
+        // after 12.4 s it reads "48".
+        countDownMessage.text = Math.Max(0, (countDownLimit - value)).ToString("0");
     }
 	
 
