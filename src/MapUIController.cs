@@ -202,12 +202,14 @@ public class MapUIController : MonoBehaviour {
 
 		CreateMap(userProfile.CurrentDungeon);
 
-        // Before tutorial step 7, every stage before the current one is locked and greyed. This
-        // indexes lineList, so it assumes hasLine is set.
+        // Before tutorial step 7, every stage before the current one is locked and greyed. Lines
+        // are greyed only when hasLine is set.
         if (Manager.UserProfileManager.GetSelectedProfile().UITutorialProgress < 7) {
             for (int i = 0; i < currentPoint - 1; i++) {
                 pointList[i].DisableButton();
-                lineList[i].color = Color.grey;
+                if (hasLine) {
+                    lineList[i].color = Color.grey;
+                }
             }
         }
     }
