@@ -25,7 +25,7 @@ public class MeleeAttack : PlayerAction
                 // A single target always takes the full power, whatever attackRatio is.
                 if (i == 0)
                 {
-                    effectPower = (targets.Count == 1) ? power : power * attackRatio;
+                    effectPower = (count == 1) ? power : power * attackRatio;
                 }
                 else
                 {
