@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -67,7 +68,7 @@ public class MessagePopup : BasicPopup
                     string[] sp = ((string)pAttributeHash[ATTKEY_POPUP_IMAGE_SCALE]).Split(',');
                     if (sp.Length == 2)
                     {
-                        image.cachedTransform.localScale = new Vector3(float.Parse(sp[0]), float.Parse(sp[1]), 1f);
+                        image.cachedTransform.localScale = new Vector3(float.Parse(sp[0], CultureInfo.InvariantCulture), float.Parse(sp[1], CultureInfo.InvariantCulture), 1f);
                     }
                 }
                 if (pAttributeHash.ContainsKey(ATTKEY_POPUP_IMAGE_POS))
@@ -78,8 +79,8 @@ public class MessagePopup : BasicPopup
                         // The image sits at z -3 in front of its background at z -2; an
                         // ImageBGPosition key, applied later, overrides the background position
                         // set here.
-                        image.cachedTransform.localPosition = new Vector3(float.Parse(sp[0]), float.Parse(sp[1]), -3f);
-                        if (imageBG) imageBG.cachedTransform.localPosition = new Vector3(float.Parse(sp[0]), float.Parse(sp[1]), -2f);
+                        image.cachedTransform.localPosition = new Vector3(float.Parse(sp[0], CultureInfo.InvariantCulture), float.Parse(sp[1], CultureInfo.InvariantCulture), -3f);
+                        if (imageBG) imageBG.cachedTransform.localPosition = new Vector3(float.Parse(sp[0], CultureInfo.InvariantCulture), float.Parse(sp[1], CultureInfo.InvariantCulture), -2f);
                     }
                 }
             }
@@ -89,7 +90,7 @@ public class MessagePopup : BasicPopup
                 string[] sp = ((string)pAttributeHash[ATTKEY_POPUP_IMAGEBG_POS]).Split(',');
                 if (sp.Length == 2)
                 {
-                    imageBG.cachedTransform.localPosition = new Vector3(float.Parse(sp[0]), float.Parse(sp[1]), -2f);
+                    imageBG.cachedTransform.localPosition = new Vector3(float.Parse(sp[0], CultureInfo.InvariantCulture), float.Parse(sp[1], CultureInfo.InvariantCulture), -2f);
                 }
             }
 
@@ -105,7 +106,7 @@ public class MessagePopup : BasicPopup
                     string[] sp = ((string)pAttributeHash[ATTKEY_POPUP_IMAGE_TEXT_POS]).Split(',');
                     if (sp.Length == 2)
                     {
-                        imageText.cachedTransform.localPosition = new Vector3(float.Parse(sp[0]), float.Parse(sp[1]), -3f);
+                        imageText.cachedTransform.localPosition = new Vector3(float.Parse(sp[0], CultureInfo.InvariantCulture), float.Parse(sp[1], CultureInfo.InvariantCulture), -3f);
                     }
                 }
             }
