@@ -139,8 +139,12 @@ public class MunerisController : MonoBehaviour, IBannerAdCallback, IMunerisCallb
 			else
 			{
 
-				mCallback(false,string.Empty);
+				var local = mCallback;
 				mCallback = null;
+				if(local != null)
+				{
+					local(false,string.Empty);
+				}
 				Debug.Log("Exception when finding tiny ID : " + exception.Message);
 			}
 		}
