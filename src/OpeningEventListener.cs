@@ -26,6 +26,10 @@ public class OpeningEventListener : MonoBehaviour {
     void Start()
     {
     }
+
+    void Update() {
+        OnUpdate();
+    }
 	
 	public void OnEnable() {
 		if (nextButton != null) {
