@@ -150,11 +150,11 @@ public class PanelManager : MonoBehaviour {
 		if(panelSequence.Count > 0)
 		{
 				//Set the depth
-				Vector3 depth = panelGroup[panelSequence[panelSequence.Count-1]].transform.position;
-				// This sets the world z to the stack count, while ShowPanel sets local z to -5 per
-				// popup, so a popup revealed here does not get the depth it had when first shown.
-				depth.z = panelSequence.Count; //I changed the depth system a little bit. 
-				panelGroup[panelSequence[panelSequence.Count-1]].transform.position = depth; 
+				Vector3 depth = panelGroup[panelSequence[panelSequence.Count-1]].transform.localPosition;
+				// This sets local z to -5 per popup, as ShowPanel does, so a popup revealed here
+				// gets the depth it had when first shown.
+				depth.z = -panelDiff*panelSequence.Count; //I changed the depth system a little bit. 
+				panelGroup[panelSequence[panelSequence.Count-1]].transform.localPosition = depth; 
 				panelGroup[panelSequence[panelSequence.Count-1]].Show();
 				
 				//Show/Move the screen plane
