@@ -23,12 +23,12 @@ namespace Parse {
 		/// A state to make the application wait / resume a response from Parse
 		/// </summary>
 		private bool needWait = false;
+		private string pendingLogMessage;
 		public bool NeedWait {
 			get { return needWait; }
 			set {
-				// Setting the flag also shows or hides the wait label, so the two never disagree.
+				// Update shows or hides the wait label from this flag on the main thread.
 				needWait = value;
-				waitLabel.enabled = needWait;
 			}
 		}
 
@@ -100,7 +100,12 @@ namespace Parse {
 				ParseController.Log("Retrieving Profile");
 				var query = ParseObject.GetQuery("UserProfile");
 				query.GetAsync(userParseObjectID).ContinueWith(t => {
-					userProfile = query.GetAsync(userParseObjectID).Result;
+					if(t.IsFaulted || t.IsCanceled){
+						NeedWait = false;
+						ParseController.Log("Retrieve Profile Failed");
+						return;
+					}
+					userProfile = t.Result;
 					gui_level = userProfile.Get<int>("Level").ToString();
 					NeedWait = false;
 					ParseController.Log("Retrieved Profile");
@@ -119,6 +124,11 @@ namespace Parse {
 		/// belong on that loop. Each flag is cleared so the work runs once per request.
 		/// </summary>
 		void Update(){
+			waitLabel.enabled = needWait;
+			string pendingMessage = System.Threading.Interlocked.Exchange(ref pendingLogMessage, null);
+			if(pendingMessage != null){
+				logMessage.text = pendingMessage;
+			}
 			if(isNeedSendGiftPush){
 				StartCoroutine("SendRestGift");
 				isNeedSendGiftPush = false;
@@ -201,7 +211,7 @@ namespace Parse {
 					gui_userName = string.Empty;
 					gui_level = string.Empty;
 					PlayerPrefs.SetString("UserName",string.Empty);
-					PlayerPrefs.SetString("ParseID",string.Empty);
+					PlayerPrefs.DeleteKey("ParseID");
 					PlayerPrefs.SetString("TinyId",string.Empty);
 					userProfile = null;
 					MunerisController.Reset();
@@ -335,7 +345,7 @@ namespace Parse {
 		#region Public Methods
 
 		public static void Log(string message){
-			Instance.logMessage.text = message;
+			Instance.pendingLogMessage = message;
 		}
 
 		/// <summary>
@@ -358,12 +368,14 @@ namespace Parse {
 			newParseUser["Version"] = "1.0.0";
 			PlayerPrefs.SetString("UserName",gui_userName);
 			Instance.isNewUser = false;
+			NeedWait = true;
 			newParseUser.SaveAsync().ContinueWith(t => {
+				userProfile = newParseUser;
+				NeedWait = false;
 				userParseObjectID = newParseUser.ObjectId;
 				PlayerPrefs.SetString("ParseID",userParseObjectID);
 				Debug.Log("devtest: User Created " + newParseUser.ObjectId);
 				Log("User Created " + newParseUser.ObjectId);
-				userProfile = newParseUser;
 				isNeedSetupChannel = true;
 			});
 		}
@@ -643,20 +655,24 @@ namespace Parse {
 								var friendQuery = ParseObject.GetQuery("UserProfile").WhereContainedIn("ID", retrievedUser.parseObject.Get<List<object>>("FriendList"));
 								friendQuery.FindAsync().ContinueWith(d =>{
 									retrievedUser.friends = new List<ParseObject>(friendQuery.FindAsync().Result);
+									lock(retrievedUserInfoList){
+										retrievedUserInfoList.Add(retrievedUser);
+										// Users are added from separate continuations, so completion
+										// is detected by the list reaching the expected size rather
+										// than by loop order.
+										if(retrievedUserInfoList.Count == userCount){
+											Log("Retrieved Users");
+											NeedWait = false;
+										}
+									}
+								});
+							}else{
+								lock(retrievedUserInfoList){
 									retrievedUserInfoList.Add(retrievedUser);
-									// Users are added from separate continuations, so completion
-									// is detected by the list reaching the expected size rather
-									// than by loop order.
 									if(retrievedUserInfoList.Count == userCount){
 										Log("Retrieved Users");
 										NeedWait = false;
 									}
-								});
-							}else{
-								retrievedUserInfoList.Add(retrievedUser);
-								if(retrievedUserInfoList.Count == userCount){
-									Log("Retrieved Users");
-									NeedWait = false;
 								}
 							}
 						}
@@ -679,21 +695,25 @@ namespace Parse {
 							var friendQuery = ParseObject.GetQuery("UserProfile").WhereContainedIn("ID", retrievedUser.parseObject.Get<List<object>>("FriendList"));
 							friendQuery.FindAsync().ContinueWith(d =>{
 								retrievedUser.friends = new List<ParseObject>(friendQuery.FindAsync().Result);
+								lock(retrievedUserInfoList){
+									retrievedUserInfoList.Add(retrievedUser);
+									// Completion here waits for exactly RANDOM_USER_COUNT entries, one
+									// per popped index.
+									if(retrievedUserInfoList.Count == RANDOM_USER_COUNT){
+										Debug.Log("devtest: complete retrieve user");
+										NeedWait = false;
+										Log("Retrieved Users");
+									}
+								}
+							});
+						}else{
+							lock(retrievedUserInfoList){
 								retrievedUserInfoList.Add(retrievedUser);
-								// Completion here waits for exactly RANDOM_USER_COUNT entries, one
-								// per popped index.
 								if(retrievedUserInfoList.Count == RANDOM_USER_COUNT){
 									Debug.Log("devtest: complete retrieve user");
 									NeedWait = false;
 									Log("Retrieved Users");
 								}
-							});
-						}else{
-							retrievedUserInfoList.Add(retrievedUser);
-							if(retrievedUserInfoList.Count == RANDOM_USER_COUNT){
-								Debug.Log("devtest: complete retrieve user");
-								NeedWait = false;
-								Log("Retrieved Users");
 							}
 						}
 					});
