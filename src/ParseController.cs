@@ -103,6 +103,8 @@ public class ParseController : MonoBehaviour
 	}
 
 	static DateTime serverTime;
+	static DateTime lastPlayTime;
+	static float lastPlayTimeStamp;
 	public static DateTime ServerTime
 	{
 		get{return serverTime;}
@@ -157,7 +159,13 @@ public class ParseController : MonoBehaviour
 
 		if(Instance.soicalProfile != null)
 		{
-			serverTime = Instance.soicalProfile.Get<DateTime>("LastPlayTime").ToLocalTime().AddSeconds(Time.realtimeSinceStartup);
+			DateTime playTime = Instance.soicalProfile.Get<DateTime>("LastPlayTime").ToLocalTime();
+			if(playTime != lastPlayTime)
+			{
+				lastPlayTime = playTime;
+				lastPlayTimeStamp = Time.realtimeSinceStartup;
+			}
+			serverTime = playTime.AddSeconds(Time.realtimeSinceStartup - lastPlayTimeStamp);
 		}
 		else
 		{
@@ -258,8 +266,8 @@ public class ParseController : MonoBehaviour
 			query.CountAsync().ContinueWith(t=>
 			                                {
 				Debug.Log("Completed request "+ t.IsCompleted);
-				int count = query.CountAsync().Result;
-				if(t.IsCompleted)
+				int count = (t.IsFaulted || t.IsCanceled) ? 0 : t.Result;
+				if(!t.IsFaulted && !t.IsCanceled)
 				{
 					
 					if (count > 0)
