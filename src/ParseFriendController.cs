@@ -42,10 +42,10 @@ public class ParseFriendController : MonoBehaviour
 		var query = ParseObject.GetQuery("UserProfile").WhereEqualTo("ID", friendID);
 		var countTask = query.CountAsync();
 		
-		while(!countTask.IsCompleted || countTask.IsCanceled || countTask.IsFaulted)
+		while(!countTask.IsCompleted)
 			yield return null;
 		
-		var resultCount = countTask.Result;
+		var resultCount = (countTask.IsFaulted || countTask.IsCanceled) ? 0 : countTask.Result;
 		ParseController.Instance.NeedWait = false;
 		
 		if(resultCount > 0)
@@ -161,7 +161,7 @@ public class ParseFriendController : MonoBehaviour
 	private void InitRetrieveUserProfiles(bool needFriends, bool isAsync)
 	{
 		var ID = ParseController.Instance.SoicalProfile.Get<string>("ID");
-		var friendList = ParseController.Instance.SoicalProfile.Get<List<object>>("FriendList");
+		var friendList = ParseController.Instance.SoicalProfile.ContainsKey("FriendList") ? ParseController.Instance.SoicalProfile.Get<List<object>>("FriendList") : new List<object>();
 		
 		var profileQuery = ParseObject.GetQuery("UserProfile").WhereNotEqualTo("ID", ID).WhereNotContainedIn<object>("ID", friendList);
 		
@@ -175,6 +175,8 @@ public class ParseFriendController : MonoBehaviour
 			{
 				ParseController.Log("Retrieving All User");
 				retrievedUserInfoList = new List<UserProfileInfo>();
+				if(userCount == 0)
+					ParseController.Instance.NeedWait = false;
 				profileQuery.FindAsync().ContinueWith(s=>
 				                                      {
 					foreach(var go in profileQuery.FindAsync().Result)
@@ -274,7 +276,7 @@ public class ParseFriendController : MonoBehaviour
 					}
 				}
 			}
-			if(ctlist.Count == 0)
+			if(ctlist.Count == 0 && unitData.Count == pendUnitData.Count)
 				return;
 		}
 		pendUnitData = unitData;
@@ -363,13 +365,13 @@ public class ParseFriendController : MonoBehaviour
 		var relation = frdObject.GetRelation<ParseObject>("Troops");
 		var findTask = relation.Query.FindAsync();
 		
-		while(!findTask.IsCompleted || findTask.IsFaulted || findTask.IsCanceled)
+		while(!findTask.IsCompleted)
 		{
 			yield return findTask;
 		}
 		
 		frdTroopInfo = new List<TroopInfo>();
-		foreach(var troop in findTask.Result)
+		foreach(var troop in (findTask.IsFaulted || findTask.IsCanceled) ? Enumerable.Empty<ParseObject>() : findTask.Result)
 		{
 			var troopInfo = new TroopInfo(troop.Get<string>("UnitID"), troop.Get<int>("Exp"));
 			frdTroopInfo.Add(troopInfo);
