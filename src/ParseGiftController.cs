@@ -132,7 +132,8 @@ public class ParseGiftController : MonoBehaviour
 			gift["GiftQuantity"] = 1;
 			gift["Claimed"] = false;
 			gift["Read"] = false;
-			var taskCheck = gift.SaveAsync().ContinueWith(tt =>{ Debug.Log(gift.CreatedAt.Value.ToLocalTime() + "Sent Gift to " + friendTinyID); ParseController.Instance.NeedWait = false;
+			var taskCheck = gift.SaveAsync().ContinueWith(tt =>{ if(tt.IsFaulted || tt.IsCanceled) { Debug.Log("Send Gift failed to " + friendTinyID); ParseController.Instance.NeedWait = false; return; }
+			                                                     Debug.Log(gift.CreatedAt.Value.ToLocalTime() + "Sent Gift to " + friendTinyID); ParseController.Instance.NeedWait = false;
 			                                                     foreach(var g in sentGiftRecList)
 		             												{
 		             													if(g.Get<string>("ReceiverID") == friendTinyID)
