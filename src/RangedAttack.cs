@@ -27,9 +27,9 @@ public class RangedAttack : PlayerAction
         {
             foreach (Unit unit in targets)
             {
-                // Signed x distance, so a unit further toward negative x always counts as nearer
+                // Absolute x distance, so the closest unit on either side counts as nearest
                 // regardless of facing.
-                float dist = unit.transform.position.x - transform.position.x;
+                float dist = Mathf.Abs(unit.transform.position.x - transform.position.x);
                 if (dist < nearest)
                 {
                     nearest = dist;
