@@ -33,10 +33,9 @@ public class RenderQueueModifier : MonoBehaviour {
                 Renderer r = renderers[i];
 
                 if (r != null && r.sharedMaterial != null) {
-                    // A new Material instance is created and assigned every frame.
-                    Material m = new Material(r.sharedMaterial);
+                    // The renderer's own Material instance is created once and reused each frame.
+                    Material m = r.material;
                     m.renderQueue = queue;
-                    r.material = m;
                 }
             } catch (System.Exception e) {
                 Debug.Log(e.Message);
