@@ -585,7 +585,7 @@ public class ScreenDebug : MonoBehaviour {
 				   ){
 				
 					// reload otherwise slot will be null in some situation
-					Application.LoadLevel("testGame2");
+					Manager.SceneManager.LoadSceneWithLoadingScreen(Scene.PlayGame);
 					
 				}
 			}
@@ -750,14 +750,20 @@ public class ScreenDebug : MonoBehaviour {
 		}
 	}
 	
+	private static Dictionary<Color,Texture2D> quadTextures = new Dictionary<Color,Texture2D>();
+
 	/// <summary>
-	/// A new 1x1 texture is made on every call, so each call allocates. The shared box skin
+	/// A 1x1 texture is made once per distinct color and reused on later calls. The shared box skin
 	/// background is also replaced, which affects every later GUI.Box.
 	/// </summary>
 	public static void DrawQuad (Rect position, Color color) {
-		Texture2D texture = new Texture2D(1, 1);
-		texture.SetPixel(0,0,color);
-		texture.Apply();
+		Texture2D texture;
+		if(!quadTextures.TryGetValue(color, out texture) || texture == null){
+			texture = new Texture2D(1, 1);
+			texture.SetPixel(0,0,color);
+			texture.Apply();
+			quadTextures[color] = texture;
+		}
 		GUI.skin.box.normal.background = texture;
 		GUI.Box(position, GUIContent.none);
 	}
