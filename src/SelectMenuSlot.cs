@@ -126,7 +126,7 @@ public class SelectMenuSlot : MonoBehaviour {
 				levelDef = (ObjectLevelDefinition)slotDef.LevelArray[data.Level-1];
 				// Cached for the life page of SwitchUnitInfoDisplay, which redraws the heart from
 				// this flag instead of comparing again.
-				isFullLife = data.SummonLife >= int.Parse(slotDef.GetAttributeValue("summonLife"));
+				isFullLife = !slotDef.AttributeMap.ContainsKey("summonLife") || data.SummonLife >= int.Parse(slotDef.GetAttributeValue("summonLife"));
 				switchLife = data.SummonLife.ToString();
 				switchHP = GetActionValue(levelDef, "maxLife");
 				switchATK = GetActionValue(levelDef, "actions-melee-1-power");
