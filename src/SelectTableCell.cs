@@ -197,9 +197,8 @@ public class SelectTableCell : MonoBehaviour {
       }
 
       qtyLabel.text = "X" + itemQty;
-      // qty is removed from the shared definition, so setting up the same def again takes the else
-      // branch and gives itemQty -1 with no lock.
-      def.AttributeMap.Remove("qty");
+      // qty stays on the shared definition, so setting up the same def again gives the same
+      // quantity and lock.
     }
     else
     {
@@ -211,10 +210,11 @@ public class SelectTableCell : MonoBehaviour {
   /* focus the cell and make it looks highlight */
   public void FocusCell (bool isFocus)
   {
-    // Focus also clears isLocked, so an unfocused cell looks dim but still accepts clicks.
+    // Focus also clears isLocked, except for a cell with no quantity, so an unfocused cell looks
+    // dim but still accepts clicks.
     this.isFocus = isFocus;
 
-    isLocked = false;
+    if (itemQty != 0) isLocked = false;
 
     Color mainColor = this.isFocus ? Color.white : lockColor;
     // Sub colours are lockColor halved, e.g. the default 0.5 grey becomes 0.25 grey with alpha
