@@ -35,8 +35,8 @@ public class SelectTableController : MonoBehaviour {
   }
 
   /// <summary>
-  /// Handlers are added on every enable with no matching removal, so each disable and enable adds
-  /// another handler per arrow click.
+  /// Handlers are added on every enable and removed in OnDisable, so each arrow click is handled
+  /// once.
   /// </summary>
   public void OnEnable() {
     if (leftArrowButton != null)
@@ -47,6 +47,18 @@ public class SelectTableController : MonoBehaviour {
     if (rightArrowButton != null)
     {
       rightArrowButton.ClickHandler += HandleRightClicked;
+    }
+  }
+
+  public void OnDisable() {
+    if (leftArrowButton != null)
+    {
+      leftArrowButton.ClickHandler -= HandleLeftClicked;
+    }
+
+    if (rightArrowButton != null)
+    {
+      rightArrowButton.ClickHandler -= HandleRightClicked;
     }
   }
   
