@@ -293,10 +293,12 @@ public class SelectionController : MonoBehaviour
 			break;
 		case SelectionTab.Ally:
 			config = ConfigGroup.ArmyUnitConfig;
-			// The saved army is reset to just "G01" each time the ally step loads. This list
-			// object is the one the slots are built from.
-			currentProfile.SelectedArmy.Clear();
-			currentProfile.SelectedArmy.Add("G01");
+			// When no army is saved yet, it is set to just "G01" as the ally step loads. This
+			// list object is the one the slots are built from.
+			if (currentProfile.SelectedArmy.Count == 0)
+			{
+				currentProfile.SelectedArmy.Add("G01");
+			}
 			selectedKeys = currentProfile.SelectedArmy;
 			slotLimit = currentProfile.SummonLimit;
 			break;
@@ -773,10 +775,18 @@ public class SelectionController : MonoBehaviour
 		slotController.RemoveAllSlots();
 		ReloadSlot();
 		ReloadTable();
-		LockAllSelectedCell();
-		if (slotController.emptySlotCount == 0)
+		if (currentTab == SelectionTab.Hero)
 		{
-			tableController.LockAllCells();
+			tableController.UnFocusAllCells();
+			FocusSelectedCell();
+		}
+		else
+		{
+			LockAllSelectedCell();
+			if (slotController.emptySlotCount == 0)
+			{
+				tableController.LockAllCells();
+			}
 		}
 		titleLabel.text = Localization.instance.Get("txt_Select"+Enum.GetName(typeof(SelectionTab),currentTab));
 		titleLabel.MakePixelPerfect();
@@ -827,8 +837,7 @@ public class SelectionController : MonoBehaviour
 
 
 		case SelectionTab.Ally:
-			// From Ally the scene moves into the stage; reloading the Ally step would reset the
-			// saved army list to "G01".
+			// From Ally the scene moves into the stage.
 			Manager.SceneManager.OnClickContinue();
 			return;
 		}
