@@ -172,7 +172,9 @@ public class SkillButton : MonoBehaviour, IComparable<SkillButton> {
 	
 	public void EndReadyEffect()
 	{
-		glowTweenAlpha.enabled = false;
+		if (glowTweenAlpha != null) {
+			glowTweenAlpha.enabled = false;
+		}
 		glowBG.enabled = false;
 	}
 	
