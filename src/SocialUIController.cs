@@ -83,6 +83,7 @@ public class SocialUIController : MonoBehaviour
         int counter = 1;
         int lvl = 0;
 
+        frdObjList.Remove(Manager.Parse.SoicalProfile);
         lblCurrentFrdNo.text = frdObjList.Count.ToString();
 
         // insert heros own data into the right postion
