@@ -67,7 +67,7 @@ public class StrongAttack : PlayerAction
 				else
 				{
 					if (overrideUnitPositionX)
-					position = new Vector3(-transform.position.x - startPositions[currentCombo].x, 
+					position = new Vector3(-startPositions[currentCombo].x, 
 					                       transform.position.y + startPositions[currentCombo].y, 
 					                       transform.position.z );
 					else
