@@ -105,7 +105,9 @@ public class SummonButton : MonoBehaviour {
 	
 	public void EndReadyEffect()
 	{
-		glowTweenAlpha.enabled = false;
+		if (glowTweenAlpha != null) {
+			glowTweenAlpha.enabled = false;
+		}
 		glowBG.enabled = false;
 	}
 	
@@ -156,6 +158,9 @@ public class SummonButton : MonoBehaviour {
 		// from outside.
 		coolDownTime = this.maxCDTime;
 		mpLabel.text = unitDef.GetAttributeValue("requireMP");
+		summonIcon.enabled = true;
+		mpLabel.enabled = true;
+		isEmpty = false;
 
 	}
 	
