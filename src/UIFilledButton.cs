@@ -62,7 +62,7 @@ public class UIFilledButton : MonoBehaviour
 	/// its own list, which must be non-null here.
 	/// </summary>
 	public void RemoveButtonInCoolDownGroup(UIFilledButton removeTarget){
-		foreach(UIFilledButton button in coolDownGroup){
+		foreach(UIFilledButton button in new List<UIFilledButton>(coolDownGroup)){
             if(button!=removeTarget){
                 button.coolDownGroup.Remove(removeTarget);
             }
