@@ -33,13 +33,12 @@ public class UIFollowTargetAdv : UIFollowTarget {
 		{
 			// The UI camera positions the label in world space first. The local position is then
 			// read back for rounding.
+			Vector3 prevLocal = mTrans.localPosition;
 			transform.position = uiCamera.ViewportToWorldPoint(pos);
-			// A disabled axis keeps its viewport value instead of the local value, so followX and
+			// A disabled axis keeps its previous local value instead of the followed one, so followX and
 			// followY select which axes take the followed local position.
-			if (followX)
-			pos.x = mTrans.localPosition.x;
-			if (followY)
-			pos.y = mTrans.localPosition.y;
+			pos.x = followX ? mTrans.localPosition.x : prevLocal.x;
+			pos.y = followY ? mTrans.localPosition.y : prevLocal.y;
 			pos.z = mTrans.localPosition.z;
 			
 			// Neat pixel perfect rounding
