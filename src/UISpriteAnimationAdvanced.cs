@@ -63,7 +63,7 @@ public class UISpriteAnimationAdvanced : MonoBehaviour
     /// <summary>
     /// Is the animation still playing?
     /// </summary>
-    public bool isPlaying { get { return mActive; } }
+    public bool isPlaying { get { return mActive && enabled; } }
 
     void Start() { RebuildSpriteList(); }
 
@@ -95,9 +95,9 @@ public class UISpriteAnimationAdvanced : MonoBehaviour
 						}
 						break;
 					case AnimationMode.Reverse:
-						// The first frame is reached together with the wrap, so in a loop index 0
-						// stays visible only until the next step.
-						if (--mIndex <= 0)
+						// The wrap happens after the first frame has been shown, so in a loop index 0
+						// stays visible for one step like the other frames.
+						if (--mIndex < 0)
 						{
 							if (!loop)
 							{
