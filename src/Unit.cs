@@ -447,7 +447,7 @@ public class Unit : MonoBehaviour
 		
 		Transform collider = objectRoot.Find("Colliders");
 		
-		if ( collider != null )
+		if ( collider != null && bodyCollider != null )
 		{
 			// Moves the body collider far off, so triggers and sight stop seeing the dying unit.
 			bodyCollider.transform.position = new Vector3(32767f, 32767f, 32767f);	// 멀리 숨기기
