@@ -201,8 +201,7 @@ public class UpgradeButton: MonoBehaviour
         int currentStage = ConfigGroup.DungeonConfig.GetStageLevel(dungeon, stage);
         if ( Manager.UpgradeManager.NextUnlockLevel(purType, def) > currentStage)
         {
-            // isLocked is set here but never cleared in this method, so an unlock only shows on a
-            // new button instance.
+            // isLocked is set here and cleared in the else branch once the item is unlocked.
             isLocked = true;
             buyAmountLabel = l.Get("txt_Lock");
             lockedIcon.enabled = true;
@@ -216,6 +215,7 @@ public class UpgradeButton: MonoBehaviour
         {
             lockedIcon.enabled = false;
             locked = false;
+            isLocked = false;
          
             if (currentStage != 1 &&  def.AttributeMap["unlockLevel"] != null && int.Parse(def.GetAttributeValue("unlockLevel")) == currentStage)
             {
