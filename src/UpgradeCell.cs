@@ -156,6 +156,7 @@ public class UpgradeCell : MonoBehaviour {
 			level = int.Parse(dict[KEY_LEVEL]);
 			
 			levelLabel.text = Localization.instance.Get("txt_Level") + " : " + dict[KEY_LEVEL];
+			levelLabel.gameObject.SetActive(true);
 		}
 		else
 		{
@@ -166,6 +167,7 @@ public class UpgradeCell : MonoBehaviour {
 		if(attributes && dict.ContainsKey(KEY_ATTRIBUTES))
 		{
 			attributes.SetAttributes(dict[KEY_ATTRIBUTES]);
+			attributes.gameObject.SetActive(true);
 		}
 		else
 		{
