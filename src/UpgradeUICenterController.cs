@@ -273,6 +273,7 @@ public class UpgradeUICenterController : UpgradeUICenter
 		}
 		else if (this.currentItemObj != null)
 		{
+			this.isLocked = false;
 			this.HPIcon.enabled = false;
 			this.HPText.enabled = false;
 			this.atkIcon.enabled = false;
@@ -335,7 +336,6 @@ public class UpgradeUICenterController : UpgradeUICenter
 		this.upgradePanel.CurrentGrid = (int)Mathf.Abs(this.springtowards.x / this.uiGrid.cellWidth);
 		Debug.Log("currentGrid: " + this.upgradePanel.CurrentGrid);
 		this.moveSpringPanel();
-		this.onFinished += this.onFinished;
 	}
 
 	public void OnFinishSpringMove()
