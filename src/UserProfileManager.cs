@@ -420,8 +420,9 @@ public class UserProfileManager : MonoBehaviour
         //Clear all summoned army
         ResetListConfig(saveSlotKey + "_ArmySummonList");
 
-        // Appends seven "Lock" entries after whatever the list already holds. The "_SummonList"
-        // list is not reset first in this method, so repeated calls add more entries.
+        ResetListConfig(saveSlotKey + "_SummonList");
+        // Appends seven "Lock" entries. The "_SummonList" list is reset just above, so the
+        // entries start at index 00.
         AddListConfig(saveSlotKey + "_SummonList", "Lock");
         AddListConfig(saveSlotKey + "_SummonList", "Lock");
         AddListConfig(saveSlotKey + "_SummonList", "Lock");
@@ -692,19 +693,27 @@ public class UserProfileManager : MonoBehaviour
         return true;
 	}
     /// <summary>
-    /// The counters start at -1 and are not loaded from storage here, so the first saved win or
-    /// loss is written as "0", overwriting any stored tally.
+    /// The counters start at -1 and are loaded from storage on first use, so the first saved win
+    /// or loss adds to any stored tally.
     /// </summary>
     public void SavePVPRecord(PlayerWinLose winLose)
     {
         if (winLose == PlayerWinLose.Win)
         {
+            if (pvpWin < 0)
+            {
+                int.TryParse(GetKeyPairConfig("PvpWin"), out pvpWin);
+            }
             pvpWin += 1;
             AddKeyPairConfig("PvpWin", pvpWin.ToString());
 
         }
         else if (winLose == PlayerWinLose.Lose)
         {
+            if (pvpLose < 0)
+            {
+                int.TryParse(GetKeyPairConfig("PvpLose"), out pvpLose);
+            }
             pvpLose += 1;
             AddKeyPairConfig("PvpLose", pvpLose.ToString());
         }
