@@ -142,11 +142,11 @@ public class WaveLevelDefinition
 			{
 				// Attributes are read as pairs; an odd attribute count makes j+1 run past the end
 				// and throw.
-				if (childAttributes[j].LocalName == NODE_NAME_LEVEL)
+				if (childAttributes[j].Value == NODE_NAME_LEVEL)
 				{
 					defaultLevel = childAttributes[j+1].Value;
 				}
-				else if (childAttributes[j].LocalName == NODE_NAME_COUNT)
+				else if (childAttributes[j].Value == NODE_NAME_COUNT)
 				{
 					defaultCount = childAttributes[j+1].Value;
 				}
