@@ -89,7 +89,7 @@ public class WaveResolver : MonoBehaviour {
 						criticalWaveHandler(nextWave.CriticalWave);	
 						
 						StopCoroutine("PendingSpwan");
-						StartCoroutine(PendingSpwan());
+						StartCoroutine("PendingSpwan");
 						
 					} else {
 						Debug.Log("UnitDead - SetupStoryEvent");
@@ -218,7 +218,7 @@ public class WaveResolver : MonoBehaviour {
 			pendingSpwan 	= nextWave.CriticalWave != 0;
 			
 			StopCoroutine("PendingSpwan");
-			StartCoroutine(PendingSpwan());
+			StartCoroutine("PendingSpwan");
 			
 			Debug.Log("Next!!  : " + nextWave.StoryWave + "    ," + pendingSpwan);
 		} else {
