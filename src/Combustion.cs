@@ -102,6 +102,8 @@ public class Combustion : Ammo {
 	#endregion
 	
 	public void DoCombustionDamage() {
+		targets.RemoveAll(u => u == null);
+		
 		if( targets.Count > 0 ) {
 			// Damage is shared: 90 power on 3 targets gives 30 each.
 			float finalDamage = AttackPower / targets.Count;
