@@ -79,7 +79,6 @@ public class OpeningEventListener : MonoBehaviour {
 	}
 	
 	public void OnClickSkip(GameObject sender) {
-		openingScroller.enabled = false;
         SkipAnimation();
     }
 
