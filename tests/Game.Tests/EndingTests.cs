@@ -90,6 +90,24 @@ namespace Game.Tests
 			Assert.Equal("Title", Application.loadedLevelName);
 		}
 
+		[Fact]
+		public void ASkipPressedBeforeSkippingIsAllowedLeavesTheCreditsScrolling()
+		{
+			Boot();
+			Player.LoadLevel("Ending");
+			EndingEventListener credits = Credits();
+			Transform scroller = credits.transform.Find("Scroller");
+
+			credits.SendMessage("StartScroll");
+			Player.RunFrames(30);
+			UICamera.Press(credits.transform.Find("SkipButton").gameObject, true);
+			float pressedAt = scroller.localPosition.y;
+			Player.RunFrames(30);
+
+			Assert.True(scroller.localPosition.y > pressedAt);
+			Assert.False(credits.transform.Find("NextButton").gameObject.activeSelf);
+		}
+
 		/// <summary>
 		/// The ending panel: the pan over the picture (its tween ends by calling EndTween), the fade
 		/// and message tweens, the title and message labels and the full-screen tap area.
