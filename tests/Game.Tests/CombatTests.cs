@@ -91,6 +91,33 @@ namespace Game.Tests
 			Assert.False(shot.gameObject.activeSelf);
 		}
 
+		[Fact]
+		public void AHerosRollingRockCrossesTheStageAndHitsTheEnemyOnIt()
+		{
+			Boot();
+			BattleScene scene = BattleScene.Build();
+			BattleScene.Fighter<Character>(UnitManager.RESOURCE_ENEMY_DIR + "E01");
+			Player.RunFrame(0.02f);
+			Character enemy = Spawn(scene, "E01", 400f, UnitOwner.Enemy);
+			// A hero's rock as FlipAmmo leaves it: on the ally sight layer, flying right.
+			GameObject stone = new GameObject("Rock");
+			stone.layer = (int)CustomLayer.AllySight;
+			stone.AddComponent<Rigidbody>();
+			BoxCollider box = stone.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			// Deep enough to reach the lanes' depths (z) from the rock's z of 0.
+			box.size = new Vector3(100f, 100f, 600f);
+			Rock rock = stone.AddComponent<Rock>();
+			SceneBuilder.Wire(rock, "speed", 2760f);
+			rock.FlyingDirection = Character.Direction.Right;
+			rock.AttackPower = 30f;
+
+			rock.TriggerFire();
+			Player.RunFrames(150, 0.02f);
+
+			Assert.Equal(150f - 30f, enemy.Hp);
+		}
+
 		/// <summary>
 		/// Spawns a unit at level 1 at the given x in the front lane, at a depth of its side's band
 		/// there, as a wave or summon does.
