@@ -66,6 +66,7 @@ public class DropMissle : Ammo {
 			ammo.CriticalRate = CriticalRate;
 			ammo.KnockbackDistance = KnockbackDistance;
 			ammo.FlyingDirection = FlyingDirection;
+			SelfDestroy();
 		}
 		else {
 			bulletAnimation.animationName = "Exploded";
@@ -79,7 +80,8 @@ public class DropMissle : Ammo {
 	}
 	
 	public void DestroyBullet() {
-		// Needed as a public entry because the missile does not destroy itself in Explode.
+		// Needed as a public entry because without an explosion the missile does not destroy
+		// itself in Explode.
 		Destroy( gameObject );
 	}
 }
