@@ -294,15 +294,14 @@ private void Start ()
                   	}
                  } else if (Application.platform == RuntimePlatform.Android)
                  {
-                  	       // On Android only completed server entries are added, and
-                  	       // achievementMap stays empty, so every collected id is resent.
-                  	       for (int counter = 0, len = serverAchievements.Length; counter < len; counter++) {
-
+                  	       // On Android the local list is added once, then only completed server entries,
+                  	       // and achievementMap stays empty, so every collected id is resent.
                              foreach (string achievementId in unlockedAchievements) {
                                      Definition achievementDef = achConfig.GetDefinitionByInternalKey (achievementId);
                                      string attrstr = achievementDef.GetAttributeValue ("googleID");
                                      serverUnlockedAchievements.Add(attrstr);
                              }
+                  	       for (int counter = 0, len = serverAchievements.Length; counter < len; counter++) {
 
                              if(serverAchievements[counter].completed && !serverUnlockedAchievements.Contains(serverAchievements[counter].id)){
                                      serverUnlockedAchievements.Add(serverAchievements[counter].id);
