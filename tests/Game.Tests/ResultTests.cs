@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +33,33 @@ namespace Game.Tests
 			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI05"].Qty);
 			// Stage 2 is the dungeon's last: its progress passes the last stage.
 			Assert.Equal(3, profile.LevelProgress[1]);
+		}
+
+		[Fact]
+		public void OnAGermanDeviceReplayingStageOnePaysHalfItsCoins()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				Boot();
+				UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+				profile.Advance();
+				profile.CurrentStage = 1;
+				BattleScene scene = StartBattle();
+
+				Character enemyBase = scene.Units.EnemyPortal;
+				BattleScene.GiveDeathState(enemyBase);
+				enemyBase.DealDamage(100000f);
+				Player.RunFrames(32, 0.25f);
+
+				// Stage 1 awards 150 coins; a replay pays coinsAwardReplayFactor 0.5 of it.
+				Assert.Equal(75, profile.Coins);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]
