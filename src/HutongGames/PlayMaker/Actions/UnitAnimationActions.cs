@@ -1137,7 +1137,7 @@ namespace HutongGames.PlayMaker.Actions
 			if (go != null)
 			{
 				exSpriteAnimation playMakerAnimation = go.GetComponent<exSpriteAnimation>();
-				if (playMakerAnimation != null && playMakerAnimation.IsPlaying(animName.Value))
+				if (playMakerAnimation != null && anim != null && playMakerAnimation.IsPlaying(anim.name))
 				{
 					playMakerAnimation.Stop();
 				}
