@@ -94,8 +94,7 @@ namespace HutongGames.PlayMaker.Actions
             }
 
             animCom.Play(anim.name);
-            // prevAnimTime is set only here, so loopEvent can fire again on each update once time
-            // passes length.
+            // Set on enter and updated every frame so loopEvent fires once per loop.
             prevAnimTime = anim.time;
         }
 
@@ -125,11 +124,13 @@ namespace HutongGames.PlayMaker.Actions
 
             if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length)
             {
-                if (prevAnimTime < anim.length)
+                if (Mathf.Floor(anim.time / anim.length) > Mathf.Floor(prevAnimTime / anim.length))
                 {
                     Fsm.Event(loopEvent);
                 }
             }
+
+            prevAnimTime = anim.time;
         }
 
         public override void OnExit()

@@ -1089,8 +1089,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			animation.Play(anim.name);
 			
-			// Only the start time is recorded. The loop check compares against this value, not
-			// against the previous frame.
+			// Set on enter and updated every frame so loopEvent fires once per loop.
 			prevAnimTime = anim.time;
 		}
 
@@ -1116,11 +1115,14 @@ namespace HutongGames.PlayMaker.Actions
 				}
 			}
 
-			// Other wrap modes raise the loop event when the time crosses the clip length.
-			if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length && prevAnimTime < anim.length)
+			// Other wrap modes raise the loop event each time the time crosses a multiple of the clip
+			// length.
+			if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length && Mathf.Floor(anim.time / anim.length) > Mathf.Floor(prevAnimTime / anim.length))
 			{
 				Fsm.Event(loopEvent);
 			}
+
+			prevAnimTime = anim.time;
 		}
 		
 		public override void OnExit()
