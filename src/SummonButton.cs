@@ -187,6 +187,10 @@ public class SummonButton : MonoBehaviour {
 		}
 		
 		isPop = false;
+		// Tablet layout never lifted the parts, so there is nothing to lower.
+		if(Manager.UserProfileManager.LayoutSetting == UILayout.Tablet01) {
+			return;
+		}
 		
 		Vector3 tempVec = buttonFrame.cachedTransform.localPosition;
 		tempVec.y -= IconPopOffsetY;
