@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Reward popup.
@@ -58,7 +59,7 @@ public class RewardPopup : BasicPopup
 			if(pAttributeHash.ContainsKey("ImageScale")) {
 				string[] position = ((string)pAttributeHash["ImageScale"]).Split(',');
 				if(position.Length == 2) {
-					image.cachedTransform.localScale = new Vector3(float.Parse(position[0]), float.Parse(position[1]), 1);
+					image.cachedTransform.localScale = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), 1);
 				}
 			}
 			if(pAttributeHash.ContainsKey("ImagePosition")) {
@@ -66,9 +67,9 @@ public class RewardPopup : BasicPopup
 				if(position.Length == 2) {
 					// Image is placed at z -3 and its background at z -2, keeping the same depth
 					// order between them.
-					image.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -3);
+					image.cachedTransform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -3);
 					if(imageBG)
-						imageBG.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), -2);
+						imageBG.cachedTransform.localPosition = new Vector3(float.Parse(position[0], CultureInfo.InvariantCulture), float.Parse(position[1], CultureInfo.InvariantCulture), -2);
 				}
 			}
 		}
