@@ -60,6 +60,17 @@ namespace Game.Tests
 			Assert.Equal("x 1", SceneBuilder.Label(Manager.PopupManager.GetPopupByType(PopupType.Upgrade), "Label8").text);
 		}
 
+		[Fact]
+		public void TheBaseCellShowsTheLifeOfItsLevel()
+		{
+			Boot();
+			LoadUpgradeTableCells screen = Screen(out _);
+
+			UpgradeCell portal = Cells(screen).Single(c => c.name == "PortalA");
+			Assert.Equal("1500", SceneBuilder.Label(portal, "Attributes/attLabel").text);
+			Assert.Equal("icon_hp_a", portal.transform.Find("Attributes/attIcon").GetComponent<UISprite>().spriteName);
+		}
+
 		/// <summary>Shows the tab, clicks the cell's upgrade button and confirms the popup.</summary>
 		static void Buy(LoadUpgradeTableCells screen, PlayMakerFSM fsm, int tab, string key)
 		{
