@@ -233,6 +233,22 @@ public class ParseFriendController : MonoBehaviour
 							                                         {
 								retrievedUser.friends = new List<ParseObject>(friendListQuery.FindAsync().Result);
 								
+								lock(retrievedUserInfoList)
+								{
+									retrievedUserInfoList.Add(retrievedUser);
+									if( retrievedUserInfoList.Count == MAX_RANDOM_USER_COUNT )
+									{
+										Debug.Log ("complete retrieve user");
+										ParseController.Instance.NeedWait = false;
+										ParseController.Log ("Retrieved Users");
+									}
+								}
+							});
+						}
+						else
+						{
+							lock(retrievedUserInfoList)
+							{
 								retrievedUserInfoList.Add(retrievedUser);
 								if( retrievedUserInfoList.Count == MAX_RANDOM_USER_COUNT )
 								{
@@ -240,16 +256,6 @@ public class ParseFriendController : MonoBehaviour
 									ParseController.Instance.NeedWait = false;
 									ParseController.Log ("Retrieved Users");
 								}
-							});
-						}
-						else
-						{
-							retrievedUserInfoList.Add(retrievedUser);
-							if( retrievedUserInfoList.Count == MAX_RANDOM_USER_COUNT )
-							{
-								Debug.Log ("complete retrieve user");
-								ParseController.Instance.NeedWait = false;
-								ParseController.Log ("Retrieved Users");
 							}
 						}
 					} );
