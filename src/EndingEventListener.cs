@@ -37,6 +37,11 @@ public class EndingEventListener : MonoBehaviour
 	{
 	}
 
+	private void Update()
+	{
+		OnUpdate();
+	}
+
 	/// <summary>
 	/// Slow ストーリーを流すよ
 	/// </summary>
