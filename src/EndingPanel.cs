@@ -48,6 +48,11 @@ public class EndingPanel : MonoBehaviour
 		}
 	}
 
+	public void Update()
+	{
+		OnUpdate();
+	}
+
 	// Update is called once per frame
 	public void OnUpdate()
 	{
