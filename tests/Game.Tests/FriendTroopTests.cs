@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,29 @@ namespace Game.Tests
 			UICamera.Press(button, true);
 			UICamera.Press(button, false);
 			Assert.Equal(3, FriendTroops(scene).Length);
+		}
+
+		[Fact]
+		public void AUnitAddedToTheTroopsTakenIntoTheNextStageReachesTheServerForFriends()
+		{
+			Boot();
+			SceneBuilder.SignUp("Ann", 0);
+			ParseFriendController friends = Manager.Parse.ParseFriend;
+
+			// What the select menu sends as a stage starts: one unit, then the next stage that unit and one more.
+			friends.SyncTroops(new List<UnitData> { new UnitData("G01", 0, 20) });
+			SceneBuilder.RunUntil(() => SavedTroops().Length == 1);
+			friends.SyncTroops(new List<UnitData> { new UnitData("G01", 0, 20), new UnitData("E01", 0, 20) });
+			SceneBuilder.RunUntil(() => SavedTroops().Length == 2);
+
+			Assert.Equal(new[] { "E01", "G01" }, SavedTroops());
+		}
+
+		/// <summary>The unit ids under the player's profile on the server, as a friend's device reads them.</summary>
+		static string[] SavedTroops()
+		{
+			Parse.ParseObject mine = Parse.ParseObject.GetQuery("UserProfile").WhereEqualTo("ID", MunerisController.Instance.TinyID).FirstAsync().Result;
+			return mine.GetRelation<Parse.ParseObject>("Troops").Query.FindAsync().Result.Select(t => t.Get<string>("UnitID")).OrderBy(k => k).ToArray();
 		}
 
 		/// <summary>
