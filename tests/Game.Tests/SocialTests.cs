@@ -143,5 +143,25 @@ namespace Game.Tests
 			Assert.Contains("Ann", shown.transform.Find("lblFrdName").GetComponent<UILabel>().text);
 			SceneBuilder.RunUntil(() => ParseObject.GetQuery("Gift").WhereEqualTo("Read", true).CountAsync().Result == 1);
 		}
+
+		[Fact]
+		public void AfterHoursWithTheGameOpenAGiftSentFromAFriendsRowStillBlocksTheNextGiftForSixHours()
+		{
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Boot();
+			// The game has been open for seven hours when the player signs in.
+			Player.RunFrames(7, 3600f);
+			friend = SceneBuilder.ServerProfile("Bo", FriendCode, 4);
+			SceneBuilder.SignUp("Ann", 1);
+			FriendListItem row = (FriendListItem)UnityEngine.Object.Instantiate(FriendRowPrefab());
+			SceneBuilder.Fill(row, "lblRemainTime");
+			row.Setup(friend, 1);
+			GameObject send = row.transform.Find("SendGift").gameObject;
+			UICamera.Click(send);
+			SceneBuilder.RunUntil(() => ParseObject.GetQuery("Gift").WhereEqualTo("ReceiverID", FriendCode).CountAsync().Result == 1);
+			Player.RunFrames(2);
+
+			Assert.False(send.GetComponent<BoxCollider>().enabled);
+		}
 	}
 }
