@@ -205,7 +205,7 @@ public class SelectMenuSlot : MonoBehaviour {
 			if (mode == SelectMenuUIController.SlotMode.UseItem) {
 				// Only units below their configured summon life can take a recovery item; full
 				// units are greyed out and their collider is disabled so they cannot be tapped.
-				if ( (selectedData as UnitData).SummonLife < int.Parse(slotDef.GetAttributeValue("summonLife")) ) {
+				if ( slotDef.AttributeMap.ContainsKey("summonLife") && (selectedData as UnitData).SummonLife < int.Parse(slotDef.GetAttributeValue("summonLife")) ) {
 					spInfoOverLay.enabled = false;
 					spRecoverLight.enabled = true;
 					spIcon.color = Color.white;
