@@ -118,6 +118,31 @@ namespace Game.Tests
 			Assert.Equal(150f - 30f, enemy.Hp);
 		}
 
+		[Fact]
+		public void AnEnemysRangedHitTakesItsConfiguredPowerOffTheNearestAllyInItsSightNotTheFarthest()
+		{
+			Boot();
+			BattleScene scene = BattleScene.Build();
+			BattleScene.Fighter<Character>(UnitManager.RESOURCE_ENEMY_DIR + "E08", e08 =>
+			{
+				BattleScene.Attack<RangedAttack>(e08, 600f);
+				// An enemy faces the player's side, so its sight reaches toward negative x.
+				e08.transform.Find("Colliders/RangedAttackSight").GetComponent<BoxCollider>().center = new Vector3(-300f, 0f, 0f);
+			});
+			BattleScene.Fighter<Character>(UnitManager.RESOURCE_ARMY_DIR + "G01");
+			Player.RunFrame(0.02f);
+			Character enemy = Spawn(scene, "E08", 600f, UnitOwner.Enemy);
+			Character near = Spawn(scene, "G01", 450f, UnitOwner.Player);
+			Character far = Spawn(scene, "G01", 100f, UnitOwner.Player);
+			Player.RunFrames(2, 0.02f);
+
+			// The attack clip's hit event; the seed keeps the 5% critical roll from coming up.
+			Random.seed = 1;
+			enemy.SendMessage("DoRangedDamage");
+			Assert.Equal(300f - 20f, near.Hp);
+			Assert.Equal(300f, far.Hp);
+		}
+
 		/// <summary>
 		/// Spawns a unit at level 1 at the given x in the front lane, at a depth of its side's band
 		/// there, as a wave or summon does.
