@@ -139,6 +139,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AlliesPickedBeforeGoingBackToTheSkillStepAreStillInTheSlotsWhenThePlayerComesBack()
+		{
+			Boot();
+			Manager.UserProfileManager.RestoreDefaultProfile("slot01");
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.ReloadUserProfile();
+			SceneBuilder.UnitModelPrefabs();
+			OpenSelection();
+			ClickNext();
+			ClickNext();
+
+			// The player swaps G01 for G02, goes back to the skill step and comes again.
+			UICamera.Click(slots.slotList[0].transform.Find("slotButton").gameObject);
+			ClickCell("G02");
+			UICamera.Click(slots.transform.parent.Find("Back").gameObject);
+			Player.RunFrames(2);
+			ClickNext();
+
+			Assert.Equal(new[] { "G02" }, SlotKeys());
+			Assert.Equal(new[] { "G02" }, profile.SelectedArmy);
+		}
+
+		[Fact]
 		public void APlayerWhoOwnsHero02SwitchesToItAndTheSkillStepShowsHero02sSkills()
 		{
 			Boot();
