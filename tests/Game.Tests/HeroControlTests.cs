@@ -93,6 +93,35 @@ namespace Game.Tests
 			Assert.Equal("Special Attack", heroFsm.ActiveStateName);
 		}
 
+		[Fact]
+		public void ClickingASkillBarButtonThatHasNoGlowTweenFiresTheHerosSkill()
+		{
+			Boot();
+			BattleScene scene = BattleScene.HeroSkillAgainstAnEnemy("HEROSP01", out Character enemy);
+			Hero hero = scene.Units.SummonedHero;
+
+			// The skill bar's button as the battle holds it: icon, cool-down layer and glow, no glow
+			// tween; HeroControl binds it to the hero.
+			GameObject skill = SceneBuilder.Button(new GameObject("SkillControl"), "Skill0");
+			SceneBuilder.Fill(skill.AddComponent<SkillButton>(), "skillIcon", "coolDownLayer", "glowBG");
+			new GameObject("MovementControl");
+			SwapLaneButton swap = SceneBuilder.Button(null, "SwapLaneButton").AddComponent<SwapLaneButton>();
+			SceneBuilder.Wire(swap, "unitManager", scene.Units);
+			SceneBuilder.Fill(swap, "bgSprite", "bgCover");
+			HeroControl control = new HeroControl();
+			control.gameObject = SceneBuilder.Target(scene.GameCore);
+			control.swapLaneButton = swap;
+			PlayMakerFSM controlFsm = new GameObject("HeroControl").AddComponent<PlayMakerFSM>();
+			controlFsm.Fsm.AddState("Control", control);
+			controlFsm.Fsm.SetState("Control");
+			Player.RunFrames(2, 0.02f);
+			// The skill's cool-down has run out.
+			control.SpCoolDownTimer[0] = 0f;
+
+			UICamera.Click(skill);
+			Assert.Equal("Special Attack", hero.Fsm.ActiveStateName);
+		}
+
 		/// <summary>
 		/// The hero's FSM as its prefab holds it: MoveCharacter walks it the way its control set, and
 		/// START_SWAP_LANE swaps its lane (SwapLane), then it walks again.
