@@ -157,7 +157,7 @@ public class LoopCombustion : Ammo
     {
         // Parsed per tick; a missing "chance" key or a non-numeric value throws before any unit is
         // processed.
-        chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]]);
+        chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[0]], System.Globalization.CultureInfo.InvariantCulture);
 
         targets.RemoveAll(u => u == null);
 

@@ -90,7 +90,7 @@ public class MindControlSpell : Ammo
     private void ChangeMind()
     {
         Character changedTarget = null;
-        float chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[2]]);
+        float chance = float.Parse(SpecialKeyConfig[KEY_SPECIAL_ATTACK_KEY[2]], System.Globalization.CultureInfo.InvariantCulture);
         float baseRandom = 0;
         // One roll per target is drawn up front so each target's roll is independent of the
         // evaluation order.
@@ -183,7 +183,7 @@ public class MindControlSpell : Ammo
                 {
                     // The unit's MP cost is added back so the free summon does not drain the
                     // player.
-                    MPGenerator.PlayerMP += float.Parse((string)aDefinition.AttributeMap["requireMP"]);
+                    MPGenerator.PlayerMP += float.Parse((string)aDefinition.AttributeMap["requireMP"], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 break;

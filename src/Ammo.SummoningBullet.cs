@@ -92,7 +92,7 @@ public class SummoningBullet : Ammo
 
                 if (aDefinition.AttributeMap.ContainsKey("requireMP"))
                 {
-                    MPGenerator.PlayerMP += float.Parse((string)aDefinition.AttributeMap["requireMP"]);
+                    MPGenerator.PlayerMP += float.Parse((string)aDefinition.AttributeMap["requireMP"], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 break;

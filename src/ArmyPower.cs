@@ -33,7 +33,7 @@ public class ArmyPower : Item
 				if (unit.UnitOwner == UnitOwner.Player)
 				{
 					// affectedValue is a percentage: 50 raises Power 10 to 15.
-					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 					
 					// change Melee - Unit ATK
 					MeleeAttack melee = unit.GetComponent<MeleeAttack>();

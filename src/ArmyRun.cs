@@ -30,7 +30,7 @@ public class ArmyRun : Item
 				if (unit.UnitOwner == UnitOwner.Player)
 				{
 					// The raw affectedValue goes to the buff, which decides how it is applied.
-					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 					BuffData data = new BuffData();
 					data.id = "MoveSpeedBuffData";
 					data.value = boost;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ArmyUnitConfiguration : BaseConfiuration, IConfiguration
@@ -135,12 +136,12 @@ public class ArmyUnitConfiguration : BaseConfiuration, IConfiguration
             }
             	
 			// Hp is reset to the new maximum, so a unit set up again starts at full health.
-			charObj.MaxHp = float.Parse(unitDef.GetAttributeValue(KEY_MAXLIFE));
+			charObj.MaxHp = float.Parse(unitDef.GetAttributeValue(KEY_MAXLIFE), CultureInfo.InvariantCulture);
 			charObj.Hp = charObj.MaxHp;
 			
 			if (charObj is Hero && unitDef.AttributeMap.Contains("lifeRegenRate"))
 			{
-				((Hero) charObj).LifeRegenRate = float.Parse(unitDef.GetAttributeValue("lifeRegenRate"));
+				((Hero) charObj).LifeRegenRate = float.Parse(unitDef.GetAttributeValue("lifeRegenRate"), CultureInfo.InvariantCulture);
 			}
 				
 			if(unitDef.AttributeMap.Contains("lanes"))
@@ -150,16 +151,16 @@ public class ArmyUnitConfiguration : BaseConfiuration, IConfiguration
 				charObj.Lane=(Lanes)Enum.Parse(typeof(Lanes),unitDef.GetAttributeValue("lanes").ToUpper());
 			}
 			
-			charObj.MoveSpeed = float.Parse(unitDef.GetAttributeValue("moveSpeed"));
+			charObj.MoveSpeed = float.Parse(unitDef.GetAttributeValue("moveSpeed"), CultureInfo.InvariantCulture);
 			
 			if (unitDef.AttributeMap["resistCritical"] != null)
 			{
-				charObj.ResistCritical = float.Parse(unitDef.GetAttributeValue("resistCritical"));
+				charObj.ResistCritical = float.Parse(unitDef.GetAttributeValue("resistCritical"), CultureInfo.InvariantCulture);
 			}
 			
 			if (unitDef.AttributeMap["defense"] != null)
 			{
-				charObj.Defense = float.Parse(unitDef.GetAttributeValue("defense"));
+				charObj.Defense = float.Parse(unitDef.GetAttributeValue("defense"), CultureInfo.InvariantCulture);
 			}
 			
 			Dictionary<string, float> dict = new Dictionary<string, float>();
@@ -169,7 +170,7 @@ public class ArmyUnitConfiguration : BaseConfiuration, IConfiguration
 				
 				foreach(string key in dropListDef.AttributeMap.Keys)
 				{
-					dict.Add(key, float.Parse((string)dropListDef.AttributeMap[key]));
+					dict.Add(key, float.Parse((string)dropListDef.AttributeMap[key], CultureInfo.InvariantCulture));
 				}
 			}
 			// Always assigned, even when empty, so a unit set up again loses any drop list from an
@@ -211,27 +212,27 @@ public class ArmyUnitConfiguration : BaseConfiuration, IConfiguration
 				// Level numbers are 1-based, so level 1 reads LevelArray[0].
 				ObjectLevelDefinition levelDef = (ObjectLevelDefinition) unitDef.LevelArray[limitedUnitLevel - 1];
 				
-				charObj.MaxHp =float.Parse(levelDef.GetAttributeValue(KEY_MAXLIFE));
+				charObj.MaxHp =float.Parse(levelDef.GetAttributeValue(KEY_MAXLIFE), CultureInfo.InvariantCulture);
 				charObj.Hp = charObj.MaxHp;
 				
 				if (charObj is Hero && unitDef.AttributeMap.Contains("lifeRegenRate"))
 				{
-					((Hero) charObj).LifeRegenRate = float.Parse(unitDef.GetAttributeValue("lifeRegenRate"));
+					((Hero) charObj).LifeRegenRate = float.Parse(unitDef.GetAttributeValue("lifeRegenRate"), CultureInfo.InvariantCulture);
 				}
 				
 				if(levelDef.GetAttributeValue("moveSpeed") != null)
 				{
-					charObj.MoveSpeed = float.Parse(levelDef.GetAttributeValue("moveSpeed"));
+					charObj.MoveSpeed = float.Parse(levelDef.GetAttributeValue("moveSpeed"), CultureInfo.InvariantCulture);
 				}
 				
 				if (levelDef.GetAttributeValue("resistCritical") != null)
 				{
-					charObj.ResistCritical = float.Parse(levelDef.GetAttributeValue("resistCritical"));
+					charObj.ResistCritical = float.Parse(levelDef.GetAttributeValue("resistCritical"), CultureInfo.InvariantCulture);
 				}
 				
 				if (levelDef.GetAttributeValue("defense") != null)
 				{
-					charObj.Defense = float.Parse(levelDef.GetAttributeValue("defense"));
+					charObj.Defense = float.Parse(levelDef.GetAttributeValue("defense"), CultureInfo.InvariantCulture);
 				}
 				
 				// A skin failure is only logged, so the stats set above still apply.
@@ -297,7 +298,7 @@ public class ArmyUnitConfiguration : BaseConfiuration, IConfiguration
 		
 		if (levelDef.GetAttributeValue(key) != null)
 		{
-			result = float.Parse(levelDef.GetAttributeValue(key));
+			result = float.Parse(levelDef.GetAttributeValue(key), CultureInfo.InvariantCulture);
 		}
 		
 		return result;

@@ -124,8 +124,8 @@ public class BaseConfiuration : Configuration
 		{					
 			// retrieve buff base data
 			Definition singleBuffDef = (Definition) buffsChildObjectMap[buffKey];
-			float duration = float.Parse(singleBuffDef.GetAttributeValue("duration"));				
-			float chance = float.Parse(singleBuffDef.GetAttributeValue("chance"));				
+			float duration = float.Parse(singleBuffDef.GetAttributeValue("duration"), CultureInfo.InvariantCulture);				
+			float chance = float.Parse(singleBuffDef.GetAttributeValue("chance"), CultureInfo.InvariantCulture);				
 			string effect = string.Empty;
 			if (singleBuffDef.AttributeMap.ContainsKey("visualEffectName"))
 			{
@@ -150,7 +150,7 @@ public class BaseConfiuration : Configuration
 				
 				// Each field shares one BuffData template; clones below take a copy before the
 				// next field changes the value.
-				buffData.value = float.Parse(fieldDef.GetAttributeValue("value"));
+				buffData.value = float.Parse(fieldDef.GetAttributeValue("value"), CultureInfo.InvariantCulture);
 				
 				// different type of buff will have different suffix of name.
 				switch(buffKey)

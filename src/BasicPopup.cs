@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 
 /// <summary> 
 /// Basic popup class (it extended from MonoBehaviour). Basic popup use a position value to 
@@ -201,13 +202,12 @@ public class BasicPopup : MonoBehaviour
 		// basic position
 		if (pAttributeHash.ContainsKey(ATTKEY_POPUP_POS))
 		{	
-			// Every position attribute is an "x,y" string parsed with float.Parse, so it depends
-			// on the current culture's decimal separator. Any other number of parts is silently
-			// ignored. z is always forced to -1.
+			// Every position attribute is an "x,y" string parsed with float.Parse. Any other number
+			// of parts is silently ignored. z is always forced to -1.
 			string[] val = ((string) pAttributeHash[ATTKEY_POPUP_POS]).Split(new char[]{','});
 			if (val.Length == 2)
 			{
-				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 			}
 		}				
 		
@@ -224,7 +224,7 @@ public class BasicPopup : MonoBehaviour
 					string[] val = ((string) pAttributeHash[ATTKEY_POPUP_ICON_POS]).Split(new char[]{','});
 					if (val.Length == 2)
 					{
-						icon.cachedTransform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+						icon.cachedTransform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 					}
 				}
 			}	
@@ -264,7 +264,7 @@ public class BasicPopup : MonoBehaviour
 						string[] val = ((string) pAttributeHash[ATTKEY_POPUP_TITLE_POS]).Split(new char[]{','});
 						if (val.Length == 2)
 						{
-							titleLbl.cachedTransform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+							titleLbl.cachedTransform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 						}
 					}
 					
@@ -307,7 +307,7 @@ public class BasicPopup : MonoBehaviour
 						string[] val = ((string) pAttributeHash[ATTKEY_POPUP_MSG_POS]).Split(new char[]{','});
 						if (val.Length == 2)
 						{
-							msgLbl.cachedTransform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+							msgLbl.cachedTransform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 						}
 					}
 					
@@ -381,7 +381,7 @@ public class BasicPopup : MonoBehaviour
 						string[] val = ((string) pAttributeHash[ATTKEY_POPUP_NO_BTN_POS]).Split(new char[]{','});
 						if (val.Length == 2)
 						{
-							cancelBtnGO.transform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+							cancelBtnGO.transform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 						}
 					}
 				}
@@ -421,7 +421,7 @@ public class BasicPopup : MonoBehaviour
 						string[] val = ((string) pAttributeHash[ATTKEY_POPUP_YES_BTN_POS]).Split(new char[]{','});
 						if (val.Length == 2)
 						{
-							confirmBtnGO.transform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+							confirmBtnGO.transform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 						}
 					}
 				}
@@ -447,7 +447,7 @@ public class BasicPopup : MonoBehaviour
 				string[] val = ((string) pAttributeHash[ATTKEY_POPUP_CLOSE_BTN_POS]).Split(new char[]{','});
 				if (val.Length == 2)
 				{
-					closeBtnGO.transform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+					closeBtnGO.transform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 				}
 			}
 		}

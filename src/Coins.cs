@@ -23,7 +23,7 @@ public class Coins : Item
 		if(LevelManager.CurrentLevel != 0){
 	        LevelDefinition levelDef = ConfigGroup.LevelConfig.GetLevel(LevelManager.CurrentLevel);
 	        if(levelDef.LevelSetting.ContainsKey("bonusRate")){      	
-	        	bonusRate = float.Parse(levelDef.LevelSetting["bonusRate"]);        	
+	        	bonusRate = float.Parse(levelDef.LevelSetting["bonusRate"], System.Globalization.CultureInfo.InvariantCulture);        	
 	        }
 		}
 	}

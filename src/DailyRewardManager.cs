@@ -177,7 +177,7 @@ public class DailyRewardManager : MonoBehaviour {
 			}else if(profile.GetItemInfo(UserProfile.ItemDictIndex.Resource).ContainsKey(key)){
 				profile.GetItemInfo(UserProfile.ItemDictIndex.Resource)[key].Qty += 1;
 			}
-			Debug.Log(key+" "+float.Parse((string)itemsDef.AttributeMap[key]));
+			Debug.Log(key+" "+float.Parse((string)itemsDef.AttributeMap[key], System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 	

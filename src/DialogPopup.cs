@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class DialogPopup : BasicPopup
@@ -89,7 +90,7 @@ public class DialogPopup : BasicPopup
 			string[] val = ((string) pAttributeHash[ATTKEY_POPUP_POS]).Split(new char[]{','});
 			if (val.Length == 2)
 			{
-				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(val[0]), float.Parse(val[1]), -1);
+				popupTweenerObject.transform.localPosition = new Vector3(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture), -1);
 			}
 		}				
 		
@@ -321,15 +322,15 @@ public class DialogPopup : BasicPopup
 		Vector3 dstVec =Vector3.zero;
 		if (val.Length == 2)
 		{
-			dstVec.x = float.Parse(val[0]);
-			dstVec.y = float.Parse(val[1]);
+			dstVec.x = float.Parse(val[0], CultureInfo.InvariantCulture);
+			dstVec.y = float.Parse(val[1], CultureInfo.InvariantCulture);
 			dstVec.z = 0;
 		}
 		if (val.Length == 3)
 		{
-			dstVec.x = float.Parse(val[0]);
-			dstVec.y = float.Parse(val[1]);
-			dstVec.z = float.Parse(val[2]);
+			dstVec.x = float.Parse(val[0], CultureInfo.InvariantCulture);
+			dstVec.y = float.Parse(val[1], CultureInfo.InvariantCulture);
+			dstVec.z = float.Parse(val[2], CultureInfo.InvariantCulture);
 		}
 		return dstVec;
 	}

@@ -35,7 +35,7 @@ public class DoubleSummon : Item
 		if (forCheckType.UnitOwner == UnitOwner.Player)
 		{
 	        Debug.Log(GetType() + " trigger Event");
-	        affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+	        affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 
             // Check whether the unit is SummonUnit
             string unitType = unitDef.GetAttributeValue("unitType");
@@ -73,7 +73,7 @@ public class DoubleSummon : Item
 			if (unitDef.AttributeMap.ContainsKey("requireMP"))
             {
                 // Each clone adds its requireMP to PlayerMP: two clones of a 30 MP unit add 60.
-                MPGenerator.PlayerMP += float.Parse((string)unitDef.AttributeMap["requireMP"]);
+                MPGenerator.PlayerMP += float.Parse((string)unitDef.AttributeMap["requireMP"], System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

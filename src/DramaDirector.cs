@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// The Director for Preview in Watching the StoryBoard
@@ -353,7 +354,7 @@ public class DramaDirector : MonoBehaviour
 				// targetValue is "x" or "x,y", a local offset from the target's parent; e.g.
 				// "300,250" places the trigger at (300, 250, 0).
 				string[] offsetStringArray = checkValue.Split(new char[]{','});
-				triggerOffset.x = float.Parse(offsetStringArray[0]);
+				triggerOffset.x = float.Parse(offsetStringArray[0], CultureInfo.InvariantCulture);
 				
 				if (offsetStringArray.Length == 2)
 				{
@@ -728,25 +729,25 @@ public class DramaDirector : MonoBehaviour
 		switch(setupType)
 		{
 			case SETTING_TYPE.HP:
-				actor.Hp = float.Parse(setupValue);
+				actor.Hp = float.Parse(setupValue, CultureInfo.InvariantCulture);
 				
 				break;
 			case SETTING_TYPE.MP:
 				// MP is added to the current value, not assigned; HP, ATK and DEFENSE are
 				// assigned.
-				MPGenerator.PlayerMP += float.Parse(setupValue);
+				MPGenerator.PlayerMP += float.Parse(setupValue, CultureInfo.InvariantCulture);
 				
 				break;
 			case SETTING_TYPE.MP_RATE:
-				mPGenerator.GenMPRate = float.Parse(setupValue);
+				mPGenerator.GenMPRate = float.Parse(setupValue, CultureInfo.InvariantCulture);
 				
 				break;
 			case SETTING_TYPE.ATK:
-				actor.gameObject.GetComponent<MeleeAttack>().Power = float.Parse(setupValue);
+				actor.gameObject.GetComponent<MeleeAttack>().Power = float.Parse(setupValue, CultureInfo.InvariantCulture);
 				
 				break;
 			case SETTING_TYPE.DEFENSE:
-				actor.Defense = float.Parse(setupValue);
+				actor.Defense = float.Parse(setupValue, CultureInfo.InvariantCulture);
 				
 				break;
 			case SETTING_TYPE.SKILL:
@@ -1040,7 +1041,7 @@ public class DramaDirector : MonoBehaviour
 					{
 						spawnPos = envManager.GetPositionOnTargetFloor(spawnPos, int.Parse(pointArray[1]));
 					}
-					spawnPos.x = float.Parse(pointArray[0]);
+					spawnPos.x = float.Parse(pointArray[0], CultureInfo.InvariantCulture);
 				}
 			}
 			

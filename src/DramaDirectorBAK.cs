@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class DramaDirectorBAK : MonoBehaviour {
 
@@ -238,7 +239,7 @@ public class DramaDirectorBAK : MonoBehaviour {
 			// targetValue is "x" or "x,floor"; with no floor the collider keeps y = 0 under the
 			// target's parent, e.g. "12.5,1" puts it at x 12.5 on the height of stage floor 1.
 			string[] xyArray = checkValue.Split(',');
-			fixPos.x = float.Parse(xyArray[0]);
+			fixPos.x = float.Parse(xyArray[0], CultureInfo.InvariantCulture);
 			if (xyArray.Length == 2) {
 				fixPos.y = envManager.GetStageBGPositionY(int.Parse(xyArray[1]));
 			}
@@ -524,17 +525,17 @@ public class DramaDirectorBAK : MonoBehaviour {
 
 		switch(settingType) {
 		case SETTING_TYPE.HP:
-			actor.Hp = float.Parse(setupValue);
+			actor.Hp = float.Parse(setupValue, CultureInfo.InvariantCulture);
 			break;
 		case SETTING_TYPE.MP:
 			// MP adds to the shared pool; the other stat settings replace the value.
-			MPGenerator.PlayerMP += float.Parse(setupValue);
+			MPGenerator.PlayerMP += float.Parse(setupValue, CultureInfo.InvariantCulture);
 			break;
 		case SETTING_TYPE.MP_RATE:
-			mPGenerator.GenMPRate = float.Parse(setupValue);
+			mPGenerator.GenMPRate = float.Parse(setupValue, CultureInfo.InvariantCulture);
 			break;
 		case SETTING_TYPE.DEFENSE:
-			actor.Defense = float.Parse(setupValue);
+			actor.Defense = float.Parse(setupValue, CultureInfo.InvariantCulture);
 			break;
 		case SETTING_TYPE.SKILL:
 			if (setupValue == "LOCK") {
@@ -742,7 +743,7 @@ public class DramaDirectorBAK : MonoBehaviour {
 						// Enemies take the position on the target floor, then x from startPoint.
 						startPos = envManager.GetPositionOnTargetFloor(startPos, int.Parse(xyArray[1]));
 					}
-					startPos.x = float.Parse(xyArray[0]);
+					startPos.x = float.Parse(xyArray[0], CultureInfo.InvariantCulture);
 				}			
 			}
 			unitObject = unitManager.UnitSpawn(actorID, def, startPos, owner, false);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Spawns loot when an enemy dies, caps drops per level, tracks picked coins, gems and items, and
@@ -85,7 +86,7 @@ public class DropItemsManager : MonoBehaviour
 
 		if ( stage.LevelSetting.ContainsKey("bonusRate") )
 		{
-			bonusRate = float.Parse(stage.LevelSetting["bonusRate"]);
+			bonusRate = float.Parse(stage.LevelSetting["bonusRate"], CultureInfo.InvariantCulture);
 		}
 
 		if ( hero == null )
@@ -431,7 +432,7 @@ public class DropItemsManager : MonoBehaviour
 			string appearDurationKey = "appearDuration";
 			if ( itemDef.AttributeMap.ContainsKey(appearDurationKey) )
 			{
-				newItem.SetAppearTime( float.Parse( (string) itemDef.AttributeMap[appearDurationKey] ) );
+				newItem.SetAppearTime( float.Parse( (string) itemDef.AttributeMap[appearDurationKey] , CultureInfo.InvariantCulture) );
 			}
 			// Each instance, template and clone alike, is subscribed to ItemPicked, so each pickup
 			// is credited through that handler.
@@ -464,7 +465,7 @@ public class DropItemsManager : MonoBehaviour
 			{
 				// A probability of 1.0 or more means the item always drops. Basic and regular
 				// items are both checked.
-				if ( float.Parse(kv.Value[KEY_ITEM_PROB]) >= 1.0f )
+				if ( float.Parse(kv.Value[KEY_ITEM_PROB], CultureInfo.InvariantCulture) >= 1.0f )
 				{
 					forceDropItemList.Add(kv.Key);
 				}
@@ -507,13 +508,13 @@ public class DropItemsManager : MonoBehaviour
 		}
 		foreach(KeyValuePair<string, Dictionary<string, string>> kv in deadCharacter.BasicItemDict)
 		{
-			float itemPoint = range + float.Parse(kv.Value[KEY_ITEM_PROB]);
+			float itemPoint = range + float.Parse(kv.Value[KEY_ITEM_PROB], CultureInfo.InvariantCulture);
 			if ( rollDice < itemPoint )
 			{
 				return kv.Key;
 			}
 			
-			range += float.Parse(kv.Value[KEY_ITEM_PROB]);
+			range += float.Parse(kv.Value[KEY_ITEM_PROB], CultureInfo.InvariantCulture);
 		}
 		
 		return null;

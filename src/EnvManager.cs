@@ -86,7 +86,7 @@ public class EnvManager : MonoBehaviour
 		Definition stageDef = levelConfig.GetLevelSetting( currentLevel );
 		if ( stageDef.AttributeMap.ContainsKey("stageWidth") )
 		{
-			floorWidth = float.Parse(stageDef.GetAttributeValue("stageWidth"));
+			floorWidth = float.Parse(stageDef.GetAttributeValue("stageWidth"), System.Globalization.CultureInfo.InvariantCulture);
 		}
 		bgParent = GameObject.Find("StageBG");
 

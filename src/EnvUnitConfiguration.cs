@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Loads environment-unit definitions from an XML asset and applies their stats to characters;
@@ -85,7 +86,7 @@ public class EnvUnitConfiguration : BaseConfiuration, IConfiguration
 				Character targetChar = paramChar;
 				try {
 						if (unitDef.AttributeMap ["maxLife"] != null) {
-								targetChar.MaxHp = float.Parse ((string)unitDef.AttributeMap ["maxLife"]);
+								targetChar.MaxHp = float.Parse ((string)unitDef.AttributeMap ["maxLife"], CultureInfo.InvariantCulture);
 								// Hp is reset to full whenever MaxHp is set, so any damage on a
 								// reused character is discarded.
 								targetChar.Hp = targetChar.MaxHp;
@@ -109,7 +110,7 @@ public class EnvUnitConfiguration : BaseConfiuration, IConfiguration
 								ObjectLevelDefinition levelDef = (ObjectLevelDefinition)unitDef.LevelArray [level - 1];
 	
 								if (levelDef.GetAttributeValue ("maxLife") != null) {
-										targetChar.MaxHp = float.Parse ((string)levelDef.GetAttributeValue ("maxLife", targetChar.MaxHp));
+										targetChar.MaxHp = float.Parse ((string)levelDef.GetAttributeValue ("maxLife", targetChar.MaxHp), CultureInfo.InvariantCulture);
 										targetChar.Hp = targetChar.MaxHp;
 								}									
 								
@@ -119,10 +120,10 @@ public class EnvUnitConfiguration : BaseConfiuration, IConfiguration
 								SetupActionConfig (Melee, unitDef, "melee", "1", level);
 								
 								if (levelDef.GetAttributeValue ("resistCritical") != null)
-										targetChar.ResistCritical = float.Parse ((string)levelDef.GetAttributeValue ("resistCritical", targetChar.ResistCritical));
+										targetChar.ResistCritical = float.Parse ((string)levelDef.GetAttributeValue ("resistCritical", targetChar.ResistCritical), CultureInfo.InvariantCulture);
 	
 								if (levelDef.GetAttributeValue ("defense") != null)
-										targetChar.Defense = float.Parse ((string)levelDef.GetAttributeValue ("defense", targetChar.Defense));
+										targetChar.Defense = float.Parse ((string)levelDef.GetAttributeValue ("defense", targetChar.Defense), CultureInfo.InvariantCulture);
 						}
 				} catch (System.ArgumentException e) {
 						Debug.LogWarning ("** EXCEPTION :" + e.Message + " Configuration Error");
@@ -175,19 +176,19 @@ public class EnvUnitConfiguration : BaseConfiuration, IConfiguration
 						// otherwise uses the buff default; a value missing from both makes
 						// float.Parse throw.
 						if (levelDef.GetAttributeValue ("duration") != null) {
-								data.length = float.Parse (levelDef.GetAttributeValue ("duration"));
+								data.length = float.Parse (levelDef.GetAttributeValue ("duration"), CultureInfo.InvariantCulture);
 						} else {
-								data.length = float.Parse (buffDef.GetAttributeValue ("duration"));
+								data.length = float.Parse (buffDef.GetAttributeValue ("duration"), CultureInfo.InvariantCulture);
 						}
 						if (levelDef.GetAttributeValue ("chance") != null) {
-								data.chance = float.Parse (levelDef.GetAttributeValue ("chance"));
+								data.chance = float.Parse (levelDef.GetAttributeValue ("chance"), CultureInfo.InvariantCulture);
 						} else {
-								data.chance = float.Parse (buffDef.GetAttributeValue ("chance"));
+								data.chance = float.Parse (buffDef.GetAttributeValue ("chance"), CultureInfo.InvariantCulture);
 						}
 						if (levelDef.GetAttributeValue ("value") != null) {
-								data.value = float.Parse (levelDef.GetAttributeValue ("value"));
+								data.value = float.Parse (levelDef.GetAttributeValue ("value"), CultureInfo.InvariantCulture);
 						} else {
-								data.value = float.Parse (buffDef.GetAttributeValue ("value"));
+								data.value = float.Parse (buffDef.GetAttributeValue ("value"), CultureInfo.InvariantCulture);
 						}
 						buffDataList.Add (data);
 						return buffDataList;

@@ -45,7 +45,7 @@ public class FighterPotion : Item
 		}
 		
 		float healingRate = 0f;
-		healingRate = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+		healingRate = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 
         foreach (Character c in unitManager.UnitCounter.PlayerSpawnList.Values)
 		{

@@ -50,8 +50,8 @@ public class FreezeMP : Item
         if (hero != null)
         {
         	// Both attributes must parse as numbers.
-        	float affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"));
-        	float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"));
+        	float affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
+        	float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"), System.Globalization.CultureInfo.InvariantCulture);
         	
         	// to get appropriate buff.
             BuffData data= new BuffData();

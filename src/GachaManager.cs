@@ -240,7 +240,7 @@ public class GachaManager : MonoBehaviour
 				
 				//check rank value(in rankValue config)
 				Definition configRankValue = (Definition)p.Value[i].def.ChildObjectMap["RankValue"];
-				float percentageRankValue = float.Parse(configRankValue.GetAttributeValue("prob"));
+				float percentageRankValue = float.Parse(configRankValue.GetAttributeValue("prob"), System.Globalization.CultureInfo.InvariantCulture);
 				
 				//summarize
 				double existProb = Math.Round(percentageRankValue*percentageBaseValue, 4);

@@ -534,7 +534,7 @@ public class GotchaUIController : MonoBehaviour {
 				// parse, throws.
 				string[] infoKeys = unitDef.GetAttributeValue("displayPosScale").Split(',');
 				zRot = int.Parse(infoKeys[0]);
-				excessScale = float.Parse(infoKeys[1]);
+				excessScale = float.Parse(infoKeys[1], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			unitController.transform.localPosition = new Vector3(zRot, -100, 0);
 			unitController.transform.localScale = Vector3.one * excessScale;

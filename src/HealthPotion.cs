@@ -22,7 +22,7 @@ public class HealthPotion : Item , ISlotItem
 				if (unit.UnitOwner == UnitOwner.Player)
 				{
 					// instantiate BuffData
-					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+					float boost = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 					BuffData data = new BuffData();
 					data.id = "MaxHpData";
 					data.value = boost;

@@ -41,7 +41,7 @@ public class HeroHealPotion : Item {
         if (hero != null) {
             // affectedValue is added as flat hit points, unlike HeroPotion, which reads it as a
             // percentage.
-            float affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+            float affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 
             // A hero already at full health gets nothing, and the potion reports false so it is
             // not used up.

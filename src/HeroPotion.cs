@@ -40,7 +40,7 @@ public class HeroPotion : Item {
 
         // recover hp
         if (hero != null) {
-            float affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+            float affectedValue = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 
             // affectedValue is a percentage of MaxHp, so 30 on a hero with 500 MaxHp heals 150.
             if(hero.MaxHp > hero.Hp)

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -94,7 +95,7 @@ public class HintsPopup : BasicPopup
 				//set direction
 	            if(pAttributeHash.ContainsKey(ATTKEY_DIRECTION))
 	            {
-	                float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION]);
+	                float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION], CultureInfo.InvariantCulture);
 	                arrowSprite.cachedTransform.eulerAngles = new Vector3(0, 0, direction);
 	                // The endpoints are rotated after the offset is added, so the offset is
 	                // rotated too. For example, direction 90 turns the tween end (10,0) into
@@ -137,7 +138,7 @@ public class HintsPopup : BasicPopup
 	            //set direction
 	            if(pAttributeHash.ContainsKey(ATTKEY_DIRECTION))
 	            {
-	                float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION]);
+	                float direction = float.Parse((string)pAttributeHash[ATTKEY_DIRECTION], CultureInfo.InvariantCulture);
 	                imageSprite.cachedTransform.eulerAngles = new Vector3(0, 0, direction);
 	            }
 	        }
@@ -286,16 +287,16 @@ public class HintsPopup : BasicPopup
         Vector3 result = Vector3.zero;
         if (posStr.Length == 2)
         {
-            result.x = float.Parse(posStr[0]);
-            result.y = float.Parse(posStr[1]);
+            result.x = float.Parse(posStr[0], CultureInfo.InvariantCulture);
+            result.y = float.Parse(posStr[1], CultureInfo.InvariantCulture);
             result.z = 0;
         }
 
         if (posStr.Length == 3)
         {
-            result.x = float.Parse(posStr[0]);
-            result.y = float.Parse(posStr[1]);
-            result.z = float.Parse(posStr[2]);
+            result.x = float.Parse(posStr[0], CultureInfo.InvariantCulture);
+            result.y = float.Parse(posStr[1], CultureInfo.InvariantCulture);
+            result.z = float.Parse(posStr[2], CultureInfo.InvariantCulture);
         }
 
         return result;

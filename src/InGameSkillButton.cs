@@ -50,9 +50,9 @@ public class InGameSkillButton : InGameSlotButton, IComparable<InGameSkillButton
             ObjectLevelDefinition ald = (ObjectLevelDefinition) spDef.LevelArray[((SkillData)skillData).Level -1 ];
             string cdAttribute = ald.GetAttributeValue("attackCoolDown");
             if(cdAttribute != null){
-                maxCDTime = float.Parse(cdAttribute);
+                maxCDTime = float.Parse(cdAttribute, System.Globalization.CultureInfo.InvariantCulture);
             }else{
-                maxCDTime = float.Parse((string)spDef.AttributeMap["attackCoolDown"]);
+                maxCDTime = float.Parse((string)spDef.AttributeMap["attackCoolDown"], System.Globalization.CultureInfo.InvariantCulture);
             }
         }else{
             // Skills fall back to a 1 second cooldown when none is configured.

@@ -144,7 +144,7 @@ public class InGameSlotButton : MonoBehaviour {
             }
             
             if(def.AttributeMap.ContainsKey("coolDownTime")){
-                maxCDTime = float.Parse((string)def.AttributeMap["coolDownTime"]);
+                maxCDTime = float.Parse((string)def.AttributeMap["coolDownTime"], System.Globalization.CultureInfo.InvariantCulture);
             }else{
                 // With no "coolDownTime" attribute the cooldown is 0.
                 maxCDTime = 0f;

@@ -127,7 +127,7 @@ public class InfomationPopup : BasicPopup
 			attributeValueList[2].text = atkDmgString;
 			
             float moveSpeed = 0;
-            float.TryParse(unitDef.GetAttributeValue("moveSpeed"), out moveSpeed);
+            float.TryParse(unitDef.GetAttributeValue("moveSpeed"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out moveSpeed);
             // Thresholds: below 0.6 is a, below 0.8 is b, below 1.9 is c, and anything else is d.
             // A missing or unparsable moveSpeed stays 0, which gives a.
             if (moveSpeed < 0.6f) spMoveSpeedIcon.spriteName = "icon_attribute_speed_a";
@@ -343,7 +343,7 @@ public class InfomationPopup : BasicPopup
 			string[] pos = posRatio.Split(',');
 			
 			displayPosX = int.Parse(pos[0]);
-			ratio = float.Parse(pos[1]);
+			ratio = float.Parse(pos[1], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		else
 		{

@@ -146,11 +146,10 @@ public class LevelManager : MonoBehaviour
                 LevelDefinition currentLevelDef = ConfigGroup.LevelConfig.GetLevel(CurrentLevel);
 
                 // If there is no "timeLimit" entry, the timer keeps whatever limit it already had.
-                // Single.Parse uses the current culture and throws on text it cannot parse, so a
-                // bad value stops Awake here.
+                // Single.Parse throws on text it cannot parse, so a bad value stops Awake here.
                 if (currentLevelDef.LevelSetting.ContainsKey("timeLimit"))
                 {
-                    gameTimer.TimeLimit = Single.Parse(currentLevelDef.LevelSetting["timeLimit"]);
+                    gameTimer.TimeLimit = Single.Parse(currentLevelDef.LevelSetting["timeLimit"], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 // M3 trace

@@ -23,7 +23,7 @@ public class LuckyPotion : Item {
 
         Debug.Log(this.GetType() + " trigger Event");
         // Reads AttributeMap directly, so a missing key makes float.Parse throw.
-        affectedValue = float.Parse((string)ItemDef.AttributeMap["affectedValue"]);
+        affectedValue = float.Parse((string)ItemDef.AttributeMap["affectedValue"], System.Globalization.CultureInfo.InvariantCulture);
         dropItemManager.BonusRound = affectedValue;
         return true;
     }

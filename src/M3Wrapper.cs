@@ -340,13 +340,13 @@ public class M3Wrapper : MonoBehaviour {
 		string TotalMoneyPaid = Manager.UserProfileManager.GetKeyPairConfig("PaidMoneyTotal");
 		float totalMoney = (TotalMoneyPaid == null) ? 0 : float.Parse(TotalMoneyPaid);
 		string tmpPrice = purchaseData.GetAttributeValue("price");
-		totalMoney += float.Parse(tmpPrice.Substring(3));
+		totalMoney += float.Parse(tmpPrice.Substring(3), System.Globalization.CultureInfo.InvariantCulture);
 		Manager.UserProfileManager.AddKeyPairConfig("PaidMoneyTotal", totalMoney.ToString());
 
 		TotalMoneyPaid = Manager.UserProfileManager.GetKeyPairConfig("PaidGemsTotal");
 		totalMoney = (TotalMoneyPaid == null) ? 0 : float.Parse(TotalMoneyPaid);
 		string tmpQT = purchaseData.GetAttributeValue("quantity");
-		totalMoney += float.Parse(tmpQT);
+		totalMoney += float.Parse(tmpQT, System.Globalization.CultureInfo.InvariantCulture);
 		Manager.UserProfileManager.AddKeyPairConfig("PaidGemsTotal", totalMoney.ToString());
 
 

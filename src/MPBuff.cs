@@ -24,7 +24,7 @@ public class MPBuff : Buff {
 		Definition def = ConfigGroup.GameConfig.GetDefinitionByInternalKey("mpGeneratorLevel");
 		// The base rate is read from config for the generator's current level.
 		ObjectLevelDefinition objLevelDef = (ObjectLevelDefinition)def.LevelArray[mpGenerator.CurrentMPLevel];
-		orginialGenMPRate = double.Parse(objLevelDef.GetAttributeValue("genRateInSecond"));
+		orginialGenMPRate = double.Parse(objLevelDef.GetAttributeValue("genRateInSecond"), System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	public override void AddBuff (BuffData buff)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -120,7 +121,7 @@ public class MPGenerator : MonoBehaviour {
 			LevelDefinition levelDef = levelConfig.GetLevel(currentLevel);
 			
 			if (GlobalConfig.ENABLE_MP_CHECK)
-				playerMP 		= float.Parse(levelDef.LevelSetting["defaultMP"]);
+				playerMP 		= float.Parse(levelDef.LevelSetting["defaultMP"], CultureInfo.InvariantCulture);
 			else
 				playerMP 		= 0;
 			
@@ -136,9 +137,9 @@ public class MPGenerator : MonoBehaviour {
 			// The profile stores a 1-based level number, while currentMPLevel indexes LevelArray
 			// from 0.
 			currentMPLevel	= int.Parse(levelAttributeDef.LevelNum) - 1;			
-			genMPRate 		= double.Parse(levelAttributeDef.GetAttributeValue("genRateInSecond"));
-			requireMP		= double.Parse(levelAttributeDef.GetAttributeValue("requireMP"));
-			capacity		= double.Parse(levelAttributeDef.GetAttributeValue("capacity"));
+			genMPRate 		= double.Parse(levelAttributeDef.GetAttributeValue("genRateInSecond"), CultureInfo.InvariantCulture);
+			requireMP		= double.Parse(levelAttributeDef.GetAttributeValue("requireMP"), CultureInfo.InvariantCulture);
+			capacity		= double.Parse(levelAttributeDef.GetAttributeValue("capacity"), CultureInfo.InvariantCulture);
 				
 			enemyData.CurrentMP = playerMP;
 			enemyData.GenMPRate = genMPRate;
@@ -178,9 +179,9 @@ public class MPGenerator : MonoBehaviour {
 			playerMP = Mathf.Max(0, playerMP);
 						
 			ObjectLevelDefinition levelAttributeDef = (ObjectLevelDefinition)mpDef.LevelArray[currentMPLevel];
-			genMPRate 		= double.Parse(levelAttributeDef.GetAttributeValue("genRateInSecond"));
-			requireMP 		= double.Parse(levelAttributeDef.GetAttributeValue("requireMP"));
-			capacity		= double.Parse(levelAttributeDef.GetAttributeValue("capacity"));
+			genMPRate 		= double.Parse(levelAttributeDef.GetAttributeValue("genRateInSecond"), CultureInfo.InvariantCulture);
+			requireMP 		= double.Parse(levelAttributeDef.GetAttributeValue("requireMP"), CultureInfo.InvariantCulture);
+			capacity		= double.Parse(levelAttributeDef.GetAttributeValue("capacity"), CultureInfo.InvariantCulture);
 			if(genMPRateChangeEvent != null) {
 				genMPRateChangeEvent(UnitOwner.Player, (float) genMPRate);
 			}

@@ -582,7 +582,7 @@ public class MapPanel : MonoBehaviour
 				// position.
 				if(pos.Length == 2)
 				{
-					button.transform.localPosition = new Vector3(float.Parse(pos[0]),float.Parse(pos[1]),0);
+					button.transform.localPosition = new Vector3(float.Parse(pos[0], System.Globalization.CultureInfo.InvariantCulture),float.Parse(pos[1], System.Globalization.CultureInfo.InvariantCulture),0);
 				}
 					
 				//set boss hero label and sprites

@@ -401,7 +401,7 @@ public class MapUIController : MonoBehaviour {
                 }
                 string[] vecXY = pos.Split(',');
                 if (vecXY.Length == 2) {
-                    obj.transform.localPosition = new Vector3(float.Parse(vecXY[0]), float.Parse(vecXY[1]), 0.0f);
+                    obj.transform.localPosition = new Vector3(float.Parse(vecXY[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(vecXY[1], System.Globalization.CultureInfo.InvariantCulture), 0.0f);
                 }
 
                 string buttonSprite = "btn_map_green";
@@ -417,7 +417,7 @@ public class MapUIController : MonoBehaviour {
                             case "scale" :
                                 // A "scale" token must be followed by its value. If "scale" is the
                                 // last token, reading j + 1 throws.
-                                float value = float.Parse(specialMark[j + 1]);
+                                float value = float.Parse(specialMark[j + 1], System.Globalization.CultureInfo.InvariantCulture);
                                 obj.transform.localScale = new Vector3(value,value,1);
                                 break;
                             default :

@@ -309,7 +309,7 @@ public class ReviveManager : MonoBehaviour
     private void AddInvincibleBuff()
     {
         // Invicible buff
-        float duration = float.Parse(ConfigGroup.ItemConfig.GetDefinitionByInternalKey("CI03").GetAttributeValue("affectedDuration"));
+        float duration = float.Parse(ConfigGroup.ItemConfig.GetDefinitionByInternalKey("CI03").GetAttributeValue("affectedDuration"), System.Globalization.CultureInfo.InvariantCulture);
         BuffData armorBuff = new BuffData();
         armorBuff.id = "Armor";
         // An armor value this large works as invincibility for the buff's length.

@@ -187,7 +187,7 @@ public class ScienceLabAnimationController : MonoBehaviour
 
                 string[] sliceData = data.Split(',');
                 xPos = int.Parse(sliceData[0]);
-                modelScale = float.Parse(sliceData[1]);
+                modelScale = float.Parse(sliceData[1], System.Globalization.CultureInfo.InvariantCulture);
             }
 
             unitController.transform.localPosition = new Vector3(xPos, -100, 0);

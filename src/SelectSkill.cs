@@ -54,7 +54,7 @@ public class SelectSkill : SelectPanel
                 {
                     if (entry.Value.HasAttribute(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[a]))
                     {
-                        damageValue += float.Parse(entry.Value.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[a])) * float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[a]));
+                        damageValue += float.Parse(entry.Value.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[a]), System.Globalization.CultureInfo.InvariantCulture) * float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[a]), System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -549,9 +549,7 @@ public class SelectionController : MonoBehaviour
 				if (tempSkill.AttributeMap["upgradeAttribute"] != null &&
 				    pair.Value.GetAttributeValue((string)tempSkill.AttributeMap["upgradeAttribute"]) != null)
 				{
-					// float.Parse uses the current culture, so a decimal comma locale can read
-					// these stat strings in a different way.
-					nameAttributeValue = float.Parse(pair.Value.GetAttributeValue((string)tempSkill.AttributeMap["upgradeAttribute"]));
+					nameAttributeValue = float.Parse(pair.Value.GetAttributeValue((string)tempSkill.AttributeMap["upgradeAttribute"]), System.Globalization.CultureInfo.InvariantCulture);
 
 					if (tempSkill.AttributeMap[(string)tempSkill.AttributeMap["upgradeAttribute"]] == null)
 					{
@@ -573,8 +571,8 @@ public class SelectionController : MonoBehaviour
 						if (tempSkill.AttributeMap[(object)ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]] != null)
 						{
 							nameAttributeValue += (float.Parse(
-								pair.Value.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]))
-							                      * float.Parse(tempSkill.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i])));
+								pair.Value.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]), System.Globalization.CultureInfo.InvariantCulture)
+							                      * float.Parse(tempSkill.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]), System.Globalization.CultureInfo.InvariantCulture));
 
 
 							if (tempSkill.AttributeMap[(object)ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]] == null)

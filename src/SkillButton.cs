@@ -63,7 +63,7 @@ public class SkillButton : MonoBehaviour, IComparable<SkillButton> {
 		if(spDef.GetAttributeValue("attackCoolDown") != null){
 			// Without this attribute cooldown defaults to 1 so the fill division never divides by
 			// zero.
-			maxCDTime = float.Parse((string)spDef.AttributeMap["attackCoolDown"]);
+			maxCDTime = float.Parse((string)spDef.AttributeMap["attackCoolDown"], System.Globalization.CultureInfo.InvariantCulture);
 		} else {
 			maxCDTime = 1f;
 		}

@@ -21,7 +21,7 @@ public class SkillPower : Item {
 
             if (args[key] is Hero) {
                 Hero hero = (Hero)args[key];
-                float percentage = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+                float percentage = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
 
                 foreach (Definition skillDef in hero.SpDef) {
                     ArrayList skillLvList = skillDef.LevelArray;
@@ -31,7 +31,7 @@ public class SkillPower : Item {
 
                         for (int j = 0; j < SpConfig.KEY_ATTACK_DAMAGE.Length; j++) {
                             if (spLevelDef.HasAttribute(SpConfig.KEY_ATTACK_DAMAGE[j])) {
-                                float damage = float.Parse(spLevelDef.GetAttributeValue(SpConfig.KEY_ATTACK_DAMAGE[j]));
+                                float damage = float.Parse(spLevelDef.GetAttributeValue(SpConfig.KEY_ATTACK_DAMAGE[j]), System.Globalization.CultureInfo.InvariantCulture);
                                 // set new value
                                 spLevelDef.SetAttributeValue(SpConfig.KEY_ATTACK_DAMAGE[j], (damage + (damage * percentage * 0.01f)).ToString());
                             }

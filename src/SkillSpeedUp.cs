@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// On hero summon, passively raises the skill cooldown speed. When pressed, adds a timed cooldown
@@ -28,12 +29,12 @@ public class SkillSpeedUp : Item {
 
                 if (args[key] is Hero) {
                     Hero hero = (Hero)args[key];
-                    float v = float.Parse(itemDef.GetAttributeValue("affectedValue"));
+                    float v = float.Parse(itemDef.GetAttributeValue("affectedValue"), CultureInfo.InvariantCulture);
                     // Level 1 keeps the base value; higher levels read LevelArray[ItemLevel - 1].
                     if (ItemLevel - 1 > 0) {
                         ObjectLevelDefinition obj = (ObjectLevelDefinition)itemDef.LevelArray[ItemLevel - 1];
                         if (obj != null)
-                            v = float.Parse(obj.GetAttributeValue("affectedValue"));
+                            v = float.Parse(obj.GetAttributeValue("affectedValue"), CultureInfo.InvariantCulture);
                     }
 
                     PlayMakerFSM gamePlayFSM = GameObject.Find("GameCore").GetComponent<PlayMakerFSM>();
@@ -45,8 +46,8 @@ public class SkillSpeedUp : Item {
         else if (eventType == GameEventType.PlayerPressItem) {
 
             string attributeKey = itemDef.GetAttributeValue("affectedKey");
-            float value = float.Parse(itemDef.GetAttributeValue("affectedValue"));
-            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"));
+            float value = float.Parse(itemDef.GetAttributeValue("affectedValue"), CultureInfo.InvariantCulture);
+            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"), CultureInfo.InvariantCulture);
             string targetName = "Player";
             if (itemDef.AttributeMap.ContainsKey("target"))
                 targetName = itemDef.GetAttributeValue("target");

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -94,10 +95,10 @@ public class SpecialAttackConfiguration : Configuration {
 		
 		// The damage attribute must exist at this level for the chosen attack type; the critical
 		// rate is optional and keeps its old value if absent.
-		action.Power = float.Parse(attackLevelDef.GetAttributeValue(KEY_ATTACK_DAMAGE[(int) attackType]));
+		action.Power = float.Parse(attackLevelDef.GetAttributeValue(KEY_ATTACK_DAMAGE[(int) attackType]), CultureInfo.InvariantCulture);
 		
 		if (attackLevelDef.HasAttribute(KEY_ATTACK_CRITICAL[(int) attackType])) {
-			action.CriticalRate = float.Parse(attackLevelDef.GetAttributeValue(KEY_ATTACK_CRITICAL[(int) attackType]));
+			action.CriticalRate = float.Parse(attackLevelDef.GetAttributeValue(KEY_ATTACK_CRITICAL[(int) attackType]), CultureInfo.InvariantCulture);
 		}
 		
 		// Null when the attack has no "buff" child.
@@ -144,21 +145,21 @@ public class SpecialAttackConfiguration : Configuration {
 			newBuffData.visualEffectAnchor = buffDef.AttributeMap.ContainsKey("visualEffectAnchor") ? buffDef.GetAttributeValue("visualEffectAnchor") : "Center";
 			newBuffData.name = buffDef.GetAttributeValue("name");
 			if(levelDef.GetAttributeValue("duration") != null) {
-				newBuffData.length = float.Parse(levelDef.GetAttributeValue("duration"));
+				newBuffData.length = float.Parse(levelDef.GetAttributeValue("duration"), CultureInfo.InvariantCulture);
 			} else {
-				newBuffData.length = float.Parse(buffDef.GetAttributeValue("duration"));	
+				newBuffData.length = float.Parse(buffDef.GetAttributeValue("duration"), CultureInfo.InvariantCulture);	
 			}
 			
 			if(levelDef.GetAttributeValue("chance") != null) {
-				newBuffData.chance = float.Parse(levelDef.GetAttributeValue("chance"));
+				newBuffData.chance = float.Parse(levelDef.GetAttributeValue("chance"), CultureInfo.InvariantCulture);
 			} else {
-				newBuffData.chance = float.Parse(buffDef.GetAttributeValue("chance"));	
+				newBuffData.chance = float.Parse(buffDef.GetAttributeValue("chance"), CultureInfo.InvariantCulture);	
 			}
 			
 			if(levelDef.GetAttributeValue("value") != null) {
-				newBuffData.value = float.Parse(levelDef.GetAttributeValue("value"));
+				newBuffData.value = float.Parse(levelDef.GetAttributeValue("value"), CultureInfo.InvariantCulture);
 			} else {
-				newBuffData.value = float.Parse(buffDef.GetAttributeValue("value"));	
+				newBuffData.value = float.Parse(buffDef.GetAttributeValue("value"), CultureInfo.InvariantCulture);	
 			}
 			
 			buffDataList.Add(newBuffData);

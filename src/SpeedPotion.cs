@@ -27,8 +27,8 @@ public class SpeedPotion : Item {
         if (eventType == GameEventType.PlayerPressItem) {
 
             string attributeKey = itemDef.GetAttributeValue("affectedKey");
-            float value = float.Parse(itemDef.GetAttributeValue("affectedValue"));
-            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"));
+            float value = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
+            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"), System.Globalization.CultureInfo.InvariantCulture);
 
             if (args[ItemArgsKey.EventSender] == null) {
                 Debug.Log("sender is null");

@@ -150,7 +150,7 @@ public class SummonButton : MonoBehaviour {
 		if(unitDef.GetAttributeValue("coolDownTime") != null){
 			// A missing coolDownTime gives 0, and then UpdateCoolDownLayer divides by zero, giving
 			// infinity or NaN.
-			maxCDTime = float.Parse((string)unitDef.AttributeMap["coolDownTime"]);
+			maxCDTime = float.Parse((string)unitDef.AttributeMap["coolDownTime"], System.Globalization.CultureInfo.InvariantCulture);
 		}else{
 			maxCDTime = 0f;
 		}

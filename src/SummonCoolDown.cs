@@ -25,8 +25,8 @@ public class SummonCoolDown : Item {
         if (args[ItemArgsKey.EventSender] != null) {
 
             // affectedValue is the percentage and affectedDuration is the buff length.
-            float percentage = float.Parse(itemDef.GetAttributeValue("affectedValue"));
-            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"));
+            float percentage = float.Parse(itemDef.GetAttributeValue("affectedValue"), System.Globalization.CultureInfo.InvariantCulture);
+            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"), System.Globalization.CultureInfo.InvariantCulture);
 
             BuffData buffData = new BuffData();
             buffData.id = "SummonCoolDown";

@@ -44,7 +44,7 @@ public class SuperArmorPotion : Item
         // wasted.
         if (hero != null && hero.GetComponent<InvincibleBuff>() == null)
         {
-            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"));
+            float duration = float.Parse(itemDef.GetAttributeValue("affectedDuration"), System.Globalization.CultureInfo.InvariantCulture);
             BuffData buffData = new BuffData();
             buffData.id = "Armor";
             buffData.value = 100000;

@@ -135,7 +135,7 @@ public class TutorialPopup : BasicPopup
 			// Positions must be "x,y"; any other form leaves the box where it is, and the message
 			// still shows.
 			if(position.Length == 2) {
-				dialogBox.cachedTransform.localPosition = new Vector3(float.Parse(position[0]), float.Parse(position[1]), 0);
+				dialogBox.cachedTransform.localPosition = new Vector3(float.Parse(position[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(position[1], System.Globalization.CultureInfo.InvariantCulture), 0);
 				dialogBoxMoveEnd();
 			} else
 				dialogBoxMoveEnd();

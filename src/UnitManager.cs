@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Runs the battle scene: builds the unit pools, places both bases, the hero and the starting
@@ -209,9 +210,9 @@ public class UnitManager : MonoBehaviour
                         string[] aStrSpawnXYZ = spawnXYZ.Split(',');
 
                         //3軸分の座標を取り出す
-                        float spawnX = float.Parse(aStrSpawnXYZ[0]);
-                        float spawnY = float.Parse(aStrSpawnXYZ[1]);
-                        float spawnZ = float.Parse(aStrSpawnXYZ[2]);
+                        float spawnX = float.Parse(aStrSpawnXYZ[0], CultureInfo.InvariantCulture);
+                        float spawnY = float.Parse(aStrSpawnXYZ[1], CultureInfo.InvariantCulture);
+                        float spawnZ = float.Parse(aStrSpawnXYZ[2], CultureInfo.InvariantCulture);
 
                         Vector3 spawnPos = new Vector3(spawnX, spawnY, spawnZ);
 
@@ -554,7 +555,7 @@ public class UnitManager : MonoBehaviour
                 remainMp = MPGenerator.PlayerMP;
                 // Unlike UnitSpawn, this requires requireMP to be present. If it is missing, the
                 // parse throws.
-                canSummon = (remainMp > Single.Parse((string)unitDef.AttributeMap["requireMP"]));
+                canSummon = (remainMp > Single.Parse((string)unitDef.AttributeMap["requireMP"], CultureInfo.InvariantCulture));
             }
         }
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Shop button for units, heroes, bases, supports and special skills; adds health and attack text
@@ -279,7 +280,7 @@ public class UpgradeAlliesButton : UpgradeButton
                 ObjectLevelDefinition currentDef = config.GetSpecificLevel(def.Key, currentLevel);
                 if (def.AttributeMap["upgradeAttribute"] != null && currentDef.GetAttributeValue((string)def.AttributeMap["upgradeAttribute"]) != null)
                 {
-                    damageAmount = float.Parse(currentDef.GetAttributeValue((string)def.AttributeMap["upgradeAttribute"]));
+                    damageAmount = float.Parse(currentDef.GetAttributeValue((string)def.AttributeMap["upgradeAttribute"]), CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -290,8 +291,8 @@ public class UpgradeAlliesButton : UpgradeButton
                             // KEY_ATTACK_DAMAGE and KEY_ATTACK_HIT_COUNT are paired by index and
                             // must be the same length. Hit counts come from the definition, not
                             // from the level.
-                            damageAmount += float.Parse(currentDef.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i])) *
-                                float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]));
+                            damageAmount += float.Parse(currentDef.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]), CultureInfo.InvariantCulture) *
+                                float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]), CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -319,7 +320,7 @@ public class UpgradeAlliesButton : UpgradeButton
 
                 if (def.AttributeMap["upgradeAttribute"] != null && overrideValue != null)
                 {
-                    damageAmount = float.Parse(overrideValue);
+                    damageAmount = float.Parse(overrideValue, CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -327,8 +328,8 @@ public class UpgradeAlliesButton : UpgradeButton
                     {
                         if (def.AttributeMap[ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]] != null)
                         {
-                            damageAmount += float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i])) * 
-                                 float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]));
+                            damageAmount += float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]), CultureInfo.InvariantCulture) * 
+                                 float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]), CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -359,8 +360,8 @@ public class UpgradeAlliesButton : UpgradeButton
             {
                 if (currentDef.HasAttribute(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]))
                 {
-                    damageAmount += float.Parse(currentDef.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i])) *
-                        float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]));
+                    damageAmount += float.Parse(currentDef.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]), CultureInfo.InvariantCulture) *
+                        float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]), CultureInfo.InvariantCulture);
                 }
             }
             atkText = damageAmount.ToString();

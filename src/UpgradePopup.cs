@@ -297,7 +297,7 @@ public class UpgradePopup : BasicPopup
 
 
     // 비용이 부족하면 가격을 빨간색으로 표시한다.
-    if(currentCurrency < float.Parse(infoLabels[(int)InfoLabel.Price].text)){
+    if(currentCurrency < float.Parse(infoLabels[(int)InfoLabel.Price].text, System.Globalization.CultureInfo.InvariantCulture)){
       warningIcon.enabled = false;
       infoLabels[(int)InfoLabel.Price].color = Color.red;
     }
@@ -324,8 +324,8 @@ public class UpgradePopup : BasicPopup
       float damage = 0;
       for (int i = 0; i < ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE.Length; ++i) {
         if (objDef.HasAttribute(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i])) {
-          damage += float.Parse(objDef.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i])) * 
-                    float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]));
+          damage += float.Parse(objDef.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_DAMAGE[i]), System.Globalization.CultureInfo.InvariantCulture) * 
+                    float.Parse(def.GetAttributeValue(ConfigGroup.SpConfig.KEY_ATTACK_HIT_COUNT[i]), System.Globalization.CultureInfo.InvariantCulture);
         }
       }
       infoLabels[(int)labelIndex].text = damage.ToString();

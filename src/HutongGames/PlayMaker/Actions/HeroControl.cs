@@ -81,11 +81,11 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				if(cooldown!= null)
 				{
-					spCoolDownTimer.Add(float.Parse(cooldown));
+					spCoolDownTimer.Add(float.Parse(cooldown, System.Globalization.CultureInfo.InvariantCulture));
 				}
 				else
 				{
-					spCoolDownTimer.Add(float.Parse((string)sp.AttributeMap["attackCoolDown"]));
+					spCoolDownTimer.Add(float.Parse((string)sp.AttributeMap["attackCoolDown"], System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 			spLevelCoolDown = new List<float>(spCoolDownTimer);

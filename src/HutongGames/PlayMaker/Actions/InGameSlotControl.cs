@@ -54,7 +54,7 @@ namespace HutongGames.PlayMaker.Actions {
 			summonInterval=Fsm.GetFsmFloat("summonInterval");
 			// Overwrites any value set in the FSM with the config's summonCoolDownTime, so a
 			// SUMMON_LOCK written earlier is cleared on each entry.
-			summonInterval.Value=float.Parse((string)s.AttributeMap["summonCoolDownTime"]);
+			summonInterval.Value=float.Parse((string)s.AttributeMap["summonCoolDownTime"], System.Globalization.CultureInfo.InvariantCulture);
 
 			List<InGameSlotButton> tmp=new List<InGameSlotButton>();
 			var slotTmp=Fsm.GetOwnerDefaultTarget(slotButtonGroup);

@@ -39,7 +39,7 @@ namespace HutongGames.PlayMaker.Actions {
 			var s=ConfigGroup.GameConfig.GetDefinitionByInternalKey("game");
 			var summonInterval=Fsm.GetFsmFloat("summonInterval");
 			// Seeds the FSM summonInterval from config before InGameSlotControl reads it.
-			summonInterval.Value=float.Parse((string)s.AttributeMap["summonCoolDownTime"]);
+			summonInterval.Value=float.Parse((string)s.AttributeMap["summonCoolDownTime"], System.Globalization.CultureInfo.InvariantCulture);
 			slotButton=new List<InGameSlotButton>();
 			for(int i=0;i<userProfile.SelectedInGameSlot.Count;i++) {
 				if(userProfile.SelectedInGameSlot[i] is UnitData) {

@@ -49,7 +49,7 @@ namespace HutongGames.PlayMaker.Actions
 					// Point format is "x,floor": x is used as is, y comes from that floor's
 					// position.
 					startPointY = envManager.GetPositionOnTargetFloor (actorTransform.localPosition, int.Parse (tmpPoint [1])).y;
-					startPointX = float.Parse(tmpPoint[0]);
+					startPointX = float.Parse(tmpPoint[0], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}else{
 				startPointY = actorTransform.localPosition.y;
@@ -60,12 +60,12 @@ namespace HutongGames.PlayMaker.Actions
 				string[] tmpPoint = actionDefinition.GetAttributeValue ("endPoint").Split (new char[] {','});
 				if (tmpPoint.Length == 2) {
 					endPointY = envManager.GetPositionOnTargetFloor (actorTransform.localPosition, int.Parse (tmpPoint [1])).y;
-					endPointX = float.Parse(tmpPoint[0]);
+					endPointX = float.Parse(tmpPoint[0], System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 
 			if (actionDefinition.AttributeMap["speed"] != null) {
-				speed = float.Parse(actionDefinition.GetAttributeValue("speed"));
+				speed = float.Parse(actionDefinition.GetAttributeValue("speed"), System.Globalization.CultureInfo.InvariantCulture);
 			}
 
 

@@ -33,7 +33,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			switch (type) {
 			case SETTING_TYPE.DEFENSE:
-				character.Defense = float.Parse(tmpValue);
+				character.Defense = float.Parse(tmpValue, System.Globalization.CultureInfo.InvariantCulture);
 				break;
 			case SETTING_TYPE.SKILL:						
 				// Values other than "LOCK"/"UNLOCK" leave the skill state unchanged.

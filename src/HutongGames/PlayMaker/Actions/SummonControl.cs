@@ -60,7 +60,7 @@ public class SummonControl : FsmStateAction
       // elsewhere on that variable is what PressedSummonButton sees.
       summonInterval = this.Fsm.GetFsmFloat("summonInterval");
       // Config value is a string; float.Parse throws if the key holds non-numeric text.
-      summonInterval.Value = float.Parse((string)gameConfig.AttributeMap["summonCoolDownTime"]);
+      summonInterval.Value = float.Parse((string)gameConfig.AttributeMap["summonCoolDownTime"], System.Globalization.CultureInfo.InvariantCulture);
 
       //Grab summon button and auto hero buttons
       var buttonList = new List<SummonButton>();
@@ -357,7 +357,7 @@ public class SummonControl : FsmStateAction
       //Setup global layout settings
       Definition gameConfig = ConfigGroup.GameConfig.GetDefinitionByInternalKey("game");
       var summonInterval = this.Fsm.GetFsmFloat("summonInterval");
-      summonInterval.Value = float.Parse((string)gameConfig.AttributeMap["summonCoolDownTime"]);
+      summonInterval.Value = float.Parse((string)gameConfig.AttributeMap["summonCoolDownTime"], System.Globalization.CultureInfo.InvariantCulture);
 
 			//Setup summon list
 			var summonList = userProfile.SelectedSummonArmy;

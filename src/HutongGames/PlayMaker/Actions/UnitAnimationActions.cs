@@ -112,12 +112,12 @@ namespace HutongGames.PlayMaker.Actions
 			// first use, otherwise whatever the last entry parsed.
 			if(def.AttributeMap.Contains (KEY_DURATION))
 			{
-				resetDuration = float.Parse((string)def.AttributeMap[KEY_DURATION]);
+				resetDuration = float.Parse((string)def.AttributeMap[KEY_DURATION], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			if(def.AttributeMap.Contains (KEY_DRAIN_MP))
 			{
-				drainMPPercentage = float.Parse((string)def.AttributeMap[KEY_DRAIN_MP]);
+				drainMPPercentage = float.Parse((string)def.AttributeMap[KEY_DRAIN_MP], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			
 			
