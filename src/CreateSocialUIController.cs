@@ -96,7 +96,7 @@ public class CreateSocialUIController : MonoBehaviour
                 Definition rewardInfo = ConfigGroup.GiftConfig.GetDefinitionByInternalKey("AddFriendGift");
 
                 Debug.Log("Show reward " + rewardInfo.Key + 
-                    " to " + Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+                    " to " + Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 
                 string gift = string.Empty;
                 // Each attribute key of the ItemGift child is an item internal key and its value

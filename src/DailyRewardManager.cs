@@ -97,7 +97,7 @@ public class DailyRewardManager : MonoBehaviour {
 	
 	public void ShowRewardPopup(string giftKey){
 		Definition giftDef = ConfigGroup.GiftConfig.GetDefinitionByInternalKey(giftKey);
-		Debug.Log("Show reward " + giftDef.Key + " to " + Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		Debug.Log("Show reward " + giftDef.Key + " to " + Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 		// Builds "icon,amount;" pairs for the popup, coins first, then gems, then each item.
 		string rewardStr = string.Empty;
 		if(giftDef.AttributeMap.ContainsKey("Cookies"))
@@ -141,7 +141,7 @@ public class DailyRewardManager : MonoBehaviour {
 	}
 	
 	void DeliveryAward(Definition giftDef){
-		Debug.Log("Delivery Award " + giftDef.Key + " to " + Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		Debug.Log("Delivery Award " + giftDef.Key + " to " + Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 		Definition def = giftDef;
 		if(def.AttributeMap.ContainsKey("Cookies"))
 		{

@@ -303,7 +303,7 @@ public class M3Wrapper : MonoBehaviour {
 		Hashtable kvPair = new Hashtable();
 		kvPair.Add("ItemName", packageKey);
 		kvPair.Add("Stage", stage);
-		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 		kvPair.Add("HeroLevel", Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		Report("[Shop] Buy package Request ", kvPair);
 		loadingPopup = (MessagePopup)Manager.PopupManager.ShowPopup (ConfigGroup.PopupConfig.GetMessageSettingHash("loadingIAP"));
@@ -333,7 +333,7 @@ public class M3Wrapper : MonoBehaviour {
 		Hashtable kvPair = new Hashtable();
 		kvPair.Add("ItemName", itemName);
 		kvPair.Add("Stage", stage);
-		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 		kvPair.Add("HeroLevel", Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		Report("[Shop] Buy package", kvPair);
 
@@ -386,7 +386,7 @@ public class M3Wrapper : MonoBehaviour {
 		Hashtable kvPair = new Hashtable();
 		kvPair.Add("ItemName", itemName);
 		kvPair.Add("Stage", stage);
-		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 		kvPair.Add("HeroLevel", Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		kvPair.Add("Reason", failReason);
 		Report("[Shop] Buy package Fail", kvPair);
@@ -416,7 +416,7 @@ public class M3Wrapper : MonoBehaviour {
 		Hashtable kvPair = new Hashtable();
 		kvPair.Add("ItemName", itemName);
 		kvPair.Add("Stage", stage);
-		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+		kvPair.Add("SelectedHero", Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 		kvPair.Add("HeroLevel", Manager.UserProfileManager.GetSelectedProfile().HeroLevel);
 		AppEvents.Report("[Shop] Buy package Cancel", kvPair);
 

@@ -83,7 +83,7 @@ public class PurchaseManager : MonoBehaviour {
             // Currency is taken only after the level is stored, and the new level is also saved
             // under "<save slot>_<key>", where GetCurrectLevel reads it.
             Purchase(unit, upgradePrice);
-            userProfileMgr.AddKeyPairConfig(userProfile.HeroKey + "_" + key, currectLevel.ToString());
+            userProfileMgr.AddKeyPairConfig(userProfile.SaveSlotKey + "_" + key, currectLevel.ToString());
             return true;
         } else{
             Debug.Log("not enough " + unit);
@@ -129,7 +129,7 @@ public class PurchaseManager : MonoBehaviour {
             // purchase item
             Purchase(unit, upgradePrice * amount);
 
-            string key2 =  userProfile.HeroKey + "_" + key + "_ItemQty";
+            string key2 =  userProfile.SaveSlotKey + "_" + key + "_ItemQty";
             int ownQTY = 0;
             if (userProfileMgr.GetKeyPairConfig(key2) != null){
                 ownQTY = int.Parse(userProfileMgr.GetKeyPairConfig(key2));

@@ -20,7 +20,7 @@ public class  ResetButton : MonoBehaviour
 		case PopupResponse.Confirm:
 			// Resets the profile, reloads it, then redraws the panel so the shown stats match the
 			// restored data.
-			Manager.UserProfileManager.RestoreDefaultProfile(Manager.UserProfileManager.GetSelectedProfile().HeroKey);
+			Manager.UserProfileManager.RestoreDefaultProfile(Manager.UserProfileManager.GetSelectedProfile().SaveSlotKey);
 			Manager.UserProfileManager.GetSelectedProfile().ReloadUserProfile();
 			if (userProfielPanel != null){
 				userProfielPanel.SetupUserProfile(Manager.UserProfileManager.GetSelectedProfile().GetSelectedHeroInt());

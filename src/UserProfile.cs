@@ -109,7 +109,7 @@ public class UserProfile
         set { playMode = value; }
     }
 
-    public String HeroKey
+    public String SaveSlotKey
     {
         get { return saveSlotKey; }
         set { saveSlotKey = value; }

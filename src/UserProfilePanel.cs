@@ -188,7 +188,7 @@ public class  UserProfilePanel : MonoBehaviour
 	public void PressResetMessage(PopupResponse response){
 		switch (response){
 		case PopupResponse.Confirm:
-			userProfileMgr.RestoreDefaultProfile(userProfileMgr.GetSelectedProfile().HeroKey);
+			userProfileMgr.RestoreDefaultProfile(userProfileMgr.GetSelectedProfile().SaveSlotKey);
 			userProfileMgr.GetSelectedProfile().ReloadUserProfile();
 			SetupUserProfile(selectHeroIndex);
 			break;
