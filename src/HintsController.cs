@@ -9,11 +9,11 @@ public class HintsController : MonoBehaviour
 	void Start () 
 	{   
 		currentProfile = Manager.UserProfileManager.GetSelectedProfile();         
-		int mod = ConfigGroup.DungeonConfig.GetStageLevel(currentProfile.CurrentDungeon,currentProfile.CurrentStage) ;
+		int stageLevel = ConfigGroup.DungeonConfig.GetStageLevel(currentProfile.CurrentDungeon,currentProfile.CurrentStage) ;
                                                                                           
 		// Hints start only when the selected profile's current stage level equals targetStage;
 		// otherwise this component disables itself.
-		if(targetStage ==mod)                                                                  //enter dungeon                         
+		if(targetStage ==stageLevel)                                                                  //enter dungeon                         
 		   StartHints();                                         
         else
            this.enabled = false; 

@@ -646,15 +646,15 @@ public class UnitManager : MonoBehaviour
         // free. With count 7 and "Summon_07_x" taken, the result is "Summon_08_x". Three or more
         // digits are used once the count reaches 100.
         Dictionary<string, Character> summonedUnitList = (owner == UnitOwner.Player) ? unitCounter.PlayerSpawnList : unitCounter.EnemySpawnList;
-        int score = (owner == UnitOwner.Player) ? unitCounter.PlayerSummonCount : unitCounter.EnemySummonCount;
-        string unitIndex = "Summon_" + score.ToString("00") + "_" + summonKey;
+        int summonCount = (owner == UnitOwner.Player) ? unitCounter.PlayerSummonCount : unitCounter.EnemySummonCount;
+        string unitName = "Summon_" + summonCount.ToString("00") + "_" + summonKey;
         int i = 0;
-        while (summonedUnitList.ContainsKey(unitIndex))
+        while (summonedUnitList.ContainsKey(unitName))
         {
             ++i;
-            unitIndex = "Summon_" + (score + i).ToString("00") + "_" + summonKey;
+            unitName = "Summon_" + (summonCount + i).ToString("00") + "_" + summonKey;
         }
-        return unitIndex;
+        return unitName;
     }
 
     /// <summary>

@@ -30,8 +30,8 @@ public class UnlockPanel : MonoBehaviour
 	private void SlotButtonClicked(Component go)
 	{
 		// The listener passes the BasicButton itself as the component.
-		BasicButton gg = go as BasicButton;
-		Debug.Log("call back "+gg.ButtonID);
+		BasicButton button = go as BasicButton;
+		Debug.Log("call back "+button.ButtonID);
 	}
 	
 	public void OnGUI2() 
@@ -44,13 +44,13 @@ public class UnlockPanel : MonoBehaviour
 			// Each pass writes and reads its own key, "test0" to "test99".
 			for(int i = 0; i < 100; i++)
 			{
-				UnitData ggUnitData	= new UnitData( "test" + i, 1000000, 1);	
-				string inputString = SerializeSupport.SerializeToEncryptedXml(ggUnitData.CreateStoreObject());
-				SerializeSupport.WriteToFile(ggUnitData.Key, inputString);
-				string passString = SerializeSupport.ReadFromFile(ggUnitData.Key);
+				UnitData unitData	= new UnitData( "test" + i, 1000000, 1);	
+				string inputString = SerializeSupport.SerializeToEncryptedXml(unitData.CreateStoreObject());
+				SerializeSupport.WriteToFile(unitData.Key, inputString);
+				string passString = SerializeSupport.ReadFromFile(unitData.Key);
 				UnitStoreObject uso = SerializeSupport.DeserializeFromEncryptedXml<UnitStoreObject>(passString);
-				UnitData chkk = new UnitData(uso);
-				Debug.Log(chkk.Key + ":" + chkk.Level + ":" + chkk.Exp);
+				UnitData readUnitData = new UnitData(uso);
+				Debug.Log(readUnitData.Key + ":" + readUnitData.Level + ":" + readUnitData.Exp);
 				endTime = Time.realtimeSinceStartup;
 				// Running average per pass: 2.5 s after 50 passes gives 0.05 s.
 				avgTime = (endTime - startTime) / (i + 1);
