@@ -25,7 +25,7 @@ namespace Game.Tests
 			// Every button is open from stage 6 of the first dungeon on (a stage the shipped two-stage
 			// dungeon lacks), once the UI tutorials are done.
 			profile.LevelProgress[1] = 6;
-			profile.UITutorialProgress = 7;
+			profile.UITutorialProgress = (int)UserProfile.ProgressTutorialPlayGame.Complete;
 			Player.LoadLevel("MainMenu");
 			MainMenuPanel menu = MainMenu();
 			Player.RunFrames(2);

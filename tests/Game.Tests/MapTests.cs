@@ -69,7 +69,7 @@ namespace Game.Tests
 			profile.Advance();
 			profile.Advance();
 			// Past the UI tutorial, which leaves only the current stage tappable.
-			profile.UITutorialProgress = 7;
+			profile.UITutorialProgress = (int)UserProfile.ProgressTutorialPlayGame.Complete;
 			SceneBuilder.SignUp("Ann", 0);
 			Player.LoadLevel("Map");
 
