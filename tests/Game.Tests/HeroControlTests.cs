@@ -28,16 +28,9 @@ namespace Game.Tests
 			SceneBuilder.Button(moves, "Left").AddComponent<HeroControlButton>().isLeftButton = true;
 			GameObject right = SceneBuilder.Button(moves, "Right");
 			right.AddComponent<HeroControlButton>().isLeftButton = false;
-			GameObject lane = SceneBuilder.Button(null, "SwapLaneButton");
-			SwapLaneButton swap = lane.AddComponent<SwapLaneButton>();
-			SceneBuilder.Wire(swap, "unitManager", scene.Units);
-			SceneBuilder.Fill(swap, "bgSprite", "bgCover");
-			HeroControl control = new HeroControl();
-			control.gameObject = SceneBuilder.Target(scene.GameCore);
-			control.swapLaneButton = swap;
-			PlayMakerFSM controlFsm = new GameObject("HeroControl").AddComponent<PlayMakerFSM>();
-			controlFsm.Fsm.AddState("Control", control);
-			controlFsm.Fsm.SetState("Control");
+			HeroControl control = StartControl(scene);
+			SwapLaneButton swap = control.swapLaneButton;
+			GameObject lane = swap.gameObject;
 
 			// Hero01 walks at 1.2: 2.4 a physics step, 120 a second.
 			float x = root.position.x;
@@ -105,6 +98,21 @@ namespace Game.Tests
 			GameObject skill = SceneBuilder.Button(new GameObject("SkillControl"), "Skill0");
 			SceneBuilder.Fill(skill.AddComponent<SkillButton>(), "skillIcon", "coolDownLayer", "glowBG");
 			new GameObject("MovementControl");
+			HeroControl control = StartControl(scene);
+			Player.RunFrames(2, 0.02f);
+			// The skill's cool-down has run out.
+			control.SpCoolDownTimer[0] = 0f;
+
+			UICamera.Click(skill);
+			Assert.Equal("Special Attack", hero.Fsm.ActiveStateName);
+		}
+
+		/// <summary>
+		/// The in-game panel's swap-lane button, and the control FSM that runs HeroControl on the game
+		/// core.
+		/// </summary>
+		static HeroControl StartControl(BattleScene scene)
+		{
 			SwapLaneButton swap = SceneBuilder.Button(null, "SwapLaneButton").AddComponent<SwapLaneButton>();
 			SceneBuilder.Wire(swap, "unitManager", scene.Units);
 			SceneBuilder.Fill(swap, "bgSprite", "bgCover");
@@ -114,12 +122,7 @@ namespace Game.Tests
 			PlayMakerFSM controlFsm = new GameObject("HeroControl").AddComponent<PlayMakerFSM>();
 			controlFsm.Fsm.AddState("Control", control);
 			controlFsm.Fsm.SetState("Control");
-			Player.RunFrames(2, 0.02f);
-			// The skill's cool-down has run out.
-			control.SpCoolDownTimer[0] = 0f;
-
-			UICamera.Click(skill);
-			Assert.Equal("Special Attack", hero.Fsm.ActiveStateName);
+			return control;
 		}
 
 		/// <summary>
