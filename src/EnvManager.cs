@@ -219,12 +219,11 @@ public class EnvManager : MonoBehaviour
 
 			for ( int i = 0; i < stage.StageBackgrounds.Count; i++ )
 			{
-				// The floor keys must run stageFloor00, stageFloor01 and so on, with no gaps. This
-				// log reads the key before the check, so a missing key throws ArgumentException,
-				// which is caught below.
-				Debug.Log("LoadStageBG - " + stage.StageBackgrounds[KEY_STAGE_FLOOR + i.ToString("00")]);
+				// The floor keys must run stageFloor00, stageFloor01 and so on, with no gaps. A
+				// missing key is logged and ends the loading with the floors before it.
 				if ( stage.StageBackgrounds.ContainsKey(KEY_STAGE_FLOOR + i.ToString("00")) )
 				{
+					Debug.Log("LoadStageBG - " + stage.StageBackgrounds[KEY_STAGE_FLOOR + i.ToString("00")]);
 					resourcePath = RESOURCE_STAGE_BG_DIR + stage.StageBackgrounds[KEY_STAGE_FLOOR + i.ToString("00")];
 				}
 				else

@@ -158,7 +158,7 @@ public class InGamePanel : MonoBehaviour {
 	
 	public void Update()
 	{
-		if(levelManager.PlayerWinLose == PlayerWinLose.Normal)
+		if(levelManager.PlayerWinLose == PlayerWinLose.Normal && timeLeftLabel != null)
 		{
 			// Clamped at zero so the label never shows negative time after the limit runs out.
 			timeLeftLabel.text = FormatTime(System.Math.Max(0, gameTimer.TimeLimit - gameTimer.GetTimeBaseOnSecond()));
@@ -306,7 +306,8 @@ public class InGamePanel : MonoBehaviour {
 	{
 		messageLabelStep = 0;
 		messageLabel.gameObject.SetActive(true);
-		if(messageLabel.gameObject.GetComponent<TweenPosition>() == null)
+		msgLabelTweenPos = messageLabel.gameObject.GetComponent<TweenPosition>();
+		if(msgLabelTweenPos == null)
 		{
 			msgLabelTweenPos = messageLabel.gameObject.AddComponent<TweenPosition>();
 		}
@@ -320,7 +321,8 @@ public class InGamePanel : MonoBehaviour {
 		msgLabelTweenScale.from = Vector3.one * MESSAGE_INIT_SCALE;
 		msgLabelTweenScale.to = Vector3.one * MESSAGE_INIT_SCALE;
 		this.msgLabelTweenScale = msgLabelTweenScale;
-		if(messageLabel.gameObject.GetComponent<TweenColor>() == null)
+		msgLabelTweenColor = messageLabel.gameObject.GetComponent<TweenColor>();
+		if(msgLabelTweenColor == null)
 		{
 			msgLabelTweenColor = messageLabel.gameObject.AddComponent<TweenColor>();
 		}

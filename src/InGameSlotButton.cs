@@ -150,9 +150,9 @@ public class InGameSlotButton : MonoBehaviour {
                 maxCDTime = 0f;
             }
             
-            // The base UpdateCoolDownLayer divides by coolDownTime, which is reset to 0 here.
-            // Subclasses divide by maxCDTime instead.
-            coolDownTime = 0f;
+            // The base UpdateCoolDownLayer divides by coolDownTime, which starts here at the
+            // button's own cooldown. Subclasses divide by maxCDTime instead.
+            coolDownTime = maxCDTime;
         }
     }
  

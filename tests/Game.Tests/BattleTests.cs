@@ -494,6 +494,8 @@ namespace Game.Tests
 			Boot();
 			BattleScene scene = BattleScene.StartWithSlot(new UnitData("G01", 0, 3), out GameObject button);
 			Player.RunFrames(2, 0.25f);
+			// Ready: the cool-down cover is off.
+			Assert.Equal(0f, button.transform.Find("coolDownLayer").GetComponent<UISprite>().fillAmount);
 
 			UICamera.Press(button, true);
 			UICamera.Press(button, false);

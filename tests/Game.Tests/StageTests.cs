@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
@@ -45,6 +46,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStageWhoseSecondFloorKeySkipsANumberStillLoadsOnItsFirstFloor()
+		{
+			Boot();
+			Manager.UserProfileManager.GetSelectedProfile().CurrentStage = 2;
+			Dictionary<string, string> floors = ConfigGroup.LevelConfig.GetLevel(2).StageBackgrounds;
+			floors["stageFloor02"] = floors["stageFloor01"];
+			floors.Remove("stageFloor01");
+			BattleScene scene = BattleScene.Build();
+
+			Player.RunFrame(0.25f);
+
+			Assert.True(scene.GameCore.GetComponent<EnvManager>().IsFinishLoad);
+			Assert.Equal(new[] { "floor_plain01(Clone)" }, GameObject.Find("StageBG").GetComponentsInChildren<TowerFloor>().Select(f => f.name).ToArray());
+		}
+
+		[Fact]
 		public void BeatingStageTwosFirstWaveDownToItsLastEnemyWarnsOfTheCriticalWaveThatFollows()
 		{
 			Boot();
@@ -52,6 +69,9 @@ namespace Game.Tests
 			BattleScene scene = BattleScene.Build();
 			SceneBuilder.Fill(GameObject.Find("InGamePanel").GetComponent<InGamePanel>(), "messageLabel", "startGameImage");
 			UILabel message = HudLabel("messageLabel");
+			// The scene's message label already holds its slide and fade tweens.
+			message.gameObject.AddComponent<TweenPosition>().enabled = false;
+			message.gameObject.AddComponent<TweenColor>().enabled = false;
 			scene.StartGame();
 			// Wave 1's five enemies are out after 5 s.
 			Player.RunFrames(40, 0.25f);
