@@ -108,9 +108,9 @@ namespace HutongGames.PlayMaker.Actions
                 return;
             }
 
-            // ClampForever clips count as finished once time passes length; with no finishEvent
-            // the action just ends.
-            if (anim.wrapMode == WrapMode.ClampForever && anim.time > anim.length)
+            // Clips that neither loop nor ping-pong count as finished once their last frame is
+            // reached; with no finishEvent the action just ends.
+            if (anim.wrapMode != WrapMode.Loop && anim.wrapMode != WrapMode.PingPong && anim.time >= anim.length)
             {
                 if (finishEvent == null)
                 {
@@ -122,7 +122,7 @@ namespace HutongGames.PlayMaker.Actions
                 }
             }
 
-            if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length)
+            if ((anim.wrapMode == WrapMode.Loop || anim.wrapMode == WrapMode.PingPong) && anim.time > anim.length)
             {
                 if (Mathf.Floor(anim.time / anim.length) > Mathf.Floor(prevAnimTime / anim.length))
                 {

@@ -98,9 +98,9 @@ namespace HutongGames.PlayMaker.Actions
                 return;
             }
 
-			// Finish and loop events are checked every frame; ClampForever counts as finished,
-			// every other wrap mode counts as a loop.
-			if (this.anim.wrapMode == WrapMode.ClampForever && this.anim.time > this.anim.length)
+			// Finish and loop events are checked every frame; Loop and PingPong count as a loop,
+			// every other wrap mode counts as finished once its last frame is reached.
+			if (this.anim.wrapMode != WrapMode.Loop && this.anim.wrapMode != WrapMode.PingPong && this.anim.time >= this.anim.length)
             {
 				if (finishEvent == null)
 				{
@@ -112,7 +112,7 @@ namespace HutongGames.PlayMaker.Actions
 				}
             }
 
-			if (this.anim.wrapMode!=WrapMode.ClampForever && this.anim.time > this.anim.length)
+			if ((this.anim.wrapMode == WrapMode.Loop || this.anim.wrapMode == WrapMode.PingPong) && this.anim.time > this.anim.length)
             {
                 if(Mathf.Floor(this.anim.time / this.anim.length) > Mathf.Floor(prevAnimTime / this.anim.length))
                 {

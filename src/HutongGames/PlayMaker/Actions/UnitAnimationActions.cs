@@ -862,9 +862,9 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			float expectY = Mathf.Sin (movingTheta.Value * Mathf.Deg2Rad * freqency) * distance.y;
 
-			// Keeps the direction sign of distance.x but rescales it to the current MoveSpeed, so
-			// speed changes apply at once.
-			distance = new Vector2(System.Math.Abs(distance.x) / distance.x * character.MoveSpeed, distance.y) ;
+			// Keeps the direction sign of distance.x, a zero step counting as right, but rescales it
+			// to the current MoveSpeed, so speed changes apply at once.
+			distance = new Vector2((distance.x < 0 ? -1 : 1) * character.MoveSpeed, distance.y) ;
 
 			character.transform.parent.localPosition = new Vector3(character.transform.parent.localPosition.x + distance.x, originalPosY + expectY, character.transform.parent.localPosition.z) ;
 
@@ -1101,9 +1101,9 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 
-			// Clamped clips finish once their time passes the length. Without a finish event, the
-			// action finishes itself.
-			if (anim.wrapMode == WrapMode.ClampForever && anim.time > anim.length) 
+			// Clips that neither loop nor ping-pong finish once their last frame is reached.
+			// Without a finish event, the action finishes itself.
+			if (anim.wrapMode != WrapMode.Loop && anim.wrapMode != WrapMode.PingPong && anim.time >= anim.length) 
 			{
 				if (finishEvent == null)
 				{
@@ -1115,9 +1115,9 @@ namespace HutongGames.PlayMaker.Actions
 				}
 			}
 
-			// Other wrap modes raise the loop event each time the time crosses a multiple of the clip
-			// length.
-			if (anim.wrapMode != WrapMode.ClampForever && anim.time > anim.length && Mathf.Floor(anim.time / anim.length) > Mathf.Floor(prevAnimTime / anim.length))
+			// Loop and PingPong raise the loop event each time the time crosses a multiple of the
+			// clip length.
+			if ((anim.wrapMode == WrapMode.Loop || anim.wrapMode == WrapMode.PingPong) && anim.time > anim.length && Mathf.Floor(anim.time / anim.length) > Mathf.Floor(prevAnimTime / anim.length))
 			{
 				Fsm.Event(loopEvent);
 			}
