@@ -83,11 +83,11 @@ public class DungeonConfiguration : Configuration {
         Definition val = dungeonDefs[dungeonId - 1].ChildObjectMap["levelConfig"] as Definition;
         if (val != null)
         {
-            // Past the last stage, returns one more than the level stored at key Count-1, e.g. 5
-            // stages returns level of stage 4 plus 1. Stage keys are the numbers from 1.
+            // Past the last stage, returns one more than the level of the last stage, e.g. 5
+            // stages returns level of stage 5 plus 1. Stage keys are the numbers from 1.
             if (stageId > val.AttributeMap.Count)
             {
-                return int.Parse(val.AttributeMap[(val.AttributeMap.Count - 1).ToString()] as string) + 1;
+                return int.Parse(val.AttributeMap[val.AttributeMap.Count.ToString()] as string) + 1;
             }
             return int.Parse(val.AttributeMap[stageId.ToString()] as string);
         }

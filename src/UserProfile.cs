@@ -397,9 +397,9 @@ public class UserProfile
 
         int totalStage = ConfigGroup.DungeonConfig.GetTotalStages(currentLevel[0]);
 
-        // Stored progress can be totalStage+1 once the last stage is cleared. That value is what
-        // marks the dungeon as finished.
-        if (levelProgress[currentLevel[0]] > totalStage)//go to next dungeon
+        // Clearing the dungeon's last stage moves on to the next dungeon. Stored progress is then
+        // totalStage+1, which marks the dungeon as finished.
+        if (currentLevel[1] > totalStage)//go to next dungeon
         {
             currentLevel[0]++;
 

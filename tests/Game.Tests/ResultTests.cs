@@ -18,10 +18,7 @@ namespace Game.Tests
 			profile.CurrentStage = 2;
 			BattleScene scene = StartBattle();
 
-			Character enemyBase = scene.Units.EnemyPortal;
-			BattleScene.GiveDeathState(enemyBase);
-			enemyBase.DealDamage(100000f);
-			Player.RunFrames(32, 0.25f);
+			DestroyTheEnemyBase(scene);
 
 			BasicPopup popup = Manager.PopupManager.GetPopupByType(PopupType.Result);
 			Assert.Equal(Localization.instance.Get("txt_Victory"), SceneBuilder.Label(popup, "Title").text);
@@ -31,7 +28,7 @@ namespace Game.Tests
 			Assert.Equal(2, profile.Gems);
 			Assert.Equal("250", PlayerPrefs.GetString("CoinTotal"));
 			Assert.Equal(1, profile.GetItemInfo(UserProfile.ItemDictIndex.InGameItem)["CI05"].Qty);
-			// Stage 2 is the dungeon's last: its progress passes the last stage.
+			// Clearing stage 2 opens stage 3.
 			Assert.Equal(3, profile.LevelProgress[1]);
 		}
 
@@ -48,10 +45,7 @@ namespace Game.Tests
 				profile.CurrentStage = 1;
 				BattleScene scene = StartBattle();
 
-				Character enemyBase = scene.Units.EnemyPortal;
-				BattleScene.GiveDeathState(enemyBase);
-				enemyBase.DealDamage(100000f);
-				Player.RunFrames(32, 0.25f);
+				DestroyTheEnemyBase(scene);
 
 				// Stage 1 awards 150 coins; a replay pays coinsAwardReplayFactor 0.5 of it.
 				Assert.Equal(75, profile.Coins);
@@ -60,6 +54,39 @@ namespace Game.Tests
 			{
 				CultureInfo.CurrentCulture = culture;
 			}
+		}
+
+		[Fact]
+		public void ReplayingTheLastStageOfTheFinishedGamePaysHalfItsCoins()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			for (int i = 0; i < 12; i++)
+				profile.Advance();
+			// Both dungeons are cleared; the last stage, 2-6, stays current.
+			BattleScene scene = StartBattle();
+
+			DestroyTheEnemyBase(scene);
+
+			// Stage 2-6 awards 1000 coins; a replay pays half of it.
+			Assert.Equal(500, profile.Coins);
+		}
+
+		[Fact]
+		public void WinningAReplayOfStageTwoOfTheClearedFirstDungeonGoesOnToItsStageThree()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			for (int i = 0; i < 6; i++)
+				profile.Advance();
+			profile.CurrentDungeon = 1;
+			profile.CurrentStage = 2;
+			BattleScene scene = StartBattle();
+
+			DestroyTheEnemyBase(scene);
+
+			Assert.Equal(1, profile.CurrentDungeon);
+			Assert.Equal(3, profile.CurrentStage);
 		}
 
 		[Fact]
@@ -78,6 +105,15 @@ namespace Game.Tests
 			Assert.Equal("0", PlayerPrefs.GetString("CoinTotal"));
 			Assert.Equal(1, profile.CurrentStage);
 			Assert.Equal(1, profile.LevelProgress[1]);
+		}
+
+		/// <summary>Destroys the enemy base, which wins the battle, and lets the result come in.</summary>
+		static void DestroyTheEnemyBase(BattleScene scene)
+		{
+			Character enemyBase = scene.Units.EnemyPortal;
+			BattleScene.GiveDeathState(enemyBase);
+			enemyBase.DealDamage(100000f);
+			Player.RunFrames(32, 0.25f);
 		}
 
 		/// <summary>The battle, started, with the result popup and the game core FSM's end state.</summary>
