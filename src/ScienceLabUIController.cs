@@ -459,12 +459,9 @@ public class ScienceLabUIController : MonoBehaviour
 			return;
 		}
 		
-		// Every handled phase except 6 moves the step on by one here. Reaching 6 goes straight
-		// back through Goback, which then calls phase 6 to close the tutorial.
+		// Every handled phase except 6 moves the step on by one here. At 6 the player presses go
+		// back, and Goback then calls phase 6 to close the tutorial.
 		tutorialPhase++;
-		
-		if( tutorialPhase == 6 )
-			Goback();
 	}
 	
 	private void CreateDialog( int dialogID )

@@ -17,6 +17,7 @@ namespace Game.Tests
 		public GameObject Slot;
 		public GameObject ConfirmButton;
 		public GameObject CloseResultButton;
+		public GameObject GobackButton;
 		public UILabel CostCoin;
 		public UILabel UpgradeInfoLevel;
 
@@ -24,7 +25,8 @@ namespace Game.Tests
 		{
 			SelectCellViewPopup picker = SceneBuilder.Popup<SelectCellViewPopup>(PopupType.SelectCellView, false);
 			SceneBuilder.Fill(picker, "widgetContainer");
-			SceneBuilder.PopupRoot(picker, SceneBuilder.MessagePopup(PopupType.Message, false), RecycleResultPopup());
+			SceneBuilder.Wire(picker, "closeBtnGO", SceneBuilder.Button(picker.gameObject, "Close"));
+			SceneBuilder.PopupRoot(picker, SceneBuilder.MessagePopup(PopupType.Message, false), RecycleResultPopup(), SceneBuilder.DialogPopup());
 			SceneBuilder.SoundControl();
 			SceneBuilder.UnitModelPrefabs();
 
@@ -69,6 +71,9 @@ namespace Game.Tests
 			SceneBuilder.Wire(ui, "numberSelecter", seller);
 			lab.ResearchLabButton = LabButton(ui, inventory.gameObject, "btn_ResearchLab", ui.GotoResearchLab);
 			lab.UpgradeLabButton = LabButton(ui, inventory.gameObject, "btn_UpgradeLab", ui.GotoUpgradeLab);
+			lab.GobackButton = LabButton(ui, go, "btn_Goback", ui.Goback);
+			// The tutorial's dark plane laid over the screen under a highlighted button.
+			SceneBuilder.Wire(ui, "screenPlanePrefab", SceneBuilder.Prefab(new GameObject("ScreenPlane"), "Prefabs/UI/ScreenPlane"));
 
 			// Lab panel: the selected unit's view, slots, cost, hint bar and confirm button.
 			UIPanel panel = SceneBuilder.Child<UIPanel>(go, "Research");

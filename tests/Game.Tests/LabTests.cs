@@ -32,5 +32,53 @@ namespace Game.Tests
 			UnitData robot = Assert.IsType<UnitData>(profile.InvData.Values.Single());
 			Assert.Contains(robot.Key, ConfigGroup.ArmyUnitConfig.GachaList.Select(def => def.Key));
 		}
+
+		[Fact]
+		public void TheLabTutorialWaitsOnItsLastStepForThePlayerToPressGoBack()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.Coins = 5000;
+			profile.GetItemInfo(UserProfile.ItemDictIndex.Resource)["Res004"].Qty = 5;
+			// Stages 1 and 2 cleared after the first UI tutorial: the lab plays its tutorial.
+			profile.Advance();
+			profile.Advance();
+			profile.UITutorialProgress = 2;
+			LabScene lab = LabScene.Build();
+
+			// Each step's dialog is read before its highlighted button is pressed.
+			ReadDialog();
+			UICamera.Click(lab.ResearchLabButton);
+			ReadDialog();
+			UICamera.Click(lab.Slot);
+			ReadDialog();
+			lab.PutAllOfTheFirstResourceInTheSlot();
+			ReadDialog();
+			UICamera.Click(lab.ConfirmButton);
+			Player.RunFrames(10);
+			UICamera.Click(lab.CloseResultButton);
+			ReadDialog();
+
+			Assert.True(lab.Controller.PlayTutorial);
+			Assert.Equal(ScienceLabUIController.Phase.ResearchLab, lab.Controller.NowPhase);
+			Assert.NotNull(lab.GobackButton.GetComponent<UIPanel>());
+
+			UICamera.Click(lab.GobackButton);
+
+			Assert.False(lab.Controller.PlayTutorial);
+			Assert.Equal(ScienceLabUIController.Phase.RobotsTab, lab.Controller.NowPhase);
+		}
+
+		/// <summary>Reads the shown tutorial dialog to its end, closing each line with its confirm button.</summary>
+		static void ReadDialog()
+		{
+			Player.RunFrames(60, 1f / 30f);
+			BasicPopup dialog;
+			while ((dialog = Manager.PopupManager.GetPopupByType(PopupType.Dialog)) != null && dialog.gameObject.activeInHierarchy)
+			{
+				UICamera.Click(dialog.transform.Find("Confirm").gameObject);
+				Player.RunFrames(60, 1f / 30f);
+			}
+		}
 	}
 }
