@@ -113,8 +113,9 @@ public class UpgradeCell : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Keys not present in dict leave the earlier values in place. The price label must hold an
-	/// integer, because it is parsed for the cash check even when dict has no price.
+	/// Keys not present in dict leave the earlier values in place, except the locked flag, which a
+	/// dict without it clears. The price label must hold an integer, because it is parsed for the
+	/// cash check even when dict has no price.
 	/// </summary>
 	public void SetupCell(Dictionary<string, string> dict)
 	{
@@ -122,6 +123,10 @@ public class UpgradeCell : MonoBehaviour {
 		if(dict.ContainsKey(KEY_LOCKED))
 		{
 			isLocked = bool.Parse(dict[KEY_LOCKED]);
+		}
+		else
+		{
+			isLocked = false;
 		}
 		if(price && dict.ContainsKey(KEY_PRICE))
 		{
@@ -178,12 +183,16 @@ public class UpgradeCell : MonoBehaviour {
 		if(bg)
 		{
 			
-			// Locked cells are greyed but never set back to normal here, so a reused cell stays
-			// grey.
+			// Locked cells are greyed, and set back to normal once unlocked.
 			if(isLocked)
 			{
 				bg.color = Color.gray;
 				icon.color = Color.gray;
+			}
+			else
+			{
+				bg.color = Color.white;
+				icon.color = Color.white;
 			}
 			
 			

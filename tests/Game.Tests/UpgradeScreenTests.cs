@@ -71,6 +71,29 @@ namespace Game.Tests
 			Assert.Equal("icon_hp_a", portal.transform.Find("Attributes/attIcon").GetComponent<UISprite>().spriteName);
 		}
 
+		[Fact]
+		public void AnAllyUnlockedWhileTheScreenIsOpenShowsUnlockedAndOpensItsUpgradeOnTheTabsNextShow()
+		{
+			Boot();
+			UserProfile profile = Manager.UserProfileManager.GetSelectedProfile();
+			profile.Coins = 2000;
+			LoadUpgradeTableCells screen = Screen(out PlayMakerFSM fsm);
+			screen.targetIndex.Value = 1;
+			fsm.Fsm.SetState("Upgrade");
+			UpgradeCell g01 = Cells(screen).Single(c => c.name == "G01");
+			Assert.Equal(Color.gray, g01.transform.Find("bg").GetComponent<UISprite>().color);
+
+			// Unlocked as the unlock notice offers it, then the ally tab is shown again.
+			Assert.True(Manager.UpgradeManager.Upgrade(PurchaseType.Unit, ConfigGroup.ArmyUnitConfig, "G01"));
+			fsm.Fsm.SetState("Upgrade");
+			UICamera.Click(g01.transform.Find("Upgrade").gameObject);
+			Player.RunFrames(30, 1f / 30f);
+
+			Assert.Equal(Color.white, g01.transform.Find("bg").GetComponent<UISprite>().color);
+			Assert.Equal(Color.white, g01.transform.Find("icon").GetComponent<UISprite>().color);
+			Assert.True(Manager.PopupManager.GetPopupByType(PopupType.Upgrade).gameObject.activeInHierarchy);
+		}
+
 		/// <summary>Shows the tab, clicks the cell's upgrade button and confirms the popup.</summary>
 		static void Buy(LoadUpgradeTableCells screen, PlayMakerFSM fsm, int tab, string key)
 		{
