@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using Muneris;
 using System;
 using Muneris.Takeover;
@@ -14,6 +15,8 @@ public class MunerisController : MonoBehaviour, IBannerAdCallback, IMunerisCallb
 	public static MunerisController Instance = null;
 	private string tinyID = string.Empty;
 	public static tinyIDCallback mCallback;
+	// Each pending find has its own callback; the answers come back in the order they were asked.
+	private Queue<tinyIDCallback> findCallbacks = new Queue<tinyIDCallback>();
 	public string TinyID
 	{
 		get{ return tinyID;}
@@ -83,7 +86,7 @@ public class MunerisController : MonoBehaviour, IBannerAdCallback, IMunerisCallb
 	{
 		ParseController.Log("Verifying " + id);
 		Muneris.TinyId.TinyId.Find(id);
-		mCallback += callback;
+		Instance.findCallbacks.Enqueue(callback);
 	}
 
 	// ITinyIdCallback callbacks
@@ -122,13 +125,12 @@ public class MunerisController : MonoBehaviour, IBannerAdCallback, IMunerisCallb
 
 		public void OnTinyIdFind (string tinyId, Muneris.TinyId.TinyIdException exception)
 		{
+			var local = findCallbacks.Count > 0 ? findCallbacks.Dequeue() : null;
 			if(exception == null)
 			{
 				Debug.Log("~~~~~~~~~ Got Friend ~~~~~~~~~~ : " + tinyId);
-				if(mCallback != null)
+				if(local != null)
 				{
-					var local = mCallback;
-					mCallback = null;
 					local(true,tinyId);
 				}
 				else
@@ -138,9 +140,6 @@ public class MunerisController : MonoBehaviour, IBannerAdCallback, IMunerisCallb
 			}
 			else
 			{
-
-				var local = mCallback;
-				mCallback = null;
 				if(local != null)
 				{
 					local(false,string.Empty);

@@ -96,6 +96,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TwoCodesCheckedAtOnceWithTheIdServiceEachGetTheirOwnAnswer()
+		{
+			Boot();
+			string mine = null;
+			MunerisController.CreateNewUser((success, id) => mine = id);
+			SceneBuilder.RunUntil(() => mine != null);
+			List<string> answers = new List<string>();
+
+			MunerisController.VerifyFriendID(mine, (success, id) => answers.Add("mine " + success));
+			MunerisController.VerifyFriendID("ZZZ999", (success, id) => answers.Add("unknown " + success));
+			Player.RunFrames(2);
+
+			Assert.Equal(new[] { "mine True", "unknown False" }, answers);
+		}
+
+		[Fact]
 		public void AGiftSentFromAFriendsRowArrivesInThatFriendsMailboxAndGivesTheItem()
 		{
 			SignUp();
