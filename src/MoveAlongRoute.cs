@@ -39,7 +39,6 @@ public class MoveAlongRoute : MonoBehaviour {
 		originalPosition = transform.position;
 		originalAngle = transform.eulerAngles;
 		originalScale = transform.localScale;
-		SetNowDirection(nowTargetIndex);
 		
 		// The total length includes the first leg from the start position, e.g. a start at 0 and
 		// points at 3 and 7 on one axis give 7.
@@ -51,6 +50,8 @@ public class MoveAlongRoute : MonoBehaviour {
 		// Speed is fixed so the whole route takes duration seconds, e.g. 7 units over 2 s is 3.5
 		// units/s.
 		speed = totalDistance/duration;
+		// The first leg is set up once the speed is known, as its turn and scale rates need it.
+		SetNowDirection(nowTargetIndex);
 	}
 	
 	// Update is called once per frame
