@@ -372,6 +372,16 @@ public class Definition {
 		}
 	}
 	
+	/// <summary>
+	/// A copy with its own attribute map, so attributes set on it leave this definition as it is.
+	/// </summary>
+	public Definition Copy()
+	{
+		Definition copy = (Definition) MemberwiseClone();
+		copy.attributeMap = (Hashtable) attributeMap.Clone();
+		return copy;
+	}
+	
 	public string GetAttributeValue(string key) 
 	{
 		// Asserts the key is present; without the assertion a missing key reads as null.

@@ -141,9 +141,10 @@ public class LevelConfiguration : Configuration
                 string unitkey = waveobj.UnitKey[j];
                 if (unitConfiguration.IsUnitKey(unitkey)) {
                     Definition attackUnitDef = unitConfiguration.GetDefinitionByInternalKey(unitkey);
-                    // The shared unit definition is modified in place, so every later lookup of
-                    // this unit sees the last summon list assigned.
+                    // A summoner gets its own copy of the unit definition, so each wave keeps the
+                    // summon list set for it.
                     if (attackUnitDef.AttributeMap["attackType"].Equals(System.Enum.GetName(typeof(AttackType), AttackType.Summoner))) {
+                        attackUnitDef = attackUnitDef.Copy();
 
                         if (attackUnitDef.AttributeMap.ContainsKey("SummonList")) {
                             // Summon list key is the unit key plus its 1-based position, e.g. the

@@ -187,6 +187,7 @@ public class TitleEventListener : MonoBehaviour
 		{
 			Hashtable attMap = new Hashtable();
 			attMap.Add("ConfirmButtonVisible", true);
+			advBanner = Manager.M3Wrapper.GetAdvBanner();
 			Manager.PopupManager.ShowPopup(PopupType.Banner, OnClickBannerPopup, attMap);
 		}
 		else
@@ -209,7 +210,7 @@ public class TitleEventListener : MonoBehaviour
 		switch(response)
 		{
 		case PopupResponse.Confirm:
-			// Reads advBanner["url"]; advBanner is never assigned in this class.
+			// Opens the link of the banner that was picked when the popup opened.
 			Application.OpenURL((string)advBanner["url"]);
 			break;				
 		case PopupResponse.Cancel:

@@ -33,10 +33,11 @@ public class UIEnhancedSprite : UISprite {
 		}
 		else if( vflip && hflip)
 		{
-			uvs.Add(new Vector2(xx.x, yy.y));
+			// Both flips swap x and y: each vertex takes the opposite corner.
 			uvs.Add(xx);
-			uvs.Add(new Vector2(yy.x, xx.y));
+			uvs.Add(new Vector2(xx.x, yy.y));
 			uvs.Add(yy);
+			uvs.Add(new Vector2(yy.x, xx.y));
 		}
 		else if( hflip)
 		{
