@@ -153,7 +153,7 @@ namespace Game.Tests
 			UICamera.Click(picked.transform.Find("BtnSelect").gameObject);
 		}
 
-		/// <summary>A button of the inventory panel that opens one of the labs.</summary>
+		/// <summary>A button of the lab scene that calls one of the controller's handlers when clicked.</summary>
 		static GameObject LabButton(ScienceLabUIController ui, GameObject parent, string field, EventDelegate.Callback open)
 		{
 			UIButton button = SceneBuilder.Button(parent, field).AddComponent<UIButton>();

@@ -46,18 +46,18 @@ namespace Game.Tests
 			profile.UITutorialProgress = 2;
 			LabScene lab = LabScene.Build();
 
-			// Each step's dialog is read before its highlighted button is pressed.
-			ReadDialog();
+			// Each step's one-line dialog is read before its highlighted button is pressed.
+			BattleScene.ReadDialog(1);
 			UICamera.Click(lab.ResearchLabButton);
-			ReadDialog();
-			UICamera.Click(lab.Slot);
-			ReadDialog();
+			BattleScene.ReadDialog(1);
+			// The slot's dialog waits behind the resource picker; the confirm button's comes next.
 			lab.PutAllOfTheFirstResourceInTheSlot();
-			ReadDialog();
+			BattleScene.ReadDialog(1);
+			BattleScene.ReadDialog(1);
 			UICamera.Click(lab.ConfirmButton);
 			Player.RunFrames(10);
 			UICamera.Click(lab.CloseResultButton);
-			ReadDialog();
+			BattleScene.ReadDialog(1);
 
 			Assert.True(lab.Controller.PlayTutorial);
 			Assert.Equal(ScienceLabUIController.Phase.ResearchLab, lab.Controller.NowPhase);
@@ -67,18 +67,6 @@ namespace Game.Tests
 
 			Assert.False(lab.Controller.PlayTutorial);
 			Assert.Equal(ScienceLabUIController.Phase.RobotsTab, lab.Controller.NowPhase);
-		}
-
-		/// <summary>Reads the shown tutorial dialog to its end, closing each line with its confirm button.</summary>
-		static void ReadDialog()
-		{
-			Player.RunFrames(60, 1f / 30f);
-			BasicPopup dialog;
-			while ((dialog = Manager.PopupManager.GetPopupByType(PopupType.Dialog)) != null && dialog.gameObject.activeInHierarchy)
-			{
-				UICamera.Click(dialog.transform.Find("Confirm").gameObject);
-				Player.RunFrames(60, 1f / 30f);
-			}
 		}
 	}
 }
